@@ -1,0 +1,113 @@
+using System;
+using RDTShared;
+using Module_PM1703MO1.Properties;
+using System.Threading;
+
+namespace Module_PM1703MO1
+{
+    /// <summary>
+    /// Device class for the PM1703MO1. It supplies the connection, the labels for history records,
+    /// the dose display precision and the settings component.
+    /// </summary>
+    internal class PM1703MO1DeviceClass : ADeviceClass
+    {
+        #region Fields and Properties
+
+        private const string _name = "PM1703MO1";
+
+        /// <summary>
+        /// The GUID is derived from _name, so renaming the class name string changes the identity
+        /// reported for this device class.
+        /// </summary>
+        private static readonly Guid _guid = ADeviceClass.GET_GUID(_name);
+
+        #endregion
+
+        public PM1703MO1DeviceClass()
+            : base()
+        {
+            // The connection is given the thread's culture as it is when this object is built, so
+            // culture changes made later do not reach it.
+            DeviceConnection = new PM1703MO1ConnectionMulti(Thread.CurrentThread.CurrentCulture) { ConnectionInfo = new PM1703MO1ConnectionInfo() };
+            // This must run before the label lookups below. Each label is read once here and
+            // stored as a string, so switching culture afterwards will not re-translate them.
+            Resources.Culture = Thread.CurrentThread.CurrentCulture;
+
+            // The codes are cast to byte, so each history code must fit in 0..255.
+            HistoryRecordTypes.Add((byte)HistoryType.DeviceReset, Resources.DeviceReset);
+            HistoryRecordTypes.Add((byte)HistoryType.DoseAlarm1Exceeded, Resources.DoseAlarm1_Excess);
+            HistoryRecordTypes.Add((byte)HistoryType.DoseAlarm2Exceeded, Resources.DoseAlarm2_Excess);
+            HistoryRecordTypes.Add((byte)HistoryType.LowVoltage, Resources.LowVoltage);
+            HistoryRecordTypes.Add((byte)HistoryType.Overload, Resources.OverloadRate);
+            HistoryRecordTypes.Add((byte)HistoryType.OverloadEnd, Resources.OverloadRateEnd);
+            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm1Exceeded, Resources.RateAlarm1_Excess);
+            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm1Descent, Resources.RateAlarm1_Descent);
+            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm2Exceeded, Resources.RateAlarm2_Excess);
+            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm2Descent, Resources.RateAlarm2_Descent);
+            HistoryRecordTypes.Add((byte)HistoryType.ResetDose, Resources.ResetDose);
+            HistoryRecordTypes.Add((byte)HistoryType.DoseRateValue, Resources.DoseRateValue);
+            HistoryRecordTypes.Add((byte)HistoryType.DoseValue, Resources.DoseValue);
+            HistoryRecordTypes.Add((byte)HistoryType.Error, Resources.Error);
+        }
+
+        #region ADeviceClass implementation
+
+        /// <summary>
+        /// Device class name
+        /// </summary>
+        public override string DeviceClassName
+        {
+            get { return _name; }
+        }
+
+        /// <summary>
+        /// Device class description
+        /// </summary>
+        public override string Description
+        {
+            get { return Resources.ModuleDescription; }
+        }
+
+        /// <summary>
+        /// Device class version
+        /// </summary>
+        public override Version Version
+        {
+            // The version comes from this plug-in's assembly, not from the device firmware.
+            get { return System.Reflection.Assembly.GetAssembly(typeof(PM1703MO1DeviceClass)).GetName().Version; }
+        }
+
+        /// <summary>
+        /// Device class GUID
+        /// </summary>
+        public override Guid Guid
+        {
+            get { return _guid; }
+        }
+        /// <summary>
+        /// Dose accuracy
+        /// </summary>
+        public override byte DoseAccuracy
+        {
+            // These are fixed display precisions for dose (6) and dose rate (3). They do not
+            // depend on the connected unit.
+            get { return 6; }
+        }
+        /// <summary>
+        /// Dose Rate accuracy
+        /// </summary>
+        public override byte DoseRateAccuracy
+        {
+            get { return 3; }
+        }
+
+        public override IConfigureDevice ConfigurationComponent
+        {
+            // Each read builds a new component bound to this class. Cache the result if one shared
+            // instance is needed.
+            get { return new ConfigureDevice() { DeviceClass = this }; }
+        }
+
+        #endregion
+    }
+}

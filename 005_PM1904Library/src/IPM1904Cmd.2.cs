@@ -1,0 +1,5 @@
+using CmdDevice;
+using DeviceExceptions;
+
+namespace PM1904Library {
+}

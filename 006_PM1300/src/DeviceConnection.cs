@@ -1,0 +1,615 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using RDTShared;
+using BrabeRen;
+using Galraro.DimUnits;
+
+namespace PM1300
+{
+    class DeviceConnection : ADeviceConnection
+    {
+        private bool _isPortInit;
+
+        private string serial = null;
+
+        public BrabeRen.IPm13XXExchange devExchange;
+
+        public override void Connect()
+        {
+            InvokeConnected(null);
+        }
+
+        public override void Disconnect()
+        {
+            // Only closes a link once FindDevice has set a serial. InvokeDisonnected is raised
+            // either way.
+            if (serial != null && devExchange != null)
+            {
+                devExchange.Disconnect(serial);
+                _isPortInit = false;
+
+            }
+            InvokeDisonnected(null);
+        }
+        /// <summary>
+        /// Takes the first attached device and disconnects before returning. Every failure,
+        /// including the two checks below, is rethrown as the same device-number error. A serial
+        /// that is not an integer also ends here.
+        /// </summary>
+        public override DeviceInfo FindDevice()
+        {
+            serial = null;
+
+            devExchange = new BrabeRen.Pm13XXExchange();
+
+            this.Connect();
+            string firmWareVersion;
+            DeviceInfo info;
+            try
+            {
+                var deviceIDs = devExchange.FindConnected();
+
+                if (!deviceIDs.Any())
+                {
+                    var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("CantGetDeviceNumber", Culture));
+                    InvokeDataReadingError(ex);
+
+                    Disconnect();
+
+                    throw ex;
+                }
+
+                serial = deviceIDs.First();
+
+                firmWareVersion = devExchange.GetDeviceVersion(serial);
+
+                if (string.IsNullOrEmpty(firmWareVersion))
+                {
+                    var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("CantGetFirmwareVersion", Culture));
+                    InvokeDataReadingError(ex);
+                    Disconnect();
+
+                    throw ex;
+                }
+
+                info = new DeviceInfo
+                {
+                    SerialNumber = Convert.ToInt32(serial),
+                    FirmwareVersion = firmWareVersion,
+                    ManufacturedDate = null
+                };
+            }
+            catch (Exception)
+            {
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("CantGetDeviceNumber", Culture));
+                InvokeDataReadingError(ex);
+                Disconnect();
+                throw ex;
+            }
+
+            Disconnect();
+
+            return info;
+        }
+
+        /// <summary>
+        /// Turns the cumulative device reading of one event into the dose gained since the previous
+        /// event, in uSv. The first call only seeds the running total and returns 0. Example:
+        /// readings 5, 8, 3 give 0, 3, 3, because a drop below the total counts as a reset and the
+        /// new reading itself is taken as the gain.
+        /// </summary>
+        private static double _GET_DELTA(ref bool isFirst, ref double accumulated, BrabeRen.HistoryEvent record)
+        {
+            double result = 0.0;
+            // Infinity and NaN are zeroed, so an unreadable reading adds nothing rather than
+            // poisoning every later delta.
+            double deviceDose = Converter.CONVERT(new UnitValue(record.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value;
+
+            // check bugged dose
+            if (double.IsPositiveInfinity(deviceDose) || double.IsNaN(deviceDose))
+                deviceDose = 0.0;
+
+            if (isFirst)
+            {
+                isFirst = false;
+                accumulated += deviceDose;
+            }
+            else
+            {
+                // A reading below the running total means the device dose was reset, so counting
+                // restarts from zero.
+                if (accumulated > deviceDose)
+                {
+                    result = deviceDose;
+                    accumulated = 0;
+                }
+                else
+                {
+                    result = deviceDose - accumulated;
+                }
+                // After a reset this sets the total to the new reading, since it was zeroed just
+                // above.
+                accumulated += result;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Adds service, dose and dose-rate records for one event inside [startDate, endDate]. The
+        /// delta is still taken for events outside the range so the running total stays continuous.
+        /// The state passed by ref must persist across all events of one read, in device order.
+        /// </summary>
+        private static void _DETECT_DOSE_ITEM(ref bool isFirst, ref double accumulated, ref bool startCollecting, ref DateTime? previousItemDate, System.Collections.Generic.ICollection<HistoryRecord> hlist, BrabeRen.HistoryEvent record, DateTime endDate, DateTime startDate)
+        {
+            double delta = _GET_DELTA(ref isFirst, ref accumulated, record);
+
+            if (record.Time <= endDate && record.Time >= startDate)
+            {
+                byte type;
+                DateTime date = record.Time;
+
+                switch (record.Code)
+                {
+                    // The switch-off mark is placed one second before the event and the switch-on
+                    // or reset mark one second after. This keeps the service records apart from
+                    // the dose records that share the event time.
+                    case HistoryEventCode.SwitchedOff: type = 103; date = record.Time + new TimeSpan(0, 0, 0, -1); break;
+                    case HistoryEventCode.SwitchedOn:
+                    // The event's own time is shifted too, so the dose records below for this
+                    // event carry the later time.
+                    case HistoryEventCode.DAT_ID_RESET: type = 102; date = record.Time; record.ChangeTime(record.Time + new TimeSpan(0, 0, 0, 1)); break;
+
+                    default: type = 255; break;
+                }
+
+                // service events
+                if (type != 255)
+                {
+
+                    HistoryRecord srecord = new HistoryRecord
+                                    {
+                                        Channel = 0,
+                                        DateTime = date,
+                                        Type = type,
+                                        ValueUnits = 0,
+                                        DeviceDose = Converter.CONVERT(new UnitValue(record.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value,
+                                        Value = Converter.CONVERT(new UnitValue(record.DoseRate, UnitCode.i_SvPerSecond), UnitCode.u_SvPerSecond).Value
+                                    };
+
+                    hlist.Add(srecord);
+                }
+
+                // These codes carry no new dose sample, so they get no dose or dose-rate record.
+                if (record.Code != HistoryEventCode.BecomeAvailable &&
+                    record.Code != HistoryEventCode.AccumDoseOverflow && record.Code != HistoryEventCode.DAT_ID_POWER_DETECT &&
+                    record.Code != HistoryEventCode.DAT_ID_AlarmTemper && record.Code != HistoryEventCode.DAT_ID_DOSERATE_BACK_TO_BKG && record.Code != HistoryEventCode.DAT_ID_AVERAGING_MODE_OFF && record.Code != HistoryEventCode.DAT_ID_OVERFL_DOSERATE_ON && record.Code != HistoryEventCode.DAT_ID_Search_Stop && record.Code != HistoryEventCode.DAT_ID_OVERFL_DOSERATE_OFF && record.Code != HistoryEventCode.DAT_ID_Search_Start && record.Code != HistoryEventCode.DAT_ID_ChargerOff && record.Code != HistoryEventCode.DAT_ID_VAL_MISTAKE && record.Code != HistoryEventCode.DAT_ID_MINOR_BATTERY && record.Code != HistoryEventCode.DAT_ID_LOW_BATTERY && record.Code != HistoryEventCode.SwitchedOff && record.Code != HistoryEventCode.SwitchedOn)
+                {
+                    HistoryRecord drecord = new HistoryRecord { Channel = 2, DateTime = record.Time, Type = 3, ValueUnits = 2, DeviceDose = Converter.CONVERT(new UnitValue(record.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value };
+
+                    // time for 0.01uSv is very close
+                    // we need to set fake start date 
+                    if (startCollecting)
+                    {
+                        // With no earlier event, or one at the same time, no span exists to divide
+                        // by, so the first value is 0.
+                        if (!previousItemDate.HasValue || (record.Time == previousItemDate.GetValueOrDefault()))
+                        {
+                            drecord.Value = 0.0;
+                        }
+                        else
+                        {
+                            var period = record.Time.Subtract(previousItemDate.Value);
+                            // Example: a 6 uSv delta over 60 s gives 0.1 uSv/s, and 20 s after
+                            // startDate gives 2 uSv.
+                            double onesecondDose = (double)(delta / period.TotalSeconds);
+                            // count from the start
+                            var part = record.Time.Subtract(startDate);
+                            // Seconds is only the seconds component of the span (0 to 59), not the
+                            // total seconds.
+                            drecord.Value = (part.Seconds * onesecondDose);
+                        }
+                        startCollecting = false;
+                    }
+                    else
+                    {
+                        drecord.Value = delta;
+                    }
+
+                    hlist.Add(drecord);
+
+                    hlist.Add(new HistoryRecord { Channel = 2, DateTime = record.Time, Type = 4, Value = Converter.CONVERT(new UnitValue(record.DoseRate, UnitCode.i_SvPerSecond), UnitCode.u_SvPerSecond).Value, ValueUnits = 8, DeviceDose = Converter.CONVERT(new UnitValue(record.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value });
+                }
+
+                // Updated only for events in range, so the first in-range record measures its span
+                // from the last in-range event.
+                previousItemDate = record.Time;
+            }
+        }
+
+        public override List<HistoryRecord> GetDoseHistory(DeviceInfo deviceInfo, DateTime startDate, DateTime? endDate)
+        {
+            var events = GetEventsData(deviceInfo);
+            // A null end date means there is no upper limit.
+            var edt = (endDate != null) ? endDate.GetValueOrDefault() : DateTime.MaxValue;
+            var list = new List<HistoryRecord>();
+            double accumulated = 0;
+            bool isFirst = true;
+            bool startCollecting = true;
+            DateTime? previousTime = null;
+
+            foreach (var ev in events)
+            {
+                _DETECT_DOSE_ITEM(ref isFirst, ref accumulated, ref startCollecting, ref previousTime, list, ev, edt, startDate);
+            }
+
+            return list;
+        }
+
+        /// <summary>
+        /// Returns the whole log with no date filter. Each event gives a dose and a dose-rate
+        /// record unless its code is excluded, plus one event record of channel 0 or 2.
+        /// </summary>
+        public override List<HistoryRecord> GetHistory(DeviceInfo deviceInfo)
+        {
+            var events = GetEventsData(deviceInfo);
+            var list = new List<HistoryRecord>();
+            double accumulated = 0;
+            bool isFirst = true;
+
+            // A 1 ms offset orders an event record after or before the dose records that share its
+            // timestamp.
+            var fakeTimeSpan = new TimeSpan(0, 0, 0, 0, 1);
+
+            foreach (var ev in events)
+            {
+                var delta = _GET_DELTA(ref isFirst, ref accumulated, ev);
+
+                // This exclusion list is shorter than the one in _DETECT_DOSE_ITEM, so some alarm
+                // and overflow codes get dose records here too.
+                if (
+                    ev.Code != HistoryEventCode.BecomeAvailable &&
+                    ev.Code != HistoryEventCode.DAT_ID_DOSERATE_BACK_TO_BKG && ev.Code != HistoryEventCode.DAT_ID_AVERAGING_MODE_OFF && ev.Code != HistoryEventCode.DAT_ID_ChargerOff && ev.Code != HistoryEventCode.DAT_ID_VAL_MISTAKE && ev.Code != HistoryEventCode.DAT_ID_MINOR_BATTERY && ev.Code != HistoryEventCode.DAT_ID_LOW_BATTERY && ev.Code != HistoryEventCode.SwitchedOff && ev.Code != HistoryEventCode.SwitchedOn)
+                {
+
+                    var drecord = new HistoryRecord { Channel = 2, DateTime = ev.Time, Type = 3, ValueUnits = 2, Value = delta, DeviceDose = Converter.CONVERT(new UnitValue(ev.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value };
+
+                    list.Add(drecord);
+
+                    list.Add(new HistoryRecord { Channel = 2, DateTime = ev.Time, Type = 4, Value = Converter.CONVERT(new UnitValue(ev.DoseRate, UnitCode.i_SvPerSecond), UnitCode.u_SvPerSecond).Value, ValueUnits = 8, DeviceDose = Converter.CONVERT(new UnitValue(ev.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value });
+                }
+
+                // event
+                HistoryRecord record = new HistoryRecord { Channel = 0, DateTime = ev.Time, DeviceDose = Converter.CONVERT(new UnitValue(ev.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value };
+
+                // sometimes event have the same time as dose (event, dose, event)
+                switch (ev.Code)
+                {
+                    case HistoryEventCode.DAT_ID_VAL_MISTAKE: record.Type = 5; break;
+                    case HistoryEventCode.DAT_ID_AVERAGING_MODE_ON: record.Type = 6; record.Channel = 2; break;
+                    case HistoryEventCode.DAT_ID_OVERFLOW: record.Type = 9; break;
+                    case HistoryEventCode.DAT_ID_OVERFL_DOSERATE_OFF: record.Type = 11; record.Channel = 2; break;
+                    case HistoryEventCode.DAT_ID_Search_Start: record.Type = 12; record.Channel = 2; break;
+                    case HistoryEventCode.DAT_ID_ChargerOff: record.Type = 14; break;
+                    case HistoryEventCode.DAT_ID_LOW_BATTERY: record.Type = 15; break;
+                    case HistoryEventCode.DAT_ID_RESET: record.Type = 17; record.DateTime += fakeTimeSpan; break;
+                    case HistoryEventCode.DAT_ID_MINOR_BATTERY: record.Type = 18; break;
+                    case HistoryEventCode.DAT_ID_DOSERATE_BACK_TO_BKG: record.Type = 20; record.Channel = 2; break;
+                    case HistoryEventCode.DAT_ID_AVERAGING_MODE_OFF: record.Type = 19; record.Channel = 2; break;
+                    case HistoryEventCode.DAT_ID_OVERFL_DOSERATE_ON: record.Type = 21; record.Channel = 2; break;
+                    case HistoryEventCode.DAT_ID_Search_Stop: record.Type = 23; record.Channel = 2; break;
+                    case HistoryEventCode.DAT_ID_POWER_RESET: record.Type = 25; break;
+                    case HistoryEventCode.AccumDoseOverflow: record.Type = 42; break; // 2a
+                    case HistoryEventCode.DAT_ID_POWER_DETECT: record.Type = 43; break; // 2b
+                    case HistoryEventCode.DAT_ID_AlarmTemper: record.Type = (ev.Info == 0) ? (byte)44 : (byte)45; break; // 2c/2d
+                    // Switch-off is moved 1 ms earlier so it sorts before a dose record at the
+                    // same time.
+                    case HistoryEventCode.SwitchedOff: record.Type = 103; record.DateTime -= fakeTimeSpan; break; // 67
+                    case HistoryEventCode.SwitchedOn: record.Type = 102; record.DateTime += fakeTimeSpan; break; // 66
+                    case HistoryEventCode.BecomeAvailable: record.Type = 0; break;
+                }
+
+                // dose typed records
+                if (record.Type != 6)
+                    list.Add(record);
+            }
+
+            return list;
+        }
+
+        /// <summary>
+        /// Reads the full event log for the device, then always ends with Disconnect. Any failure
+        /// is reported and rethrown as one localized reading error.
+        /// </summary>
+        private IEnumerable<BrabeRen.HistoryEvent> GetEventsData(DeviceInfo deviceInfo)
+        {
+            this.CheckDevice(deviceInfo);
+
+            Connect();
+
+            IEnumerable<BrabeRen.HistoryEvent> res = new List<BrabeRen.HistoryEvent>();
+
+            try
+            {
+                int eventsNumber;
+
+                // The first call passes true and the retries pass false. A null result means the
+                // read is not done yet, and it is retried with no limit.
+                res = devExchange.GetDeviceHistory(serial, out eventsNumber, true);
+
+                while (res == null)
+                {
+                    res = devExchange.GetDeviceHistory(serial, out eventsNumber, false);
+                }
+            }
+            catch (Exception)
+            {
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("ErrorWhileReadingHistoryFromDevice", Culture));
+                InvokeDataReadingError(ex);
+                Disconnect();
+                throw ex;
+            }
+
+            Disconnect();
+
+            return res;
+        }
+
+        public override void ClearHistory(DeviceInfo deviceInfo)
+        {
+            base.CheckDevice(deviceInfo);
+            Connect();
+            try
+            {
+                devExchange.SendDeviceCommand(serial, ParameterId.ClearHistory);
+            }
+            catch (Exception)
+            {
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("ErrorWhileClearingHistoryFromDevice", Culture));
+                InvokeDataWritingError(ex);
+                Disconnect();
+                throw ex;
+            }
+            Disconnect();
+        }
+
+        /// <summary>
+        /// The parameter byte is cast straight to ParameterId and the value is sent as its string
+        /// form.
+        /// </summary>
+        public override void SetDeviceParameter(byte parameter, object parameterValue)
+        {
+            Connect();
+            try
+            {
+                devExchange.SetDeviceParams(serial,
+                                                new Dictionary<ParameterId, object>
+                                                    {
+                                                        {
+                                                            (ParameterId)parameter, parameterValue.ToString()
+                                                        }
+                                                    });
+            }
+            catch (Exception)
+            {
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("ConnectionIsNotInitialized", Culture));
+                InvokeDataWritingError(ex);
+
+                Disconnect();
+
+                throw ex;
+            }
+            Disconnect();
+        }
+
+        public override object GetDeviceParameter(byte parameter)
+        {
+            if (!_isPortInit)
+            {
+                throw new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("ConnectionIsNotInitialized", Culture));
+            }
+
+            var res = (object)null;
+
+            return res;
+        }
+
+        public override void SetDeviceParameters(DeviceInfo deviceInfo, Dictionary<byte, object> parameters)
+        {
+            base.CheckDevice(deviceInfo);
+
+            Connect();
+
+            var dc = new Dictionary<ParameterId, object>();
+
+            foreach (var pair in parameters)
+            {
+                // Keys are mapped by name: the ConfigureParams name of each byte key is parsed as
+                // a ParameterId. So both enums must share member names, or Parse throws.
+                dc.Add((ParameterId)Enum.Parse(typeof(ParameterId), Enum.GetName(typeof(ConfigureParams), pair.Key)), pair.Value);
+            }
+
+            try
+            {
+                devExchange.SetDeviceParams(serial, dc);
+            }
+            catch (Exception)
+            {
+                Disconnect();
+                throw;
+            }
+
+            Disconnect();
+        }
+
+        public override void GetDeviceParameters(DeviceInfo deviceInfo, ref Dictionary<byte, object> parameters)
+        {
+            base.CheckDevice(deviceInfo);
+            Connect();
+
+            // Results are matched by position: the i-th key of the dictionary gets the i-th entry
+            // of the fixed list below. Key order and count must match that list, and more keys
+            // than list entries throws.
+            var bytestoget = new byte[parameters.Keys.Count];
+            parameters.Keys.CopyTo(bytestoget, 0);
+
+            var bg = new List<ParameterId> { ParameterId.MeasuringRange, ParameterId.AlarmBacklight, ParameterId.AudioSignal,
+                    ParameterId.AudioChannelDose, ParameterId.AudioChannelDoseRate, ParameterId.VibrationSignal,
+                    ParameterId.CalibrationDate, ParameterId.CalibrationOrg, ParameterId.MeasuringLimit, ParameterId.MeasuringUnits, ParameterId.MeasuringSignalizationMode };
+
+            try
+            {
+                var tmp = devExchange.GetDeviceParams(serial, bg);
+                for (int i = 0; i < bytestoget.Length; i++)
+                {
+                    parameters[bytestoget[i]] = tmp[bg[i]];
+                }
+            }
+            catch (Exception)
+            {
+                Disconnect();
+                throw;
+            }
+
+            Disconnect();
+        }
+
+        public override void SetDateTime(DeviceInfo deviceInfo, DateTime dTime)
+        {
+            base.CheckDevice(deviceInfo);
+            Connect();
+            try
+            {
+                devExchange.SetDeviceTime(serial, dTime);
+            }
+            catch (Exception)
+            {
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("UnableToSetDeviceDatetime", Culture));
+                InvokeDataWritingError(ex);
+                Disconnect();
+                throw ex;
+            }
+            Disconnect();
+        }
+
+        public override DateTime? GetDateTime(DeviceInfo deviceInfo)
+        {
+            base.CheckDevice(deviceInfo);
+            Connect();
+            DateTime? dt = null;
+            try
+            {
+                dt = devExchange.GetDeviceTime(serial);
+            }
+            catch (Exception)
+            {
+                // A failed read is reported with the date-time setting message and as a writing
+                // error.
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("UnableToSetDeviceDatetime", Culture));
+                InvokeDataWritingError(ex);
+                Disconnect();
+                throw ex;
+            }
+            Disconnect();
+            return dt;
+        }
+        public override double GetDose(DeviceInfo deviceInfo)
+        {
+            base.CheckDevice(deviceInfo);
+            Connect();
+            double res = 0;
+            try
+            {
+                var result = devExchange.GetDeviceParams(serial, new List<ParameterId>
+                {
+                               ParameterId.AccumulatedDose
+                });
+
+                // The device reports dose in the i_Sv unit, which is converted to uSv. The boxed
+                // value must be a double, or the cast throws.
+                res = Converter.CONVERT(new UnitValue((double)result[ParameterId.AccumulatedDose], UnitCode.i_Sv), UnitCode.u_Sv).Value;
+            }
+            catch (Exception)
+            {
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("UnableGetDoseFromDevice", Culture));
+                InvokeDataReadingError(ex);
+                Disconnect();
+                throw ex;
+            }
+            Disconnect();
+            return res;
+        }
+
+        /// <summary>
+        /// The dose is truncated, not rounded, to 5 decimal places. Example: 1.234569 becomes
+        /// 1.23456.
+        /// </summary>
+        public override double GetAttachDeviceDose(DeviceInfo deviceInfo)
+        {
+            double val = this.GetDose(deviceInfo);
+            return Math.Truncate(val*100000)/100000;
+        }
+
+        public override void ResetDose(DeviceInfo deviceInfo)
+        {
+            base.CheckDevice(deviceInfo);
+            Connect();
+            try
+            {
+                devExchange.SendDeviceCommand(serial, ParameterId.AccumulatedDoseClear);
+            }
+            catch (Exception)
+            {
+                // A failed reset is reported with the history-clearing message.
+                var ex = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("ErrorWhileClearingHistoryFromDevice", Culture));
+                InvokeDataWritingError(ex);
+                Disconnect();
+                throw ex;
+            }
+            Disconnect();
+        }
+
+        public override bool IsTurnOffAvailable
+        {
+            get { return false; }
+        }
+
+        private void ConfigReadingError()
+        {
+            var exnc = new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("UnableToGetDeviceConfigurationParameter", Culture));
+
+            this.InvokeDataReadingError(exnc);
+
+            throw exnc;
+        }
+
+        public override void TurnOff(DeviceInfo deviceInfo)
+        {
+            base.CheckDevice(deviceInfo);
+            Connect();
+            Disconnect();
+        }
+
+        /// <summary>
+        /// This is the only device call here with no Connect or Disconnect around it. It uses the
+        /// serial left by the last FindDevice.
+        /// </summary>
+        public Dictionary<BrabeRen.ParameterId, BrabeRen.DeviceParamRange> GetRanges()
+        {
+            var bv = new List<ParameterId> { ParameterId.MeasuringRange, ParameterId.AlarmBacklight, ParameterId.AudioSignal,
+                    ParameterId.AudioChannelDose, ParameterId.AudioChannelDoseRate, ParameterId.VibrationSignal,
+                    ParameterId.MeasuringSignalizationMode };
+
+            try
+            {
+                return devExchange.GetDeviceParamsRange(serial, bv);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+    }
+}

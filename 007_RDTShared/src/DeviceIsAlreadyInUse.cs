@@ -1,0 +1,16 @@
+using System;
+using RDTShared.Properties;
+
+namespace RDTShared
+{
+    public class DeviceIsAlreadyInUse : Exception
+    {
+        /// <summary>
+        /// Message always comes from the localized resources, never from a constructor argument.
+        /// </summary>
+        public override string Message
+        {
+            get { return Resources.ThisDeviceIsAlreadyUsedByAnotherUser; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SoftwareUpdateNetLibrary
+{
+    public interface ISoftwareUpdateLibrary
+    {
+        void StartAsync();
+        IUpdateEventArgs StartSync();
+        void Stop();
+    }
+}

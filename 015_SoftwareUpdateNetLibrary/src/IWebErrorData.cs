@@ -1,0 +1,8 @@
+namespace SoftwareUpdateNetLibrary
+{
+    public interface IWebErrorData
+    {
+        int Code { get; }
+        string Message { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace SoftwareUpdateNetLibrary
+{
+    [XmlType(TypeName = "radflash_command")]
+    public class InfoWebRequest
+    {
+        [XmlElement("webupdater_info")]
+        public InfoWeb Info { get; set; }
+    }
+}

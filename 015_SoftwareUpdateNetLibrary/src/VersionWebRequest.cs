@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace SoftwareUpdateNetLibrary
+{
+    [XmlType(TypeName = "radflash_command")]
+    public class VersionWebRequest
+    {
+        [XmlElement("webupdater_version")]
+        public VersionWeb Version { get; set; }
+    }
+}

@@ -64,7 +64,7 @@ namespace RDTShared
                                      };
                                      sddb.ShowDialog();
                                  };
-                        OwnerForm.Invoke(mw, devNames);
+                        OwnerForm.Invoke(mw);
                     }
                 }
                 catch (Exception)

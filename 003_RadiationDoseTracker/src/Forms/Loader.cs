@@ -125,7 +125,7 @@ namespace RadiationDoseTracker.Forms
 				{
 					MessageBox.Show( e.Error.Message, Properties.Resources._Error );
 
-					SetupDataSource s = new SetupDataSource();
+					DataBaseSettings s = new DataBaseSettings();
 					DialogResult r = s.ShowDialog();
 					if( r == DialogResult.OK )
 					{

@@ -2,7 +2,6 @@ using RadiationDoseTracker.Database;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using ZedGraph;
 
 namespace RadiationDoseTracker.Forms.Components
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Galraro.DimUnits;
+using JetBrains.Annotations;
 using RDTShared;
 using RDTShared.Utils;
 

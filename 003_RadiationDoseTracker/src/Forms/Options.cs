@@ -121,11 +121,11 @@ namespace RadiationDoseTracker.Forms
 			dimensionUnits = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point( 220, 12 ), Size = new Size( 140, 21 ) };
 			_AddLabel( "Decimal places of doses:", 12, 42, 200 );
 			doseAccuracy = new NumericUpDown { Minimum = 0, Maximum = 10, Location = new Point( 220, 42 ), Size = new Size( 60, 20 ) };
-			_AddLabel( "Default assignment history period, days:", 12, 72, 205 );
+			_AddLabel( "Assignment history period, days:", 12, 72, 205 );
 			historyPeriod = new NumericUpDown { Minimum = 1, Maximum = 3660, Location = new Point( 220, 72 ), Size = new Size( 60, 20 ) };
 			Controls.AddRange( new Control[] { dimensionUnits, doseAccuracy, historyPeriod } );
 
-			_AddLabel( Resources.CumulativeDose, 12, 106, 200 ).Font = new Font( Font, FontStyle.Bold );
+			_AddLabel( Resources.CumulativeDose, 12, 106, 180 ).Font = new Font( Font, FontStyle.Bold );
 			_AddColor( "ColorCumulativeDoseAlpha", Resources.Alpha, 12, 130 );
 			_AddColor( "ColorCumulativeDoseBeta", Resources.Beta, 12, 158 );
 			_AddColor( "ColorCumulativeDoseGamma", Resources.Gamma, 12, 186 );

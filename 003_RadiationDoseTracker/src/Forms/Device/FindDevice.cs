@@ -75,7 +75,7 @@ namespace RadiationDoseTracker.Forms.Device
 		{
 			String serial = info.SerialNumber == DeviceInfo.NOSERIALNUMBER ? Resources.CantGetDeviceNumber : info.SerialNumber.ToString();
 			String made = info.ManufacturedDate.HasValue ? info.ManufacturedDate.Value.ToShortDateString() : Resources.CantGetDeviceManufactureDate;
-			return module.DeviceClassName + " № " + serial + Environment.NewLine + info.FirmwareVersion + Environment.NewLine + made;
+			return module.DeviceClassName + " № " + serial + Environment.NewLine + "Firmware: " + info.FirmwareVersion + Environment.NewLine + made;
 		}
 
 		private void deviceClass_SelectedIndexChanged( object sender, EventArgs e )

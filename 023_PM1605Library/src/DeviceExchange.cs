@@ -22,8 +22,11 @@ namespace PM1605Library
 
         public static IDeviceExchange GetInstance()
         {
+            // RDT_PM1605_EXCHANGE may name a stand-in exchange ("Type, Assembly") to use instead of
+            // the serial ports.
+            var standIn = Environment.GetEnvironmentVariable("RDT_PM1605_EXCHANGE");
             // Creation happens under the lock, so concurrent first calls share a single instance.
-            lock (Locked) return _exchange ?? (_exchange = new DeviceExchange());
+            lock (Locked) return _exchange ?? (_exchange = string.IsNullOrEmpty(standIn) ? new DeviceExchange() : (IDeviceExchange)Activator.CreateInstance(Type.GetType(standIn, true)));
         }
 
         private DeviceExchange()

@@ -1,5 +1,0 @@
-using CmdDevice;
-using DeviceExceptions;
-
-namespace PM1904Library {
-}

@@ -34,13 +34,12 @@ namespace PM1904
             // GetDeviceParameters, and the enum keys are stored as bytes.
             var cps = new Dictionary<DeviceParamName, Object>
                 {
-                    { DeviceParamName.TypeMeasuringMode, null },
-                    { DeviceParamName.DevBeepPeriod, null },
-                    { DeviceParamName.SetupBeepRate2, null },
-                    { DeviceParamName.SetupDoseRate1, null },
-                    { DeviceParamName.SetupDoseRate2, null },
-                    { DeviceParamName.SetupDose1, null },
-                    { DeviceParamName.SetupDose2, null }
+                    { DeviceParamName.HistoryInterval, null },
+                    { DeviceParamName.HistoryLinear, null },
+                    { DeviceParamName.DoseRateThr1, null },
+                    { DeviceParamName.DoseRateThr2, null },
+                    { DeviceParamName.DoseThr1, null },
+                    { DeviceParamName.DoseThr2, null }
                 };
 
 
@@ -109,7 +108,7 @@ namespace PM1904
 
             // historyStep is in minutes (1..1080) and the device stores seconds, so 5 minutes is
             // written as 300.
-            _configParameters[(byte)ConfigureParams.HistorySaveInterval]= Convert.ToInt32(historyStep.Value * 60);
+            _configParameters[(byte)ConfigureParams.HistoryInterval]= Convert.ToInt32(historyStep.Value * 60);
             // The controls hold mSv/h and the device takes R/h. Every threshold, the dose
             // thresholds included, is converted with the per-hour unit pair, matching the reverse
             // conversion in _ConvertValues.
@@ -117,7 +116,7 @@ namespace PM1904
             _configParameters[(byte)ConfigureParams.DoseRateThr2] = Converter.CONVERT(new UnitValue(Convert.ToDouble(doseRTh2.Value), units), UnitCode.R_per_h).Value;
             _configParameters[(byte)ConfigureParams.DoseThr1] = Converter.CONVERT(new UnitValue(Convert.ToDouble(doseTh1.Value), units), UnitCode.R_per_h).Value;
             _configParameters[(byte)ConfigureParams.DoseThr2] = Converter.CONVERT(new UnitValue(Convert.ToDouble(doseTh2.Value), units), UnitCode.R_per_h).Value;
-            _configParameters[(byte)ConfigureParams.SaveHistoryType] = !historyTypeCyclic.Checked;
+            _configParameters[(byte)ConfigureParams.HistoryLinear] = !historyTypeCyclic.Checked;
 
             writer.RunWorkerAsync();
             ShowProgress(writer, pb);
@@ -145,15 +144,15 @@ namespace PM1904
             // The device stores the interval in seconds. It is divided by 60 to get whole minutes,
             // and the sign is dropped. A result under one minute is raised to 1 so it stays within
             // historyStep's minimum; for example, 45 seconds becomes 0 and then 1.
-            int time = Math.Abs((int)_configParameters[(byte)ConfigureParams.HistorySaveInterval] / 60);
+            int time = Math.Abs((int)_configParameters[(byte)ConfigureParams.HistoryInterval] / 60);
             if (time < 1) time = 1;
 
             historyStep.Value = time; 
             historyStep.Text = historyStep.Value.ToString();
             
-            // A true SaveHistoryType means linear logging. Write stores the inverse of
+            // A true HistoryLinear means linear logging. Write stores the inverse of
             // historyTypeCyclic under the same key.
-            historyTypeLinear.Checked = (bool)_configParameters[(byte)ConfigureParams.SaveHistoryType];
+            historyTypeLinear.Checked = (bool)_configParameters[(byte)ConfigureParams.HistoryLinear];
             historyTypeCyclic.Checked = !historyTypeLinear.Checked;
             
             _SetRanges();
@@ -165,21 +164,21 @@ namespace PM1904
        
         private void _SetRanges()
         {
-            if (ranges[DeviceParamName.SetupDoseRate1].Hi != null && ranges[DeviceParamName.SetupDoseRate1].Lo != null &&
-            ranges[DeviceParamName.SetupDoseRate2].Hi != null && ranges[DeviceParamName.SetupDoseRate2].Lo != null)
+            if (ranges[DeviceParamName.DoseRateThr1].Hi != null && ranges[DeviceParamName.DoseRateThr1].Lo != null &&
+            ranges[DeviceParamName.DoseRateThr2].Hi != null && ranges[DeviceParamName.DoseRateThr2].Lo != null)
             {
                 // The ranges come in the device's own units, and multiplying by 1000 puts them on
                 // the panel's scale; for example, a Hi of 0.5 gives a maximum of 500. The limits
                 // are applied only when both dose-rate ranges have Hi and Lo. The dose ranges are
                 // read without a null check.
-                doseRTh1.Maximum = Convert.ToDecimal (((double)ranges[DeviceParamName.SetupDoseRate1].Hi) * 1000);
-                doseRTh1.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.SetupDoseRate1].Lo) * 1000);
-                doseRTh2.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.SetupDoseRate2].Lo) * 1000);
-                doseRTh2.Maximum = Convert.ToDecimal(((double)ranges[DeviceParamName.SetupDoseRate2].Hi) * 1000);
-                doseTh1.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.SetupDose1].Lo) * 1000);
-                doseTh1.Maximum = Convert.ToDecimal(((double)ranges[DeviceParamName.SetupDose1].Hi) * 1000);
-                doseTh2.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.SetupDose2].Lo) * 1000);
-                doseTh2.Maximum = Convert.ToDecimal(((double)ranges[DeviceParamName.SetupDose2].Hi) * 1000);                    
+                doseRTh1.Maximum = Convert.ToDecimal (((double)ranges[DeviceParamName.DoseRateThr1].Hi) * 1000);
+                doseRTh1.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.DoseRateThr1].Lo) * 1000);
+                doseRTh2.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.DoseRateThr2].Lo) * 1000);
+                doseRTh2.Maximum = Convert.ToDecimal(((double)ranges[DeviceParamName.DoseRateThr2].Hi) * 1000);
+                doseTh1.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.DoseThr1].Lo) * 1000);
+                doseTh1.Maximum = Convert.ToDecimal(((double)ranges[DeviceParamName.DoseThr1].Hi) * 1000);
+                doseTh2.Minimum = Convert.ToDecimal(((double)ranges[DeviceParamName.DoseThr2].Lo) * 1000);
+                doseTh2.Maximum = Convert.ToDecimal(((double)ranges[DeviceParamName.DoseThr2].Hi) * 1000);                    
             }
             // These handlers are added on every completed read, so after several reads one change
             // runs _Convertvalue several times. Because the limits and handlers are set before

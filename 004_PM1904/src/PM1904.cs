@@ -298,19 +298,18 @@ namespace PM1904
 
                 switch (record.Code)
                 {
-                    case PM1904Library.HistoryEventCode.BackOff:
+                    case PM1904Library.HistoryEventCode.Off:
                         recordType = (Byte)103;
-                        // The back-off marker is placed one second before the event, so it sorts
+                        // The switch-off marker is placed one second before the event, so it sorts
                         // ahead of the dose records written at the event time.
                         recordTime = record.Time.Add(new TimeSpan(0, 0, 0, -1));
                         break;
-                    case PM1904Library.HistoryEventCode.BackOn:
-                    case PM1904Library.HistoryEventCode.TurnOn:
+                    case PM1904Library.HistoryEventCode.On:
                         recordType = (Byte)102;
                         recordTime = record.Time;
                         // This writes the shifted time back into the record itself. The dose
                         // records below, and previousItemDate, then use a time one second after
-                        // the back-on or turn-on marker.
+                        // the switch-on marker.
                         record.Time = record.Time.Add(new TimeSpan(0, 0, 0, 1));
                         break;
                     default:
@@ -332,14 +331,9 @@ namespace PM1904
                     hlist.Add(dsa);
                 }
 
-                // Attach, detach, dose alarm and back-light events carry no dose sample of their
-                // own. Only the other events produce the type 3 dose record and the type 4 dose
-                // rate record.
-                if (record.Code != PM1904Library.HistoryEventCode.Attach
-                    && record.Code != PM1904Library.HistoryEventCode.Detach
-                    && record.Code != PM1904Library.HistoryEventCode.DoseMaxAlarm
-                    && record.Code != PM1904Library.HistoryEventCode.BackOff
-                    && record.Code != PM1904Library.HistoryEventCode.BackOn)
+                // A switch-off event carries no dose sample of its own. Only the other events
+                // produce the type 3 dose record and the type 4 dose rate record.
+                if (record.Code != PM1904Library.HistoryEventCode.Off)
                 {
                     var history = new HistoryRecord
                                       {
@@ -437,7 +431,7 @@ namespace PM1904
             double accumulated = 0.0D;
             bool isFirst = true;
 
-            // This is one millisecond. It nudges the turn-on and back-light markers just off the
+            // This is one millisecond. It nudges the switch-on and switch-off markers just off the
             // time of the dose records at the same instant, so their order is kept.
             var delayToSwitchOn = new TimeSpan(0, 0, 0, 0, 01);
 
@@ -447,11 +441,7 @@ namespace PM1904
                 // the baseline.
                 double delta = _GET_DELTA(ref isFirst, ref accumulated, record);
 
-                if (record.Code != PM1904Library.HistoryEventCode.Attach
-                    && record.Code != PM1904Library.HistoryEventCode.Detach
-                    && record.Code != PM1904Library.HistoryEventCode.DoseMaxAlarm
-                    && record.Code != PM1904Library.HistoryEventCode.BackOff
-                    && record.Code != PM1904Library.HistoryEventCode.BackOn)
+                if (record.Code != PM1904Library.HistoryEventCode.Off)
                 {
                     hlist.Add(new HistoryRecord
                                   {
@@ -489,73 +479,62 @@ namespace PM1904
                                                                     UnitCode.C_uSv_h).Value
                                  };
 
+                // The types are the module's HistoryRecordTypes (and 102/103 for on/off); the other
+                // events stay general events (type 0).
                 switch (record.Code)
                 {
-                    case PM1904Library.HistoryEventCode.Detach:
+                    case PM1904Library.HistoryEventCode.Vibro:
                         event_.Type = 5;
                         break;
-                    case PM1904Library.HistoryEventCode.ChargeStart:
+                    case PM1904Library.HistoryEventCode.Backround:
                         event_.Type = 6;
                         event_.Channel = 2;
                         break;
-                    case PM1904Library.HistoryEventCode.ChargeStop:
-                        event_.Type = 9;
-                        break;
-                    case PM1904Library.HistoryEventCode.Correction:
+                    case PM1904Library.HistoryEventCode.DoseThreshold1:
                         event_.Type = 11;
                         event_.Channel = 2;
                         break;
-                    case PM1904Library.HistoryEventCode.HighVoltageNormal:
+                    case PM1904Library.HistoryEventCode.DoseThreshold2:
                         event_.Type = 12;
                         event_.Channel = 2;
                         break;
-                    case PM1904Library.HistoryEventCode.Attach:
+                    case PM1904Library.HistoryEventCode.Sound:
                         event_.Type = 14;
                         break;
-                    case PM1904Library.HistoryEventCode.DoseReset:
-                        event_.Type = 15;
-                        break;
-                    case PM1904Library.HistoryEventCode.TurnOn:
+                    case PM1904Library.HistoryEventCode.Battery:
                         event_.Type = 17;
-                        // Turn-on is placed 1 ms after its dose records.
-                        event_.DateTime = event_.DateTime + delayToSwitchOn;
                         break;
-                    case PM1904Library.HistoryEventCode.DoseMaxAlarm:
-                        event_.Type = 18;
-                        break;
-                    case PM1904Library.HistoryEventCode.HighVoltageProblem:
-                        event_.Type = 20;
-                        event_.Channel = 2;
-                        break;
-                    case PM1904Library.HistoryEventCode.HighVoltageUnstable:
+                    case PM1904Library.HistoryEventCode.DoseRateOvl:
                         event_.Type = 19;
                         event_.Channel = 2;
                         break;
-                    case PM1904Library.HistoryEventCode.LowVoltage: 
+                    case PM1904Library.HistoryEventCode.DoseOvl:
+                        event_.Type = 20;
+                        event_.Channel = 2;
+                        break;
+                    case PM1904Library.HistoryEventCode.DoseRateThreshold1:
                         event_.Type = 21;
                         event_.Channel = 2;
                         break;
-                    case PM1904Library.HistoryEventCode.RequestOfBackground:
+                    case PM1904Library.HistoryEventCode.DoseRateThreshold2:
                         event_.Type = 23;
                         event_.Channel = 2;
                         break;
-                    case PM1904Library.HistoryEventCode.SetDoseMax:
+                    case PM1904Library.HistoryEventCode.DoseReset:
                         event_.Type = 25;
                         break;
-                    case PM1904Library.HistoryEventCode.SwitchOff:
-                        event_.Type = 31;
-                        break;
-                    case PM1904Library.HistoryEventCode.BackOff:
+                    case PM1904Library.HistoryEventCode.Off:
                         event_.Type = 0x67;
-                        // Back-off is placed 1 ms before the event, and back-on 1 ms after it.
+                        // Switch-off is placed 1 ms before the event, and switch-on 1 ms after it.
                         event_.DateTime = event_.DateTime.Subtract(delayToSwitchOn);
                         break;
-                    case PM1904Library.HistoryEventCode.BackOn:
+                    case PM1904Library.HistoryEventCode.On:
                         event_.Type = 0x66;
                         event_.DateTime = event_.DateTime.Add(delayToSwitchOn);
                         break;
                 }
-                // Charge-start events are mapped but left out of the returned list.
+                // Background measurements are mapped but left out of the returned list; their dose
+                // records stay.
                 if (event_.Type != 6) hlist.Add(event_);
             }
 
@@ -651,7 +630,7 @@ namespace PM1904
             {
                 // The driver result is cast to the dictionary type. Any other type makes this cast
                 // throw, which then goes through the disconnect path below.
-                parameters = (Dictionary<byte, object>)DeviceDrv.GetDeviceParameters();
+                parameters = (Dictionary<byte, object>)DeviceDrv.GetDeviceParameters(parameters.Keys);
             }
             catch (Exception)
             {

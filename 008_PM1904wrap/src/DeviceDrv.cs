@@ -191,20 +191,13 @@ namespace PM1904wrap
         }
 
 
-        public static Dictionary<byte,object> GetDeviceParameters()
+        public static Dictionary<byte,object> GetDeviceParameters(IEnumerable<byte> keys)
         {
          
             cmd = new PM1904Library.PM1904Cmd(PM1904Library.DeviceExchange.GetInstance());
-            // Only these seven parameters are requested. The device fills in the values through
-            // the ref dictionary.
-            var full_params = new Dictionary<DeviceParamName, object>(){
-                        {DeviceParamName.Sounding, null},
-                        {DeviceParamName.OTMode, null},
-                        {DeviceParamName.MinOTDose, null},
-                        {DeviceParamName.AlarmOTDose, null},
-                        {DeviceParamName.Filtre, null},
-                        {DeviceParamName.AlarmIntensity, null},
-                        {DeviceParamName.EqRateAlarm, null} };
+            // The parameters asked for by their byte keys are requested. The device fills in the
+            // values through the ref dictionary.
+            var full_params = keys.ToDictionary(key => (DeviceParamName)key, key => (object)null);
 
             cmd.GetDeviceParams(serial, ref full_params);
             var retDictionary = new Dictionary<byte, object>();
@@ -236,10 +229,10 @@ namespace PM1904wrap
         {
             cmd = new PM1904Library.PM1904Cmd(PM1904Library.DeviceExchange.GetInstance());
            var params_range = new Dictionary<DeviceParamName, DeviceParamRange>(){
-                {DeviceParamName.MinOTDose, new DeviceParamRange()},
-                {DeviceParamName.AlarmOTDose, new DeviceParamRange()},
-                {DeviceParamName.AlarmIntensity, new DeviceParamRange()},
-                {DeviceParamName.EqRateAlarm, new DeviceParamRange()}};
+                {DeviceParamName.DoseRateThr1, new DeviceParamRange()},
+                {DeviceParamName.DoseRateThr2, new DeviceParamRange()},
+                {DeviceParamName.DoseThr1, new DeviceParamRange()},
+                {DeviceParamName.DoseThr2, new DeviceParamRange()}};
             try
             {
                 // Ranges are not read while the device is in its loader. In that case the method

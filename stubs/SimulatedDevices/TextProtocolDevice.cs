@@ -6,12 +6,12 @@
 // Request  "<name> $<n> <body> CRC=<crc>\r\n";  reply  "PM1605#<serial> $<n> <data> CRC=<crc>\r\n"
 // (021 reads the reply's device name as "PM1605..." for both models). The CRC is CRC-16/X.25 over the
 // text up to and including "CRC=", written in decimal. Body words:
-//   <p>?        reads a parameter: id (device type), LongTime (clock, unix seconds), h_quant (number of
-//               history records), or any stored or known parameter (see KNOWN)
-//   <p><>       the range of a parameter: <p>=<lo~hi>
+//   <p>?        reads a parameter: id (device type, GM), LongTime (clock, unix seconds), h_quant (number
+//               of history records), or a parameter of the state or of the model's table
+//   <p><>       the range of a parameter of the model's table: <p>=<lo~hi>
 //   <p>=<v>     writes a parameter (LongTime sets the clock); answered ok=<p>
 //   reset_de, delete_history   reset the dose, clear the history; answered ok=<command>
-//   info        DE=<dose>~<seconds since the first history record>
+//   info        DE=<dose>~<seconds since the first history record>; the dose in the model's unit
 //   version     <version> date: <Mon d yyyy>   (params "version" and "made", yyyy-MM-dd)
 //   read_history0, read_history   the history from its start / the next block:
 //               mode=read_history BLK=<k> <8 hex words a record> ..., the last block ends with END
@@ -19,8 +19,7 @@
 // 0), dose rate (float), dose (double), seconds since the first record. Record types of RDT_DEVICES:
 //   on ('1'), off ('0'), alarm ('A'), reset ('R'), dose ('F', a measurement), rate ('F')
 // "dose" and "reset" set the accumulated dose to the record's value (µSv), "rate" sets the dose rate
-// (µSv/h); every record carries the dose and rate last set. Doses and rates go out multiplied by the
-// model's factors (device units per µSv and per µSv/h).
+// (µSv/h); every record carries the dose (µSv) and rate (µSv/h) last set.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,23 +33,6 @@ namespace SimulatedDevices
     {
         private const int RECORDS_PER_BLOCK = 4;
 
-        /// <summary>Parameters the device has before anything is written: default value, range.</summary>
-        private static readonly Dictionary<string, string[]> KNOWN = new Dictionary<string, string[]>
-        {
-            { "id", new[] { "GM" } },
-            { "h_int", new[] { "60", "60", "64800" } },
-            { "h_linear", new[] { "\"off\"" } },
-            { "der1", new[] { "0.000300000", "0.000001000", "1.000000000" } },
-            { "der2", new[] { "0.001000000", "0.000001000", "1.000000000" } },
-            { "de1", new[] { "0.001000000", "0.000001000", "10.000000000" } },
-            { "de2", new[] { "0.010000000", "0.000001000", "10.000000000" } },
-            { "units", new[] { "\"Sv\"" } },
-            { "sound", new[] { "\"on\"" } },
-            { "vibro", new[] { "\"on\"" } },
-            { "leds", new[] { "\"on\"" } },
-            { "vol", new[] { "2", "0", "4" } }
-        };
-
         private static readonly Dictionary<string, char> CODES = new Dictionary<string, char>
         {
             { "on", '1' }, { "off", '0' }, { "alarm", 'A' }, { "reset", 'R' }, { "dose", 'F' }, { "rate", 'F' }
@@ -59,15 +41,18 @@ namespace SimulatedDevices
         public readonly string Model;
         public readonly string Serial;
         private readonly double _doseFactor;
-        private readonly double _rateFactor;
+        private readonly Dictionary<string, string[]> _known;
         private int _historyBlock;
 
-        public TextProtocolDevice(string model, string serial, double doseFactor, double rateFactor)
+        /// <param name="doseFactor">the model's dose unit in `info`, per µSv</param>
+        /// <param name="known">the model's parameters before anything is written: default value, then
+        /// the range, if it has one</param>
+        public TextProtocolDevice(string model, string serial, double doseFactor, Dictionary<string, string[]> known)
         {
             Model = model;
             Serial = serial;
             _doseFactor = doseFactor;
-            _rateFactor = rateFactor;
+            _known = known;
         }
 
         /// <summary>The reply to one request frame, CR LF included.</summary>
@@ -117,7 +102,7 @@ namespace SimulatedDevices
             if (word.EndsWith("<>"))
             {
                 var name = word.Substring(0, word.Length - 2);
-                return KNOWN.TryGetValue(name, out known) && known.Length == 3
+                return _known.TryGetValue(name, out known) && known.Length == 3
                            ? string.Format("{0}=<{1}~{2}>", name, known[1], known[2])
                            : "ERR=" + name;
             }
@@ -126,8 +111,9 @@ namespace SimulatedDevices
                 var name = word.Substring(0, word.Length - 1);
                 if (name == "LongTime") return name + "=" + UnixSeconds(device.Now);
                 if (name == "h_quant") return name + "=" + device.Records.Count;
+                if (name == "id") return name + "=" + device.Param(name, "GM");
                 if (device.Params.ContainsKey(name)) return name + "=" + device.Params[name];
-                return KNOWN.TryGetValue(name, out known) ? name + "=" + known[0] : "ERR=" + name;
+                return _known.TryGetValue(name, out known) ? name + "=" + known[0] : "ERR=" + name;
             }
             var pair = word.Split(new[] { '=' }, 2);
             if (pair.Length == 2)
@@ -169,8 +155,8 @@ namespace SimulatedDevices
                 bytes.AddRange(BitConverter.GetBytes((uint)UnixSeconds(record.Time)));
                 bytes.Add(CODES.ContainsKey(record.Type) ? (byte)CODES[record.Type] : (byte)'?');
                 bytes.AddRange(new byte[7]);
-                bytes.AddRange(BitConverter.GetBytes((float)(rate * _rateFactor)));
-                bytes.AddRange(BitConverter.GetBytes(dose * _doseFactor));
+                bytes.AddRange(BitConverter.GetBytes((float)rate));
+                bytes.AddRange(BitConverter.GetBytes(dose));
                 bytes.AddRange(BitConverter.GetBytes((uint)(record.Time - device.Records[0].Time).TotalSeconds));
                 for (var w = 0; w < 32; w += 4)
                     words.Add("0x" + BitConverter.ToUInt32(bytes.ToArray(), w).ToString("X8"));

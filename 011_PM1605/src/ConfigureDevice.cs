@@ -34,17 +34,17 @@ namespace PM1605
             // Every device parameter this panel uses is listed with a null value so
             // GetDeviceParameters knows which keys to fill; the keys are stored as bytes.
             var _dict = new Dictionary<PM1605Library.DeviceParamName, object> { 
-                    { PM1605Library.DeviceParamName.DOSE_UNIT, null },
-                    { PM1605Library.DeviceParamName.BUZZER_ON, null },
-                    { PM1605Library.DeviceParamName.LIGHT_ON, null},
-                    { PM1605Library.DeviceParamName.VIBRO_ON, null },
-                    { PM1605Library.DeviceParamName.DOSE_RATE_THR_1, null },
-                    { PM1605Library.DeviceParamName.DOSE_RATE_THR_2, null },
-                    { PM1605Library.DeviceParamName.DOSE_THR_1, null },
-                    { PM1605Library.DeviceParamName.DOSE_THR_2, null },
-                    { PM1605Library.DeviceParamName.BUZZER_LEVEL, null } ,
-                    { PM1605Library.DeviceParamName.HISTORY_STEP, null },
-                    { PM1605Library.DeviceParamName.HISTORY_TYPE, null },
+                    { PM1605Library.DeviceParamName.Units, null },
+                    { PM1605Library.DeviceParamName.Sound, null },
+                    { PM1605Library.DeviceParamName.Leds, null},
+                    { PM1605Library.DeviceParamName.Vibro, null },
+                    { PM1605Library.DeviceParamName.DoseRateThr1, null },
+                    { PM1605Library.DeviceParamName.DoseRateThr2, null },
+                    { PM1605Library.DeviceParamName.DoseThr1, null },
+                    { PM1605Library.DeviceParamName.DoseThr2, null },
+                    { PM1605Library.DeviceParamName.Volume, null } ,
+                    { PM1605Library.DeviceParamName.HistoryInterval, null },
+                    { PM1605Library.DeviceParamName.HistoryLinear, null },
             };
 
             foreach (var item in _dict)
@@ -129,27 +129,27 @@ namespace PM1605
             }
 
                 var unit = mu_Rh.Checked ? Galraro.DimUnits.UnitCode.RH : Galraro.DimUnits.UnitCode.SV;
-                _configParameters[(byte)PM1605Library.DeviceParamName.BUZZER_LEVEL] = (Int32)soundLevel.Value;
-                _configParameters[(byte)PM1605Library.DeviceParamName.BUZZER_ON] = soundSignal.Checked;
-                _configParameters[(byte)PM1605Library.DeviceParamName.LIGHT_ON] = lightSignal.Checked;
-                _configParameters[(byte)PM1605Library.DeviceParamName.VIBRO_ON] = vibroSignal.Checked;
+                _configParameters[(byte)PM1605Library.DeviceParamName.Volume] = (Int32)soundLevel.Value;
+                _configParameters[(byte)PM1605Library.DeviceParamName.Sound] = soundSignal.Checked;
+                _configParameters[(byte)PM1605Library.DeviceParamName.Leds] = lightSignal.Checked;
+                _configParameters[(byte)PM1605Library.DeviceParamName.Vibro] = vibroSignal.Checked;
                 // True (1) means rem units, false (0) means sievert; reading turns this value back
                 // into the rem radio button.
-                _configParameters[(byte)PM1605Library.DeviceParamName.DOSE_UNIT] = Convert.ToInt32(mu_Rh.Checked);
+                _configParameters[(byte)PM1605Library.DeviceParamName.Units] = Convert.ToInt32(mu_Rh.Checked);
                 // The spinner holds minutes (1 to 1080) and the device takes seconds, so 5 minutes
                 // is written as 300.
-                _configParameters[(byte)PM1605Library.DeviceParamName.HISTORY_STEP] = Convert.ToInt32(historyStep.Value *60);
+                _configParameters[(byte)PM1605Library.DeviceParamName.HistoryInterval] = Convert.ToInt32(historyStep.Value *60);
 
                 // Thresholds are always stored and sent in uR_H regardless of the unit shown, so
                 // switching units never changes what is written, only how it is displayed.
-                _configParameters[(byte)PM1605Library.DeviceParamName.DOSE_RATE_THR_1] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseRTh1.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
-                _configParameters[(byte)PM1605Library.DeviceParamName.DOSE_RATE_THR_2] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseRTh2.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
-                _configParameters[(byte)PM1605Library.DeviceParamName.DOSE_THR_1] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseTh1.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
-                _configParameters[(byte)PM1605Library.DeviceParamName.DOSE_THR_2] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseTh2.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
+                _configParameters[(byte)PM1605Library.DeviceParamName.DoseRateThr1] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseRTh1.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
+                _configParameters[(byte)PM1605Library.DeviceParamName.DoseRateThr2] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseRTh2.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
+                _configParameters[(byte)PM1605Library.DeviceParamName.DoseThr1] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseTh1.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
+                _configParameters[(byte)PM1605Library.DeviceParamName.DoseThr2] = Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue((Double)doseTh2.Value, unit), Galraro.DimUnits.UnitCode.uR_H).Value;
 
                 // The device flag is true for a linear log, so the cyclic radio button is
                 // inverted; reading does the reverse.
-                _configParameters[(byte)PM1605Library.DeviceParamName.HISTORY_TYPE] = !historyTypeCyclic.Checked;
+                _configParameters[(byte)PM1605Library.DeviceParamName.HistoryLinear] = !historyTypeCyclic.Checked;
           
 
             writer.RunWorkerAsync();
@@ -178,32 +178,32 @@ namespace PM1605
 
             // soundLevel allows 0 to 4, and a larger stored level would throw when assigned, so it
             // is capped at the maximum.
-            if ((int)_configParameters[(byte)PM1605Library.DeviceParamName.BUZZER_LEVEL] > soundLevel.Maximum )
+            if ((int)_configParameters[(byte)PM1605Library.DeviceParamName.Volume] > soundLevel.Maximum )
                 soundLevel.Value = soundLevel.Maximum;
             else
-                soundLevel.Value = (int)_configParameters[(byte)PM1605Library.DeviceParamName.BUZZER_LEVEL];
+                soundLevel.Value = (int)_configParameters[(byte)PM1605Library.DeviceParamName.Volume];
 
             soundLevel.Text = soundLevel.Value.ToString();
 
-            soundSignal.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.BUZZER_ON];
-            lightSignal.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.LIGHT_ON];
-            vibroSignal.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.VIBRO_ON];
+            soundSignal.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.Sound];
+            lightSignal.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.Leds];
+            vibroSignal.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.Vibro];
             // The device reports the history step in seconds; integer division turns it into whole
             // minutes for the spinner, and anything under one minute (including zero or a negative
             // value) is shown as 1 because the spinner's minimum is 1.
-            var xhistoryStep =Math.Abs( (int)_configParameters[(byte)PM1605Library.DeviceParamName.HISTORY_STEP]/60 );
+            var xhistoryStep =Math.Abs( (int)_configParameters[(byte)PM1605Library.DeviceParamName.HistoryInterval]/60 );
             if (xhistoryStep < 1)
                 xhistoryStep = 1;
            historyStep.Value = Convert.ToDecimal(xhistoryStep);
             historyStep.Text = historyStep.Value.ToString();
             
-            historyTypeLinear.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.HISTORY_TYPE];
+            historyTypeLinear.Checked = (bool)_configParameters[(byte)PM1605Library.DeviceParamName.HistoryLinear];
             historyTypeCyclic.Checked = !historyTypeLinear.Checked;
 
             // Setting the unit radio buttons fires their CheckedChanged handlers, which convert
             // the stored uR_H values and apply ranges; the call to _ConvertValues below then
             // repeats the conversion so the labels are updated even when the unit did not change.
-            mu_Rh.Checked = Convert.ToBoolean(_configParameters[(byte)PM1605Library.DeviceParamName.DOSE_UNIT]);
+            mu_Rh.Checked = Convert.ToBoolean(_configParameters[(byte)PM1605Library.DeviceParamName.Units]);
             mu_Sv.Checked = !mu_Rh.Checked;
 
                _ConvertValues();
@@ -225,27 +225,27 @@ namespace PM1605
                     // matching the 100-to-1 ratio between rem and sievert; the range table is only
                     // filled by a read, so before one the missing keys throw and the catch keeps
                     // the wide limits from _SetMaxRanges.
-                    doseRTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_1].Hi*1000);
-                    doseRTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_1].Lo * 1000);
-                    doseRTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_2].Hi * 1000);
-                    doseRTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_2].Lo * 1000);
+                    doseRTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr1].Hi*1000);
+                    doseRTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr1].Lo * 1000);
+                    doseRTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr2].Hi * 1000);
+                    doseRTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr2].Lo * 1000);
 
-                    doseTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_1].Hi * 1000);
-                    doseTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_1].Lo * 1000);
-                    doseTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_2].Hi * 1000);
-                    doseTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_2].Lo * 1000);
+                    doseTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr1].Hi * 1000);
+                    doseTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr1].Lo * 1000);
+                    doseTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr2].Hi * 1000);
+                    doseTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr2].Lo * 1000);
                 }
                 else
                 {
-                    doseRTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_1].Hi * 100000);
-                    doseRTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_1].Lo * 100000);
-                    doseRTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_2].Hi * 100000);
-                    doseRTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_RATE_THR_2].Lo * 100000);
+                    doseRTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr1].Hi * 100000);
+                    doseRTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr1].Lo * 100000);
+                    doseRTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr2].Hi * 100000);
+                    doseRTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseRateThr2].Lo * 100000);
 
-                    doseTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_1].Hi * 100000);
-                    doseTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_1].Lo * 100000);
-                    doseTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_2].Hi * 100000);
-                    doseTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DOSE_THR_2].Lo * 100000);
+                    doseTh1.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr1].Hi * 100000);
+                    doseTh1.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr1].Lo * 100000);
+                    doseTh2.Maximum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr2].Hi * 100000);
+                    doseTh2.Minimum = Convert.ToDecimal((Double)ranges[PM1605Library.DeviceParamName.DoseThr2].Lo * 100000);
                 }
             }
             catch { }
@@ -267,16 +267,16 @@ namespace PM1605
                  // Stored uR_H values are converted into the selected unit; assigning Value runs
                  // the ValueChanged handlers, which write the converted value back into
                  // _configParameters.
-                 doseRTh1.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DOSE_RATE_THR_1]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
+                 doseRTh1.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DoseRateThr1]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
                  doseRTh1.Text = doseRTh1.Value.ToString();
 
-                 doseRTh2.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DOSE_RATE_THR_2]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
+                 doseRTh2.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DoseRateThr2]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
                  doseRTh2.Text = doseRTh2.Value.ToString();
 
-                 doseTh1.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DOSE_THR_1]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
+                 doseTh1.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DoseThr1]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
                  doseTh1.Text = doseTh1.Value.ToString();
 
-                 doseTh2.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DOSE_THR_2]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
+                 doseTh2.Value = Convert.ToDecimal(Galraro.DimUnits.Converter.CONVERT(new Galraro.DimUnits.UnitValue(Convert.ToDouble(_configParameters[(byte)PM1605Library.DeviceParamName.DoseThr2]), Galraro.DimUnits.UnitCode.uR_H), unit).Value);
                  doseTh2.Text = doseTh2.Value.ToString();
                 
                  if (unit == Galraro.DimUnits.UnitCode.RH)

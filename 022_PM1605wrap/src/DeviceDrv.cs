@@ -14,7 +14,8 @@ namespace PM1605wrap
     {
         #region RawExchange
 
-        private static PM1605Library.IDeviceExchange _exchange;
+        // The one exchange of the library; InitPort checks a port and sets the same instance.
+        private static PM1605Library.IDeviceExchange _exchange = PM1605Library.DeviceExchange.GetInstance();
         private static IPM1605Cmd cmd;
         public static string serial;
         
@@ -96,23 +97,10 @@ namespace PM1605wrap
         /// Keys in the result are the DeviceParamName values cast to byte, which
         /// SetDeviceParameters casts back.
         /// </summary>
-        public static Dictionary<byte,object>GetDeviceParameters()
+        public static Dictionary<byte,object>GetDeviceParameters(IEnumerable<byte> keys)
         {
             cmd = new PM1605Cmd(_exchange);
-            var reqParams = new Dictionary<PM1605Library.DeviceParamName, object>
-            {
-                {DeviceParamName.SoundLevel, null},
-                {DeviceParamName.IndicationData, null},
-                {DeviceParamName.BackLight, null},
-                {DeviceParamName.BackLightTime, null},
-                {DeviceParamName.AlarmRateValue1, null},
-                {DeviceParamName.AlarmRateValue2, null},
-                {DeviceParamName.AlarmDoseValue1, null},
-                {DeviceParamName.AlarmDoseValue2, null},
-                {DeviceParamName.IndicationData, null},
-                {DeviceParamName.Downloader, null},
-                {DeviceParamName.AutoResetDose,null}
-            };
+            var reqParams = keys.ToDictionary(key => (PM1605Library.DeviceParamName)key, key => (object)null);
             // The library fills the values into reqParams in place, so every key asked for must
             // already be present.
             cmd.GetDeviceParams(serial, ref reqParams);
@@ -143,23 +131,10 @@ namespace PM1605wrap
             cmd = new PM1605Cmd(_exchange);
             Dictionary<DeviceParamName, DeviceParamRange> dict = new Dictionary<DeviceParamName, DeviceParamRange>()
             {
-                {DeviceParamName.SoundLevel, new DeviceParamRange()},
-                {DeviceParamName.BackLight, new DeviceParamRange()},
-                {DeviceParamName.BackLightTime, new DeviceParamRange()},
-                {DeviceParamName.AlarmRateValue1, new DeviceParamRange()},
-                {DeviceParamName.AlarmRateValue2, new DeviceParamRange()},
-                {DeviceParamName.AlarmDoseValue1, new DeviceParamRange()},
-                {DeviceParamName.AlarmDoseValue2, new DeviceParamRange()},
-                {DeviceParamName.HistorySampling, new DeviceParamRange()},
-                {DeviceParamName.EnergyCompensation, new DeviceParamRange()},
-                {DeviceParamName.ChanellRangeParam1, new DeviceParamRange()},
-                {DeviceParamName.ElectricDoseDivider, new DeviceParamRange()},
-                {DeviceParamName.AutoResetDose, new DeviceParamRange()},
-                {DeviceParamName.XTLdwnTC, new DeviceParamRange()},
-                {DeviceParamName.XTLupTC, new DeviceParamRange()},
-                {DeviceParamName.XTLthreshold, new DeviceParamRange()},
-                {DeviceParamName.MeteoTimeout, new DeviceParamRange()},
-                {DeviceParamName.VibroAlarm, new DeviceParamRange()}
+                {DeviceParamName.DoseRateThr1, new DeviceParamRange()},
+                {DeviceParamName.DoseRateThr2, new DeviceParamRange()},
+                {DeviceParamName.DoseThr1, new DeviceParamRange()},
+                {DeviceParamName.DoseThr2, new DeviceParamRange()}
             };
             try
             {

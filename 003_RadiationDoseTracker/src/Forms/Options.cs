@@ -17,9 +17,9 @@ namespace RadiationDoseTracker.Forms
 	public class Options : Form
 	{
 		/// <summary>
-		/// The dose units the program converts its values to.
+		/// The dose units the program can show its values in (each has a dose rate pair).
 		/// </summary>
-		private static readonly UnitCode[] _DOSE_UNITS = { UnitCode.Sv, UnitCode.SIEVERT, UnitCode.RAD, UnitCode.mkR };
+		private static readonly UnitCode[] _DOSE_UNITS = { UnitCode.Sv, UnitCode.mSv, UnitCode.SIEVERT, UnitCode.ROENTGEN, UnitCode.MILLIROENTGEN, UnitCode.mkR };
 
 		public Button btUpdate;
 		private ComboBox dimensionUnits;

@@ -209,7 +209,7 @@ namespace RadiationDoseTracker.Forms
 
 			description.Location = new Point( 12, 12 );
 			description.Size = new Size( 356, 40 );
-			description.Text = Resources.Export_DB + " / " + Resources.import_the_database;
+			description.Text = "Export writes every table of the database into a folder; import replaces the data by the files of such a folder.";
 
 			export.Image = Resources.Export;
 			export.ImageAlign = ContentAlignment.MiddleLeft;

@@ -86,60 +86,60 @@ namespace RadiationDoseTracker.Forms.Components
 
 			title.BackColor = SystemColors.ControlLightLight;
 			title.Dock = DockStyle.Top;
-			title.Size = new Size( 400, 30 );
-			title.Text = "Database server";
-			title.TextAlign = ContentAlignment.MiddleLeft;
+			title.Padding = new Padding( 8, 4, 8, 4 );
+			title.Size = new Size( 400, 44 );
+			title.Text = "Step 1 of 2: the server" + Environment.NewLine + "The MySQL server's address and port, and its account.";
 
 			rbLocal.Text = "Local server";
-			rbLocal.Location = new Point( 16, 42 );
+			rbLocal.Location = new Point( 16, 56 );
 			rbLocal.Size = new Size( 180, 22 );
 			rbRemoute.Text = "Remote server";
-			rbRemoute.Location = new Point( 200, 42 );
+			rbRemoute.Location = new Point( 200, 56 );
 			rbRemoute.Size = new Size( 180, 22 );
 
 			addressLabel.Text = "Address:";
-			addressLabel.Location = new Point( 16, 77 );
+			addressLabel.Location = new Point( 16, 91 );
 			addressLabel.Size = new Size( 100, 20 );
-			tbAddress.Location = new Point( 120, 74 );
+			tbAddress.Location = new Point( 120, 88 );
 			tbAddress.Size = new Size( 260, 20 );
 			tbAddress.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 
 			portLabel.Text = "Port:";
-			portLabel.Location = new Point( 16, 105 );
+			portLabel.Location = new Point( 16, 119 );
 			portLabel.Size = new Size( 100, 20 );
-			nudPort.Location = new Point( 120, 102 );
+			nudPort.Location = new Point( 120, 116 );
 			nudPort.Size = new Size( 90, 20 );
 			nudPort.Minimum = 1;
 			nudPort.Maximum = 65535;
 
 			userLabel.Text = "User:";
-			userLabel.Location = new Point( 16, 133 );
+			userLabel.Location = new Point( 16, 147 );
 			userLabel.Size = new Size( 100, 20 );
-			tbUser.Location = new Point( 120, 130 );
+			tbUser.Location = new Point( 120, 144 );
 			tbUser.Size = new Size( 260, 20 );
 			tbUser.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 
 			passwordLabel.Text = "Password:";
-			passwordLabel.Location = new Point( 16, 161 );
+			passwordLabel.Location = new Point( 16, 175 );
 			passwordLabel.Size = new Size( 100, 20 );
-			tbPassword.Location = new Point( 120, 158 );
+			tbPassword.Location = new Point( 120, 172 );
 			tbPassword.Size = new Size( 260, 20 );
 			tbPassword.UseSystemPasswordChar = true;
 			tbPassword.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 
 			btTest.Text = "Test connection";
-			btTest.Location = new Point( 120, 188 );
+			btTest.Location = new Point( 120, 202 );
 			btTest.Size = new Size( 130, 25 );
-			lbResult.Location = new Point( 256, 193 );
+			lbResult.Location = new Point( 256, 207 );
 			lbResult.Size = new Size( 124, 20 );
 
 			bNextStep.Text = "Next >";
-			bNextStep.Location = new Point( 224, 232 );
+			bNextStep.Location = new Point( 224, 246 );
 			bNextStep.Size = new Size( 75, 25 );
 			bNextStep.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			btCancel1.Text = Resources.Cancel;
 			btCancel1.DialogResult = DialogResult.Cancel;
-			btCancel1.Location = new Point( 305, 232 );
+			btCancel1.Location = new Point( 305, 246 );
 			btCancel1.Size = new Size( 75, 25 );
 			btCancel1.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 
@@ -147,7 +147,7 @@ namespace RadiationDoseTracker.Forms.Components
 				passwordLabel, tbPassword, btTest, lbResult, bNextStep, btCancel1, title } );
 			Dock = DockStyle.Fill;
 			Name = "DBWStep1";
-			Size = new Size( 396, 270 );
+			Size = new Size( 396, 284 );
 			( (System.ComponentModel.ISupportInitialize)nudPort ).EndInit();
 			ResumeLayout( false );
 			PerformLayout();

@@ -150,11 +150,8 @@ namespace RadiationDoseTracker.Forms.Device
 			name.Font = new Font( Font, FontStyle.Bold );
 			name.Location = new Point( 116, 12 );
 			name.Size = new Size( 292, 36 );
-			device.Image = Resources.device_link;
-			device.ImageAlign = ContentAlignment.TopLeft;
 			device.Location = new Point( 116, 52 );
-			device.Padding = new Padding( 20, 0, 0, 0 );
-			device.Size = new Size( 292, 52 );
+			device.Size = new Size( 292, 56 );
 			noteLabel.Text = "Note:";
 			noteLabel.Location = new Point( 116, 114 );
 			noteLabel.Size = new Size( 60, 20 );

@@ -8,7 +8,6 @@ using System.Threading;
 using Microsoft.Win32.SafeHandles;
 using BrabeRen.DetectorClasses;
 using BrabeRen.DetectorClasses.SpectrFolder;
-using BrabeRen.Data;
 
 namespace BrabeRen
 {
@@ -101,7 +100,9 @@ namespace BrabeRen
         /// Added after the blank line as the highest id; new ids should continue above 70 so
         /// existing numbers keep their meaning.
         /// </summary>
-        BatteryType = 70
+        BatteryType = 70,
+        ApplySettings = 71,
+        IndicationParametersInfo = 72
     }
 
     /// <summary>

@@ -37,8 +37,11 @@ namespace BrabeRen
             lock (Locked)
             {
                 // Lazily created inside the lock, so concurrent first calls still produce a single
-                // instance.
-                return _exchange ?? (_exchange = new DeviceExchange());
+                // instance. RDT_PM1300_EXCHANGE may name another IDeviceExchange type
+                // ("Namespace.Type, Assembly") that is used in place of the serial ports.
+                var exchangeType = Environment.GetEnvironmentVariable("RDT_PM1300_EXCHANGE");
+                return _exchange ?? (_exchange = string.IsNullOrEmpty(exchangeType) ? new DeviceExchange()
+                    : (IDeviceExchange)Activator.CreateInstance(Type.GetType(exchangeType, true)));
             }
         }
 

@@ -64,7 +64,7 @@ namespace BrabeRen
             byte[] resbuf;
             var reqpid = new DeviceCmd(null, DeviceParameters.MakeParameterRequest(ParameterId.Id));
             // A reply that does not parse gives Unknown rather than an exception.
-            _exchange.ExchangeData(serial, reqpid.BinaryData, out resbuf, responseTimeOut: 2000);
+            _exchange.ExchangeData(serial, reqpid.BinaryData, out resbuf, timeout: 2000);
             var resid = new DeviceCmd(null, resbuf);
             if (resid.IsParsed)
             {
@@ -168,7 +168,7 @@ namespace BrabeRen
             byte[] resbuf;
             // Clearing the history gets an 8000 ms timeout instead of the default.
             if (cmd == ParameterId.DeleteHistory)
-                _exchange.ExchangeData(serial, new DeviceCmd(null, strcmd).BinaryData, out resbuf, responseTimeOut: 8000);
+                _exchange.ExchangeData(serial, new DeviceCmd(null, strcmd).BinaryData, out resbuf, timeout: 8000);
             else
                 _exchange.ExchangeData(serial, new DeviceCmd(null, strcmd).BinaryData, out resbuf);
             var devres = new DeviceResponse(new DeviceCmd(null, resbuf).StringData);
@@ -311,7 +311,7 @@ namespace BrabeRen
         /// <returns>События</returns>
         public IEnumerable<HistoryEvent> GetDeviceHistory(string serial, out int percentage, bool fromBegin = true)
         {
-            var prmId = (fromBegin) ? ParameterId.FirstBlock : ParameterId.NextBlock;
+            var prmId = (fromBegin) ? ParameterId.StartReadHistory : ParameterId.ContinueReadHistory;
             CheckOnActiveParameters(serial, new List<ParameterId> { prmId });
 
             // Only a read from the beginning resets the per-serial state. A call with fromBegin =
@@ -336,7 +336,7 @@ namespace BrabeRen
 
             byte[] resbuf;
             _exchange.ExchangeData(serial, new DeviceCmd(null, DeviceParameters.MakeCommand(prmId)).BinaryData,
-                                   out resbuf, responseTimeOut: 2000);
+                                   out resbuf, timeout: 2000);
 
             var devres = new DeviceResponse(new DeviceCmd(null, resbuf).StringData);
 
@@ -1612,7 +1612,7 @@ namespace BrabeRen
             _exchange.ExchangeData(serial,
                                    new DeviceCmd(null, DeviceParameters
                                    .MakeDetectorCommand(ParameterId.DetectorCommand, cmd)).BinaryData,
-                                   out resbuf, responseTimeOut: 2000);
+                                   out resbuf, timeout: 2000);
             var devres = new DeviceResponse(new DeviceCmd(null, resbuf).StringData);
 
             return devres.ToCmdResponse();

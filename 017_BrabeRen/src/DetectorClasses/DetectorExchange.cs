@@ -105,6 +105,15 @@ namespace BrabeRen.DetectorClasses
             return currentParams;
         }
 
+        public void SetDetectorParams(string serial, DetectorParams paramsScToSet)
+        {
+            // The current block is read and merged with the new settings, then written back.
+            var bytes = SendCommandByCode(GetParamsCmd).Data;
+            if (bytes == null)
+                throw new DeviceExchangeException(ErrorId.DeviceResponseError);
+            SendCommandByCode(SetParamsCmd, paramsScToSet | bytes);
+        }
+
         public void UpdateDetectorFirmware(string serial, string firmwareFile)
         {            
         }

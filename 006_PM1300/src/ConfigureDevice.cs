@@ -64,26 +64,26 @@ namespace PM1300
          
          
 
-            UnitCode type = UnitCode.mikroREM;
+            UnitCode type = UnitCode.mSv;
 
-            _configParameters[(byte)ConfigureParams.SoundLevel] = soundLevel.Value;
-            _configParameters[(byte) ConfigureParams.LightSignal] = lightSignal.Checked;
-            _configParameters[(byte)ConfigureParams.VibroSignal] = vibroSignal.Checked;
+            _configParameters[(byte)ConfigureParams.Volume] = soundLevel.Value;
+            _configParameters[(byte) ConfigureParams.LED] = lightSignal.Checked;
+            _configParameters[(byte)ConfigureParams.Vibro] = vibroSignal.Checked;
             // The control holds minutes and the device expects seconds, e.g. 5 minutes are written
             // as 300.
             _configParameters[(byte)ConfigureParams.HistoryInterval] =  Convert.ToInt32((historyStep.Value)*60);
             // Thresholds go from the control unit to sieverts, the unit the values are read in by
             // _ConvertValues.
-            _configParameters[(byte)ConfigureParams.R_ThLev1] = Converter.CONVERT(new UnitValue((Double)doseRTh1.Value, type), UnitCode.Sieverts).Value;
-            _configParameters[(byte)ConfigureParams.R_ThLev2] = Converter.CONVERT(new UnitValue((Double)doseRTh2.Value, type), UnitCode.Sieverts).Value;
-            _configParameters[(byte)ConfigureParams.Th_Lev1] = Converter.CONVERT(new UnitValue((Double)doseTh1.Value, type), UnitCode.Sieverts).Value;
-            _configParameters[(byte)ConfigureParams.Th_Lev2] = Converter.CONVERT(new UnitValue((Double)doseTh2.Value, type), UnitCode.Sieverts).Value;
+            _configParameters[(byte)ConfigureParams.DoseRateThr1] = Converter.CONVERT(new UnitValue((Double)doseRTh1.Value, type), UnitCode.Sieverts).Value;
+            _configParameters[(byte)ConfigureParams.DoseRateThr2] = Converter.CONVERT(new UnitValue((Double)doseRTh2.Value, type), UnitCode.Sieverts).Value;
+            _configParameters[(byte)ConfigureParams.DoseThr1] = Converter.CONVERT(new UnitValue((Double)doseTh1.Value, type), UnitCode.Sieverts).Value;
+            _configParameters[(byte)ConfigureParams.DoseThr2] = Converter.CONVERT(new UnitValue((Double)doseTh2.Value, type), UnitCode.Sieverts).Value;
             // Inverse of the read mapping, where historyTypeLinear follows this flag directly.
-            _configParameters[(byte)ConfigureParams.HistoryLoopEnable] = !historyTypeCyclic.Checked;
+            _configParameters[(byte)ConfigureParams.HistoryIsLinear] = !historyTypeCyclic.Checked;
             // 0 selects time-based recording and 1 dose-based, matching the check in
             // reader_RunWorkerCompleted.
-            _configParameters[(byte)ConfigureParams.HistoryRecordingType] = timeInc.Checked ? 0 : 1;
-            _configParameters[(byte)ConfigureParams.HistoryRecordingStep] = Converter.CONVERT(new UnitValue((double)nUDinc.Value, type), UnitCode.Sieverts).Value;
+            _configParameters[(byte)ConfigureParams.HistoryType] = timeInc.Checked ? 0 : 1;
+            _configParameters[(byte)ConfigureParams.HistoryDEDelta] = Converter.CONVERT(new UnitValue((double)nUDinc.Value, type), UnitCode.Sieverts).Value;
             writer.RunWorkerAsync();
             ShowProgress(writer, pb);
         }
@@ -161,10 +161,10 @@ namespace PM1300
 
             // The sound level is capped at the trackbar Maximum so a larger device value cannot
             // make the assignment fail.
-            soundLevel.Value = (Int32) _configParameters[(byte) ConfigureParams.SoundLevel]>soundLevel.Maximum?soundLevel.Maximum : (Int32)_configParameters[(byte)ConfigureParams.SoundLevel];
+            soundLevel.Value = (Int32) _configParameters[(byte) ConfigureParams.Volume]>soundLevel.Maximum?soundLevel.Maximum : (Int32)_configParameters[(byte)ConfigureParams.Volume];
             soundLevel.Text = soundLevel.Value.ToString();
-            lightSignal.Checked = (Boolean) _configParameters[(byte) ConfigureParams.LightSignal];
-            vibroSignal.Checked = (Boolean)_configParameters[(byte)ConfigureParams.VibroSignal];
+            lightSignal.Checked = (Boolean) _configParameters[(byte) ConfigureParams.LED];
+            vibroSignal.Checked = (Boolean)_configParameters[(byte)ConfigureParams.Vibro];
 
             // Device seconds to whole minutes, e.g. 300 gives 5 and 59 gives 0, which the next
             // step raises to 1 because the control's Minimum is 1.
@@ -176,10 +176,10 @@ namespace PM1300
             }
             historyStep.Value = (Decimal)history;
             historyStep.Text = historyStep.Value.ToString();
-            historyTypeLinear.Checked = (Boolean) _configParameters[(byte) ConfigureParams.HistoryLoopEnable];
+            historyTypeLinear.Checked = (Boolean) _configParameters[(byte) ConfigureParams.HistoryIsLinear];
             historyTypeCyclic.Checked = !historyTypeLinear.Checked;
 
-            timeInc.Checked = (Int32)_configParameters[(byte)ConfigureParams.HistoryRecordingType] == 0;
+            timeInc.Checked = (Int32)_configParameters[(byte)ConfigureParams.HistoryType] == 0;
             doseInc.Checked = !timeInc.Checked;
 
             // Ranges are applied before the values because a NumericUpDown rejects a Value outside
@@ -198,47 +198,47 @@ namespace PM1300
             {
                 // Device range limits are scaled by 1000 into the unit shown in the controls, e.g.
                 // a Hi of 0.5 becomes a Maximum of 500.
-                doseRTh1.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.R_Level1_Threshold].Hi*1000);
-                doseRTh1.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.R_Level1_Threshold].Lo*1000);
+                doseRTh1.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.DoseRateThr1].Hi*1000);
+                doseRTh1.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.DoseRateThr1].Lo*1000);
 
-                doseRTh2.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.R_Level2_Threshold].Hi*1000);
-                doseRTh2.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.R_Level2_Threshold].Lo*1000);
+                doseRTh2.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.DoseRateThr2].Hi*1000);
+                doseRTh2.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.DoseRateThr2].Lo*1000);
 
-                doseTh1.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.Integral_Level1_Threshold].Hi * 1000);
-                doseTh1.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.Integral_Level1_Threshold].Lo * 1000);
+                doseTh1.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.DoseThr1].Hi * 1000);
+                doseTh1.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.DoseThr1].Lo * 1000);
 
-                doseTh2.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.Integral_Level2_Threshold].Hi * 1000);
-                doseTh2.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.Integral_Level2_Threshold].Lo * 1000);
+                doseTh2.Maximum = Convert.ToDecimal((Double) ranges[ParameterId.DoseThr2].Hi * 1000);
+                doseTh2.Minimum = Convert.ToDecimal((Double) ranges[ParameterId.DoseThr2].Lo * 1000);
 
                 // The device interval is in seconds and the control in minutes; integer division
                 // drops the remainder, e.g. 150 s gives 2. The minimum of 1 matches the clamp
                 // applied when reading.
-                historyStep.Maximum = (Decimal)Convert.ToInt32((Int32)ranges[ParameterId.History_Record_Interval].Hi / 60);
+                historyStep.Maximum = (Decimal)Convert.ToInt32((Int32)ranges[ParameterId.HistoryInterval].Hi / 60);
                 historyStep.Minimum = 1;
 
-                nUDinc.Maximum = Convert.ToDecimal((Double)ranges[ParameterId.HistoryDoseIncrement].Hi * 1000);
-                nUDinc.Minimum = Convert.ToDecimal((Double)ranges[ParameterId.HistoryDoseIncrement].Lo * 1000);
+                nUDinc.Maximum = Convert.ToDecimal((Double)ranges[ParameterId.HistoryDEDelta].Hi * 1000);
+                nUDinc.Minimum = Convert.ToDecimal((Double)ranges[ParameterId.HistoryDEDelta].Lo * 1000);
             }
         }
         private void _ConvertValues()
         {
             try
             {
-                UnitCode type = UnitCode.mikroREM;
-                doseRTh1.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.R_ThLev1]), UnitCode.Sieverts), type).Value);
+                UnitCode type = UnitCode.mSv;
+                doseRTh1.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DoseRateThr1]), UnitCode.Sieverts), type).Value);
                 doseRTh1.Text = doseRTh1.Value.ToString();
                 
-                doseRTh2.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.R_ThLev2]), UnitCode.Sieverts), type).Value);
+                doseRTh2.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DoseRateThr2]), UnitCode.Sieverts), type).Value);
                 doseRTh2.Text = doseRTh2.Value.ToString();
                
-                doseTh1.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.Th_Lev1]), UnitCode.Sieverts), type).Value);
+                doseTh1.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DoseThr1]), UnitCode.Sieverts), type).Value);
                 doseTh1.Text = doseTh1.Value.ToString();
 
-                doseTh2.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.Th_Lev2]), UnitCode.Sieverts), type).Value);
+                doseTh2.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DoseThr2]), UnitCode.Sieverts), type).Value);
                 doseTh2.Text = doseTh2.Value.ToString();
 
                
-                nUDinc.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.HistoryRecordingStep]), UnitCode.Sieverts), type).Value);
+                nUDinc.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.HistoryDEDelta]), UnitCode.Sieverts), type).Value);
                 nUDinc.Text = nUDinc.Value.ToString();
 
                 // Unit labels come from the shared unit resources in the connection's culture, so

@@ -18,6 +18,7 @@ namespace PM1300
 
         public override void Connect()
         {
+            _isPortInit = true;
             InvokeConnected(null);
         }
 
@@ -154,13 +155,12 @@ namespace PM1300
                 switch (record.Code)
                 {
                     // The switch-off mark is placed one second before the event and the switch-on
-                    // or reset mark one second after. This keeps the service records apart from
+                    // mark one second after. This keeps the service records apart from
                     // the dose records that share the event time.
-                    case HistoryEventCode.SwitchedOff: type = 103; date = record.Time + new TimeSpan(0, 0, 0, -1); break;
-                    case HistoryEventCode.SwitchedOn:
+                    case HistoryEventCode.Off: type = HistoryRecordType_Base.DEVICE_OFF; date = record.Time + new TimeSpan(0, 0, 0, -1); break;
                     // The event's own time is shifted too, so the dose records below for this
                     // event carry the later time.
-                    case HistoryEventCode.DAT_ID_RESET: type = 102; date = record.Time; record.ChangeTime(record.Time + new TimeSpan(0, 0, 0, 1)); break;
+                    case HistoryEventCode.On: type = HistoryRecordType_Base.DEVICE_ON; date = record.Time; record.ChangeTime(record.Time + new TimeSpan(0, 0, 0, 1)); break;
 
                     default: type = 255; break;
                 }
@@ -183,9 +183,9 @@ namespace PM1300
                 }
 
                 // These codes carry no new dose sample, so they get no dose or dose-rate record.
-                if (record.Code != HistoryEventCode.BecomeAvailable &&
-                    record.Code != HistoryEventCode.AccumDoseOverflow && record.Code != HistoryEventCode.DAT_ID_POWER_DETECT &&
-                    record.Code != HistoryEventCode.DAT_ID_AlarmTemper && record.Code != HistoryEventCode.DAT_ID_DOSERATE_BACK_TO_BKG && record.Code != HistoryEventCode.DAT_ID_AVERAGING_MODE_OFF && record.Code != HistoryEventCode.DAT_ID_OVERFL_DOSERATE_ON && record.Code != HistoryEventCode.DAT_ID_Search_Stop && record.Code != HistoryEventCode.DAT_ID_OVERFL_DOSERATE_OFF && record.Code != HistoryEventCode.DAT_ID_Search_Start && record.Code != HistoryEventCode.DAT_ID_ChargerOff && record.Code != HistoryEventCode.DAT_ID_VAL_MISTAKE && record.Code != HistoryEventCode.DAT_ID_MINOR_BATTERY && record.Code != HistoryEventCode.DAT_ID_LOW_BATTERY && record.Code != HistoryEventCode.SwitchedOff && record.Code != HistoryEventCode.SwitchedOn)
+                if (record.Code != HistoryEventCode.Unknown &&
+                    record.Code != HistoryEventCode.AlertStopDe && record.Code != HistoryEventCode.AlertStopDer &&
+                    record.Code != HistoryEventCode.Mode && record.Code != HistoryEventCode.DoseOvl && record.Code != HistoryEventCode.DoseRateOvl && record.Code != HistoryEventCode.DoseRateThreshold1 && record.Code != HistoryEventCode.DoseRateThreshold2 && record.Code != HistoryEventCode.DoseThreshold1 && record.Code != HistoryEventCode.DoseThreshold2 && record.Code != HistoryEventCode.Sound && record.Code != HistoryEventCode.Vibro && record.Code != HistoryEventCode.MaxDer && record.Code != HistoryEventCode.Error && record.Code != HistoryEventCode.Off && record.Code != HistoryEventCode.On)
                 {
                     HistoryRecord drecord = new HistoryRecord { Channel = 2, DateTime = record.Time, Type = 3, ValueUnits = 2, DeviceDose = Converter.CONVERT(new UnitValue(record.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value };
 
@@ -270,8 +270,8 @@ namespace PM1300
                 // This exclusion list is shorter than the one in _DETECT_DOSE_ITEM, so some alarm
                 // and overflow codes get dose records here too.
                 if (
-                    ev.Code != HistoryEventCode.BecomeAvailable &&
-                    ev.Code != HistoryEventCode.DAT_ID_DOSERATE_BACK_TO_BKG && ev.Code != HistoryEventCode.DAT_ID_AVERAGING_MODE_OFF && ev.Code != HistoryEventCode.DAT_ID_ChargerOff && ev.Code != HistoryEventCode.DAT_ID_VAL_MISTAKE && ev.Code != HistoryEventCode.DAT_ID_MINOR_BATTERY && ev.Code != HistoryEventCode.DAT_ID_LOW_BATTERY && ev.Code != HistoryEventCode.SwitchedOff && ev.Code != HistoryEventCode.SwitchedOn)
+                    ev.Code != HistoryEventCode.Unknown &&
+                    ev.Code != HistoryEventCode.DoseOvl && ev.Code != HistoryEventCode.DoseRateOvl && ev.Code != HistoryEventCode.Sound && ev.Code != HistoryEventCode.Vibro && ev.Code != HistoryEventCode.MaxDer && ev.Code != HistoryEventCode.Error && ev.Code != HistoryEventCode.Off && ev.Code != HistoryEventCode.On)
                 {
 
                     var drecord = new HistoryRecord { Channel = 2, DateTime = ev.Time, Type = 3, ValueUnits = 2, Value = delta, DeviceDose = Converter.CONVERT(new UnitValue(ev.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value };
@@ -287,28 +287,27 @@ namespace PM1300
                 // sometimes event have the same time as dose (event, dose, event)
                 switch (ev.Code)
                 {
-                    case HistoryEventCode.DAT_ID_VAL_MISTAKE: record.Type = 5; break;
-                    case HistoryEventCode.DAT_ID_AVERAGING_MODE_ON: record.Type = 6; record.Channel = 2; break;
-                    case HistoryEventCode.DAT_ID_OVERFLOW: record.Type = 9; break;
-                    case HistoryEventCode.DAT_ID_OVERFL_DOSERATE_OFF: record.Type = 11; record.Channel = 2; break;
-                    case HistoryEventCode.DAT_ID_Search_Start: record.Type = 12; record.Channel = 2; break;
-                    case HistoryEventCode.DAT_ID_ChargerOff: record.Type = 14; break;
-                    case HistoryEventCode.DAT_ID_LOW_BATTERY: record.Type = 15; break;
-                    case HistoryEventCode.DAT_ID_RESET: record.Type = 17; record.DateTime += fakeTimeSpan; break;
-                    case HistoryEventCode.DAT_ID_MINOR_BATTERY: record.Type = 18; break;
-                    case HistoryEventCode.DAT_ID_DOSERATE_BACK_TO_BKG: record.Type = 20; record.Channel = 2; break;
-                    case HistoryEventCode.DAT_ID_AVERAGING_MODE_OFF: record.Type = 19; record.Channel = 2; break;
-                    case HistoryEventCode.DAT_ID_OVERFL_DOSERATE_ON: record.Type = 21; record.Channel = 2; break;
-                    case HistoryEventCode.DAT_ID_Search_Stop: record.Type = 23; record.Channel = 2; break;
-                    case HistoryEventCode.DAT_ID_POWER_RESET: record.Type = 25; break;
-                    case HistoryEventCode.AccumDoseOverflow: record.Type = 42; break; // 2a
-                    case HistoryEventCode.DAT_ID_POWER_DETECT: record.Type = 43; break; // 2b
-                    case HistoryEventCode.DAT_ID_AlarmTemper: record.Type = (ev.Info == 0) ? (byte)44 : (byte)45; break; // 2c/2d
+                    case HistoryEventCode.Vibro: record.Type = HistoryRecordType.SET_VIBRO_ALARM; break;
+                    case HistoryEventCode.Backround: record.Type = HistoryRecordType.BACKGROUND; record.Channel = 2; break;
+                    case HistoryEventCode.DoseThreshold1: record.Type = HistoryRecordType.DOSEALARM1_EXCESS; record.Channel = 2; break;
+                    case HistoryEventCode.DoseThreshold2: record.Type = HistoryRecordType.DOSEALARM2_EXCESS; record.Channel = 2; break;
+                    case HistoryEventCode.Sound: record.Type = HistoryRecordType.SET_SOUND_ALARM; break;
+                    case HistoryEventCode.Error: record.Type = HistoryRecordType.DETECTOR_MALFUNCTION; break;
+                    case HistoryEventCode.Battery: record.Type = HistoryRecordType.LOW_VOLTAGE; record.DateTime += fakeTimeSpan; break;
+                    case HistoryEventCode.MaxDer: record.Type = HistoryRecordType.MANUAL_STATISTICS_RESET; break;
+                    case HistoryEventCode.DoseOvl: record.Type = HistoryRecordType.OVERLOAD_DOSE; record.Channel = 2; break;
+                    case HistoryEventCode.DoseRateOvl: record.Type = HistoryRecordType.OVERLOAD_RATE; record.Channel = 2; break;
+                    case HistoryEventCode.DoseRateThreshold1: record.Type = HistoryRecordType.RATEALARM1_EXCESS; record.Channel = 2; break;
+                    case HistoryEventCode.DoseRateThreshold2: record.Type = HistoryRecordType.RATEALARM2_EXCESS; record.Channel = 2; break;
+                    case HistoryEventCode.DoseReset: record.Type = HistoryRecordType.RESET_DOSE; break;
+                    case HistoryEventCode.AlertStopDe: record.Type = HistoryRecordType.DE_ALARM_ACKNOWLEDMENT; break;
+                    case HistoryEventCode.AlertStopDer: record.Type = HistoryRecordType.DER_ALARM_ACKNOWLEDMENT; break;
+                    case HistoryEventCode.Mode: record.Type = (ev.Info == 0) ? HistoryRecordType.SWITCH_MODES_MEASUREMENT : HistoryRecordType.SWITCH_MODES_SERVICE; break;
                     // Switch-off is moved 1 ms earlier so it sorts before a dose record at the
                     // same time.
-                    case HistoryEventCode.SwitchedOff: record.Type = 103; record.DateTime -= fakeTimeSpan; break; // 67
-                    case HistoryEventCode.SwitchedOn: record.Type = 102; record.DateTime += fakeTimeSpan; break; // 66
-                    case HistoryEventCode.BecomeAvailable: record.Type = 0; break;
+                    case HistoryEventCode.Off: record.Type = HistoryRecordType_Base.DEVICE_OFF; record.DateTime -= fakeTimeSpan; break;
+                    case HistoryEventCode.On: record.Type = HistoryRecordType_Base.DEVICE_ON; record.DateTime += fakeTimeSpan; break;
+                    case HistoryEventCode.Unknown: record.Type = 0; break;
                 }
 
                 // dose typed records
@@ -363,7 +362,7 @@ namespace PM1300
             Connect();
             try
             {
-                devExchange.SendDeviceCommand(serial, ParameterId.ClearHistory);
+                devExchange.SendDeviceCommand(serial, ParameterId.DeleteHistory);
             }
             catch (Exception)
             {
@@ -455,9 +454,9 @@ namespace PM1300
             var bytestoget = new byte[parameters.Keys.Count];
             parameters.Keys.CopyTo(bytestoget, 0);
 
-            var bg = new List<ParameterId> { ParameterId.MeasuringRange, ParameterId.AlarmBacklight, ParameterId.AudioSignal,
-                    ParameterId.AudioChannelDose, ParameterId.AudioChannelDoseRate, ParameterId.VibrationSignal,
-                    ParameterId.CalibrationDate, ParameterId.CalibrationOrg, ParameterId.MeasuringLimit, ParameterId.MeasuringUnits, ParameterId.MeasuringSignalizationMode };
+            var bg = new List<ParameterId> { ParameterId.DoseRateThr1, ParameterId.DoseRateThr2, ParameterId.DoseThr1,
+                    ParameterId.DoseThr2, ParameterId.Volume, ParameterId.HistoryInterval,
+                    ParameterId.Vibro, ParameterId.LED, ParameterId.HistoryIsLinear, ParameterId.HistoryType, ParameterId.HistoryDEDelta };
 
             try
             {
@@ -524,12 +523,12 @@ namespace PM1300
             {
                 var result = devExchange.GetDeviceParams(serial, new List<ParameterId>
                 {
-                               ParameterId.AccumulatedDose
+                               ParameterId.DesVal
                 });
 
                 // The device reports dose in the i_Sv unit, which is converted to uSv. The boxed
                 // value must be a double, or the cast throws.
-                res = Converter.CONVERT(new UnitValue((double)result[ParameterId.AccumulatedDose], UnitCode.i_Sv), UnitCode.u_Sv).Value;
+                res = Converter.CONVERT(new UnitValue((double)result[ParameterId.DesVal], UnitCode.i_Sv), UnitCode.u_Sv).Value;
             }
             catch (Exception)
             {
@@ -558,7 +557,7 @@ namespace PM1300
             Connect();
             try
             {
-                devExchange.SendDeviceCommand(serial, ParameterId.AccumulatedDoseClear);
+                devExchange.SendDeviceCommand(serial, ParameterId.ResetDose);
             }
             catch (Exception)
             {
@@ -598,9 +597,9 @@ namespace PM1300
         /// </summary>
         public Dictionary<BrabeRen.ParameterId, BrabeRen.DeviceParamRange> GetRanges()
         {
-            var bv = new List<ParameterId> { ParameterId.MeasuringRange, ParameterId.AlarmBacklight, ParameterId.AudioSignal,
-                    ParameterId.AudioChannelDose, ParameterId.AudioChannelDoseRate, ParameterId.VibrationSignal,
-                    ParameterId.MeasuringSignalizationMode };
+            var bv = new List<ParameterId> { ParameterId.DoseRateThr1, ParameterId.DoseRateThr2, ParameterId.DoseThr1,
+                    ParameterId.DoseThr2, ParameterId.HistoryInterval,
+                    ParameterId.HistoryDEDelta };
 
             try
             {

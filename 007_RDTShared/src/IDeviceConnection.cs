@@ -29,6 +29,17 @@ namespace RDTShared
     public interface IDeviceConnection
     {
         /// <summary>
+        /// Parameter numbers that the program itself passes to SetDeviceParameter
+        /// </summary>
+        enum DevicePArameterTypes : byte
+        {
+            /// <summary>
+            /// Switches a PM1300 to its measurement mode (BrabeRen ParameterId.ModeMeasurementSettings)
+            /// </summary>
+            PM1300_measurementMode = 7
+        }
+
+        /// <summary>
         /// Form. Parent for function FindDevice dialogs
         /// </summary>
         Form OwnerForm { set; get; }

@@ -4,5 +4,6 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build RadiationDoseTracker.sln -nologo -v q
+db/start-db.sh
 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
     tests/bin/RadiationDoseTracker.Tests.dll -noshadow "$@"

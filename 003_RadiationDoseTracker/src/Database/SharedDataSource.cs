@@ -18,7 +18,6 @@ using System.Drawing.Imaging;
 using RadiationDoseTracker.Utils;
 using RadiationDoseTracker.Forms;
 using System.Drawing.Drawing2D;
-using RadiationDoseTracker.Forms.User.UserExport;
 using Timer = System.Threading.Timer;
 
 namespace RadiationDoseTracker.Database
@@ -272,14 +271,15 @@ namespace RadiationDoseTracker.Database
                     }
 
                     // Allow User Variables must stay on, because the migration scripts use @count.
-                    string connectionString = string.Format("server={0};User Id={1};" +
+                    string connectionString = string.Format("server={0};port={4};User Id={1};" +
                             "password={2};Persist Security Info=True;" +
                             "database={3};charset=utf8;Allow User Variables=True"
                             ,
                             Settings.Default.MySQLServer,
                             Settings.Default.MySQLUserName,
                             Settings.Default.MySQLUserPassword,
-                            Settings.Default.MySQLDatabase
+                            Settings.Default.MySQLDatabase,
+                            Settings.Default.MySQLPort
                             );
 
                     this._SetConnectionStrings(connectionString);

@@ -710,7 +710,7 @@ namespace RadiationDoseTracker.Forms.Components
             if (e.ClickedItem == exportHistoryDay)
             {
                 History history = new History();
-                foreach (var item in _historyDataTableDayGamma)
+                foreach (RDTDataSet.HistoryRow item in _historyDataTableDayGamma)
                 {
                     history.AddRec(item);
                 }
@@ -735,7 +735,7 @@ namespace RadiationDoseTracker.Forms.Components
                 // Month export reads full history records for the month directly, not the per-day
                 // totals shown in the chart.
                 var fromYear = Program.DATA_SOURCE.GET_MONTH_HISTORY(monthPicker.Value.Year, monthPicker.Value.Month, _row.id);
-                foreach (var historyRecord in fromYear)
+                foreach (RDTDataSet.HistoryRow historyRecord in fromYear)
                 {
                     history.AddRec(historyRecord);
                 }

@@ -6,8 +6,8 @@ namespace RadiationDoseTracker.Forms.Components
     public static class RdtReading
     {
         /// <summary>
-        /// Column of each channel in a reading; the numbers are the channel codes that thresholds
-        /// and history rows store (1 alpha, 2 gamma, 3 beta).
+        /// Column of each measuring channel in a reading; the numbers are the channel codes that
+        /// thresholds and history rows store (2 is gamma, the channel of the dose charts).
         /// </summary>
         public enum ColumnIndex
         {

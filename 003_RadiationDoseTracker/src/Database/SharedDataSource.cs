@@ -421,6 +421,9 @@ namespace RadiationDoseTracker.Database
             {
                 this.userGroupsTableAdapter.Update(this.rDTDataSet.UserGroups);
                 this.rDTDataSet.UserGroups.AcceptChanges();
+                // A new name reaches the member and threshold links through the cascading relations.
+                this.users2GroupsTableAdapter.Update(this.rDTDataSet.Users2Groups);
+                this.thresholds2GroupsTableAdapter.Update(this.rDTDataSet.Thresholds2Groups);
             }
         }
 

@@ -31,5 +31,16 @@ namespace RDTShared
         /// Record type. Value HistoryRecordTypes_Base.XXX
         /// </summary>
         public byte Type;
+
+        /// <summary>
+        /// Record types by the value they carry
+        /// </summary>
+        public static class ValueType
+        {
+            /// <summary>
+            /// DeviceDose holds the device's accumulated dose; the program stores its increase
+            /// </summary>
+            public const byte DeviceDose = HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA;
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace RadiationDoseTracker.Forms.Components
             this.deleteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.linkedDeviceBtn = new System.Windows.Forms.ToolStripButton();
-            this.doseGraph = new RadiationDoseTracker.Forms.DoseGraph2();
+            this.doseGraph = new RadiationDoseTracker.Forms.Components.DoseGraph2();
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
             this.linkedDeviceStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.splitContainer1.Panel1.SuspendLayout();

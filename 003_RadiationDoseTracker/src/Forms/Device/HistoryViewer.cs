@@ -50,7 +50,7 @@ namespace RadiationDoseTracker.Forms.Device
             // The end date is today at midnight. The start date is the set number of days before
             // it.
             dateTimePicker2.Value = new DateTime(dt.Year, DateTime.Now.Month, DateTime.Now.Day);
-            dateTimePicker1.Value = dateTimePicker2.Value.AddDays((-Settings.Default.AssigmentHistoryPeriodDefaultInterval));
+            dateTimePicker1.Value = dateTimePicker2.Value.AddDays((double)(-Settings.Default.AssigmentHistoryPeriodDefaultInterval));
 
             InitGraph();
             if (!DesignMode)

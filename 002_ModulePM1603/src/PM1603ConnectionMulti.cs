@@ -262,9 +262,9 @@ namespace Module_PM1603
             CheckDevice(DeviceInfo);
             try
             {
-                // The cast assumes GetDeviceParam returns a DateTime for DATE_TIME. Any other type
+                // The cast assumes GetDeviceParam returns a DateTime for DateTime. Any other type
                 // throws InvalidCastException, which is reported as a reading error.
-                var DeviceTime = (DateTime)GetDeviceParameter((byte)ConfigureParams.DATE_TIME);
+                var DeviceTime = (DateTime)GetDeviceParameter((byte)ConfigureParams.DateTime);
                 return DeviceTime;
             }
             catch (Exception ex)

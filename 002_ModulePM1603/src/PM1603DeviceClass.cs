@@ -39,6 +39,15 @@ namespace Module_PM1603
             HistoryRecordTypes.Add(36, Properties.Resources.ResourceManager.GetString("DoseRateValue", Thread.CurrentThread.CurrentCulture));
             HistoryRecordTypes.Add(37, Properties.Resources.ResourceManager.GetString("DoseValue", Thread.CurrentThread.CurrentCulture));
             HistoryRecordTypes.Add(39, Properties.Resources.ResourceManager.GetString("Error", Thread.CurrentThread.CurrentCulture));
+            // The record types of GetHistory that have no event code above.
+            HistoryRecordTypes.Add((byte)DeviceRecords.DoseRateMaximum, Properties.Resources.ResourceManager.GetString("DoseRateMaximum", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add((byte)DeviceRecords.DoseRateNormalOperaionCondition, Properties.Resources.ResourceManager.GetString("DoseRateNormalOperaionCondition", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add((byte)DeviceRecords.DoseRateEmergency, Properties.Resources.ResourceManager.GetString("DoseRateEmergency", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add((byte)DeviceRecords.DoseRateExtreme, Properties.Resources.ResourceManager.GetString("DoseRateExtreme", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add((byte)DeviceRecords.OperationTimeMax, Properties.Resources.ResourceManager.GetString("OperationTimeMax", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add((byte)DeviceRecords.ReferenceCurrent, Properties.Resources.ResourceManager.GetString("ReferenceCurrent", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add((byte)DeviceRecords.RateMeterAlive, Properties.Resources.ResourceManager.GetString("RateMeterAlive", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add((byte)DeviceRecords.OperationTimeReset, Properties.Resources.ResourceManager.GetString("OperationTimeReset", Thread.CurrentThread.CurrentCulture));
         }
 
         const string _name = "PM1603";

@@ -50,7 +50,7 @@ namespace Module_PM1621 {
         private void _ConvertValues() {
             // The order matters: the unit radio buttons are set from the device flag first,
             // because the conversion target just below is read from mu_Rh.
-            this.mu_Rh.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseRateInR]);
+            this.mu_Rh.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.Units]);
             this.mu_Sv.Checked = !this.mu_Rh.Checked;
             UnitCode code = this.mu_Rh.Checked ? UnitCode.MROENTGEN_PER_HOUR : UnitCode.MSIEVERT_PER_HOUR;
             // Stored thresholds are always in milliroentgen per hour and are converted into
@@ -810,38 +810,38 @@ namespace Module_PM1621 {
                 try {
                     // Forcing the roentgen radio button here means _ConvertValues starts from a
                     // known state before it overwrites the choice with the device's own
-                    // DoseRateInR flag.
+                    // Units flag.
                     this.mu_Rh.Checked = true;
                     this._ConvertValues();
-                    this.historyTypeCyclic.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.HistoryCyclicMode]);
+                    this.historyTypeCyclic.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.HistoryType]);
                     this.historyTypeLinear.Checked = !this.historyTypeCyclic.Checked;
-                    this.writeDose.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.WriteDoseToHistory]);
-                    this.writeDoseRate.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.WriteDoseRateToHistory]);
-                    this.alarmSoundRate.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseRateAlarmSound]);
-                    this.alarmSoundDose.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseAlarmSound]);
-                    // HistoryPeriod is held in seconds and the control shows whole minutes; 150
+                    this.writeDose.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.HistoryWriteDose]);
+                    this.writeDoseRate.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.HistoryWriteRate]);
+                    this.alarmSoundRate.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.SoundRateAlarm]);
+                    this.alarmSoundDose.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.SoundDoseAlarm]);
+                    // HistoryStep is held in seconds and the control shows whole minutes; 150
                     // seconds becomes 2.5, truncated to 2, and anything under 60 seconds becomes 0
                     // and is raised to 1 so it stays inside the control's range.
-                    decimal rez = Math.Truncate((decimal)(Convert.ToDecimal(this.ConfigParameters[(byte)ConfigureParams.HistoryPeriod]) / 60M));
+                    decimal rez = Math.Truncate((decimal)(Convert.ToDecimal(this.ConfigParameters[(byte)ConfigureParams.HistoryStep]) / 60M));
                     this.historyStep.Value = rez < 1M ? 1M : rez;
                     this.historyStep.Text = this.historyStep.Value.ToString();
-                    this.DER_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseRateIndication]);
-                    this.DE_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseIndication]);
-                    this.SN_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.SNIndication]);
-                    this.SearchMode_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.SearchModeIndication]);
-                    this.AudioSettings_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.SoundSettingsIndication]);
-                    this.VibroSettings_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.VibroSettingsIndication]);
-                    this.DER_Th1_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseRateTh1Indication]);
-                    this.DER_Th2_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseRateTh2Indication]);
-                    this.DER_Stat_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseRateAccIndication]);
-                    this.DER_NoIndication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.NoDoseRateIndication]);
-                    this.DE_Th1_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseTh1Indication]);
-                    this.DE_Th2_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseTh2Indication]);
-                    this.DE_ResetIndication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseResetIndication]);
-                    this.DE_AccTime_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseAccIndication]);
-                    this.DE_NoIndication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.NoDoseIndication]);
-                    this.ResetDEEnable.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DoseResetEnabled]);
-                    this.SearchMode.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.SearchMode]);
+                    this.DER_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.IndicationDER]);
+                    this.DE_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.IndicationDE]);
+                    this.SN_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.IndicationSN]);
+                    this.SearchMode_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.IndicationSearchMode]);
+                    this.AudioSettings_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.IndicationAudioMode]);
+                    this.VibroSettings_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.IndicationVibroMode]);
+                    this.DER_Th1_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DERIndicationTh1]);
+                    this.DER_Th2_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DERIndicationTh2]);
+                    this.DER_Stat_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DERIndicationStat]);
+                    this.DER_NoIndication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DERIndicationOff]);
+                    this.DE_Th1_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DEIndicationTh1]);
+                    this.DE_Th2_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DEIndicationTh2]);
+                    this.DE_ResetIndication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DEIndicationReset]);
+                    this.DE_AccTime_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DEIndicationAccTime]);
+                    this.DE_NoIndication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.DEIndicationOff]);
+                    this.ResetDEEnable.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.EnableResetDose]);
+                    this.SearchMode.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.SearchEnabled]);
                     this.AudioEnabled.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.AudioEnabled]);
                     this.VibroEnabled.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.VibroEnabled]);
                     // Ranges are set last, after the values, and depend on the unit chosen above;
@@ -886,36 +886,36 @@ namespace Module_PM1621 {
             this.ConfigParameters[(byte)ConfigureParams.DoseTh2] = Converter.CONVERT(new UnitValue(Convert.ToDouble(this.doseTh2.Value), dd), UnitCode.MROENTGEN_PER_HOUR).Value;
 
             // Records which unit was displayed so the next read restores the same choice.
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateInR] = this.mu_Rh.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.HistoryCyclicMode] = this.historyTypeCyclic.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.WriteDoseToHistory] = this.writeDose.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.WriteDoseRateToHistory] = this.writeDoseRate.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateAlarmSound] = this.alarmSoundRate.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseAlarmSound] = this.alarmSoundDose.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.Units] = this.mu_Rh.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.HistoryType] = this.historyTypeCyclic.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.HistoryWriteDose] = this.writeDose.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.HistoryWriteRate] = this.writeDoseRate.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.SoundRateAlarm] = this.alarmSoundRate.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.SoundDoseAlarm] = this.alarmSoundDose.Checked;
             // The inverse of the read path: minutes from the control are multiplied back to
             // seconds, so 2 minutes is stored as 120.
-            this.ConfigParameters[(byte)ConfigureParams.HistoryPeriod] = this.historyStep.Value * 60M;
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateIndication] = this.DER_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseIndication] = this.DE_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.SNIndication] = this.SN_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.SearchModeIndication] = this.SearchMode_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.SoundSettingsIndication] = this.AudioSettings_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.VibroSettingsIndication] = this.VibroSettings_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.HistoryStep] = this.historyStep.Value * 60M;
+            this.ConfigParameters[(byte)ConfigureParams.IndicationDER] = this.DER_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.IndicationDE] = this.DE_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.IndicationSN] = this.SN_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.IndicationSearchMode] = this.SearchMode_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.IndicationAudioMode] = this.AudioSettings_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.IndicationVibroMode] = this.VibroSettings_Indication.Checked;
             // These two flags are always written as true because no control on this panel edits
             // them.
-            this.ConfigParameters[(byte)ConfigureParams.NeutronIndication] = true;
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateTh1Indication] = this.DER_Th1_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateTh2Indication] = this.DER_Th2_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateAccIndication] = this.DER_Stat_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.NoDoseRateIndication] = this.DER_NoIndication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseMainIndication] = true;
-            this.ConfigParameters[(byte)ConfigureParams.DoseTh1Indication] = this.DE_Th1_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseTh2Indication] = this.DE_Th2_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseResetIndication] = this.DE_ResetIndication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseAccIndication] = this.DE_AccTime_Indication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.DoseResetEnabled] = this.ResetDEEnable.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.NoDoseIndication] = this.DE_NoIndication.Checked;
-            this.ConfigParameters[(byte)ConfigureParams.SearchMode] = this.SearchMode.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DERIndicationValue] = true;
+            this.ConfigParameters[(byte)ConfigureParams.DERIndicationTh1] = this.DER_Th1_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DERIndicationTh2] = this.DER_Th2_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DERIndicationStat] = this.DER_Stat_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DERIndicationOff] = this.DER_NoIndication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DEIndicationValue] = true;
+            this.ConfigParameters[(byte)ConfigureParams.DEIndicationTh1] = this.DE_Th1_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DEIndicationTh2] = this.DE_Th2_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DEIndicationReset] = this.DE_ResetIndication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DEIndicationAccTime] = this.DE_AccTime_Indication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.EnableResetDose] = this.ResetDEEnable.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.DEIndicationOff] = this.DE_NoIndication.Checked;
+            this.ConfigParameters[(byte)ConfigureParams.SearchEnabled] = this.SearchMode.Checked;
             this.ConfigParameters[(byte)ConfigureParams.AudioEnabled] = this.AudioEnabled.Checked;
             this.ConfigParameters[(byte)ConfigureParams.VibroEnabled] = this.VibroEnabled.Checked;
 

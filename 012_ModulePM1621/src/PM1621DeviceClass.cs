@@ -40,6 +40,17 @@ namespace Module_PM1621
 			HistoryRecordTypes.Add(HistoryRecordType.RATEVALUE, Resources.DoseRateValue);
 			HistoryRecordTypes.Add(HistoryRecordType.DOSEVALUE, Resources.DoseValue);
 			HistoryRecordTypes.Add(HistoryRecordType.ERROR, Resources.Error);
+			// The record types of GetHistory that have no event code above.
+			HistoryRecordTypes.Add((byte)EType.OverBorderRStop, Resources.ResourceManager.GetString("OverBorderRStop", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.OverDoseRateStop, Resources.ResourceManager.GetString("OverDoseRateStop", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.AccelerationStart, Resources.ResourceManager.GetString("AccelerationStart", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.OverDoseRateStart, Resources.ResourceManager.GetString("OverDoseRateStart", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.OverBorderRStart, Resources.ResourceManager.GetString("OverBorderRStart", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.OffScaleStart, Resources.ResourceManager.GetString("OffScaleStart", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.Manual, Resources.ResourceManager.GetString("Manual", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.UserRecord, Resources.ResourceManager.GetString("UserRecord", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.StartOfSaving, Resources.ResourceManager.GetString("StartOfSaving", Resources.Culture));
+			HistoryRecordTypes.Add((byte)EType.EndOfSaving, Resources.ResourceManager.GetString("EndOfSaving", Resources.Culture));
 		}
 
 		#endregion

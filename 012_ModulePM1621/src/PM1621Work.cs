@@ -1139,7 +1139,7 @@ namespace Module_PM1621
                 t = t.AddMilliseconds(_C_TIME_OUT);
                 while (t >= DateTime.Now)
                 {
-                    if (_irda.GetDevicesList(ref handles, "PM1621"))
+                    if (_irda.GetDevicesList(out handles, "PM1621"))
                         return handles;
                 }
                 throw new Exception(RDTShared.Properties.Resources.ResourceManager.GetString("CantFindDeviceOnAvailablePorts", _culture));}

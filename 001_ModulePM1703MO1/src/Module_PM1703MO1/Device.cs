@@ -439,7 +439,7 @@ namespace Module_PM1703MO1
                 // Busy-waits with no sleep between attempts until 5000 ms after the first check.
                 while (endTime >= DateTime.Now)
                 {
-                    if (_IRDA.GetDevicesList(ref res, _DEV_DESCR))
+                    if (_IRDA.GetDevicesList(out res, _DEV_DESCR))
                     {
                         // A non-empty result for the first description wins and the second
                         // description is not tried.
@@ -450,7 +450,7 @@ namespace Module_PM1703MO1
                         }
                         // The second search runs only after the first call succeeds with an empty
                         // list. It reuses res, so the first result is overwritten.
-                        if (_IRDA.GetDevicesList(ref res, _DEVBT_DESCR))
+                        if (_IRDA.GetDevicesList(out res, _DEVBT_DESCR))
                         {
                             if (res != null && res.Count > 0)
                             {

@@ -33,7 +33,7 @@ namespace Module_PM1603
     {
         Microsievert = 2,
         SievertPerHour = 8,
-        CountPerSecond = 0
+        CountPerSecond = 4
     }
 
     /// <summary>

@@ -928,7 +928,11 @@ namespace Module_PM1621 {
         }
 
         private void writer_DoWork(object sender, DoWorkEventArgs e) {
-            this.DeviceClass.DeviceConnection.SetDeviceParameters(this.DeviceInfo, this.ConfigParameters);
+            // The clock read with the other parameters is not written back: it would put the device's
+            // clock back by the time the panel was open.
+            var parameters = new Dictionary<byte, object>(this.ConfigParameters);
+            parameters.Remove((byte)ConfigureParams.DateTime);
+            this.DeviceClass.DeviceConnection.SetDeviceParameters(this.DeviceInfo, parameters);
             // The clock is set only when the Synchronize box is ticked, and only after the
             // parameters have been written; DateTime.Now is the local time of this computer.
             if (this._synchronizeDateTime) {

@@ -117,7 +117,7 @@ namespace IrDA
             {
                 var value = register.Value == BYTE ? request[6].ToString()
                           : register.Value == WORD ? BitConverter.ToUInt16(request, 8).ToString()
-                          : (FROM_FLOAT(request, 6) * SCALE).ToString("G7", CultureInfo.InvariantCulture);
+                          : (FROM_FLOAT(request, 6) * SCALE).ToString("G6", CultureInfo.InvariantCulture);
                 change = d => d.Params[register.Key] = value;
             }
             if (change == null) return null;

@@ -133,10 +133,14 @@ namespace RadiationDoseTracker.Tests
             Assert.Equal(RDTShared.Properties.Resources.CantGetDeviceNumber, error.Message);
             Assert.Same(error, reported);
 
-            // None in range: the module polls the driver, then gives up.
+            // None in range.
+            connection.ResetConnectionContext();
+            Assert.Null(connection.FindDevice());
+
+            // No infrared port: the module polls the driver, then gives up.
             var timedOut = false;
             connection.FindTimeout += (sender, e) => timedOut = true;
-            connection.ResetConnectionContext();
+            Environment.SetEnvironmentVariable("RDT_DEVICES", null);
             error = Assert.Throws<Exception>(() => connection.FindDevice());
             Assert.Equal(RDTShared.Properties.Resources.CantFindDeviceOnAvailablePorts, error.Message);
             Assert.True(timedOut);

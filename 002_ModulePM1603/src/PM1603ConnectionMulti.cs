@@ -262,8 +262,8 @@ namespace Module_PM1603
             CheckDevice(DeviceInfo);
             try
             {
-                // The cast assumes GetDeviceParam returns a DateTime for DateTime. Any other type
-                // throws InvalidCastException, which is reported as a reading error.
+                // The cast assumes GetDeviceParam returns a DateTime for ConfigureParams.DateTime.
+                // Any other type throws InvalidCastException, which is reported as a reading error.
                 var DeviceTime = (DateTime)GetDeviceParameter((byte)ConfigureParams.DateTime);
                 return DeviceTime;
             }

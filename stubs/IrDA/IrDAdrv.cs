@@ -85,7 +85,8 @@ namespace IrDA
         }
 
         /// <summary>
-        /// Discovers the devices in range whose names contain filter; false when there is none.
+        /// Discovers the devices in range whose names contain filter (the list may be empty). Without
+        /// RDT_DEVICES there is no infrared port, and discovery fails.
         /// </summary>
         public bool GetDevicesList(out List<string> devices, string filter)
         {
@@ -94,7 +95,7 @@ namespace IrDA
                 _found = DeviceState.Load(MODELS.Keys.ToArray()).Select(d => MODELS[d.Model](d))
                     .Where(d => d.Name.Contains(filter)).ToList();
                 devices = _found.Select(d => d.Name).ToList();
-                return devices.Count > 0;
+                return !string.IsNullOrEmpty(DeviceState.FilePath);
             }
         }
 

@@ -2,7 +2,7 @@
 // the register protocol that 002_ModulePM1603 speaks from the device's RDT_DEVICES state, and writes back
 // what the program changes (registers, clock, dose reset, history cleared).
 // Parameters (param lines, values as the module reads them; absent ones read 0): DoseRateTh1, DoseRateTh2,
-// DoseTh1, DoseTh2, Rate (floats, µSv/h or µSv), Voltage, Status, HistoryStep (seconds) (words),
+// DoseTh1, DoseTh2, Rate (floats), Voltage, Status, HistoryStep (seconds) (words),
 // Indication, DERIndication, DEIndication, DERMode, DEMode (bytes), Manufactured (yyyy-MM).
 // Record types: dose (the accumulated dose at that time, µSv), rate (µSv/h), and eventN: the device's
 // own record code N (4 to 15) with its value.
@@ -17,7 +17,7 @@ namespace IrDA
     public class PM1603 : ISimulatedDevice
     {
         /// <summary>
-        /// Register address -> parameter name and kind: w word, f float, b byte.
+        /// Register address -> parameter name and the type mark of its frames.
         /// </summary>
         private static readonly Dictionary<byte, KeyValuePair<string, byte>> REGISTERS = new Dictionary<byte, KeyValuePair<string, byte>>
             {
@@ -58,13 +58,15 @@ namespace IrDA
 
         public IList<byte[]> Answer(byte[] request)
         {
+            // A device no longer in the file is out of range.
             var state = DeviceState.Load(Model).FirstOrDefault(d => d.Serial == Serial);
+            if (state == null) return new List<byte[]>();
             byte[] reply = null;
-            if (state != null && request.Length == 3 && request[0] == 0x83)
+            if (request.Length == 3 && request[0] == 0x83)
                 reply = _historyPages.Count > 0 ? _historyPages.Dequeue() : HistoryPage(new List<byte[]>(), false);
-            else if (state != null && request.Length >= 5 && request[3] == 0xB1 && request[0] == 0x83)
+            else if (request.Length >= 5 && request[3] == 0xB1 && request[0] == 0x83)
                 reply = Read(state, request[4]);
-            else if (state != null && request.Length >= 5 && request[3] == 0xB1 && request[0] == 0x82)
+            else if (request.Length >= 5 && request[3] == 0xB1 && request[0] == 0x82)
                 reply = Write(request);
             return reply == null ? new List<byte[]>() : new List<byte[]> { reply };
         }
@@ -74,7 +76,7 @@ namespace IrDA
             switch (address)
             {
                 case ID:
-                    // Manufactured is yyyy-MM; without it year 0 and month 0, a date the module does not take.
+                    // Without Manufactured, year 0 and month 0: a date the module does not take.
                     var made = state.Param("Manufactured", "0-0").Split('-').Select(int.Parse).ToArray();
                     return Frame(0xA0, WORD, Id(int.Parse(Serial), made[0], made[1]));
                 case CLOCK:
@@ -187,7 +189,7 @@ namespace IrDA
         /// The device's float: byte 1 the exponent (bias 128), bit 7 of byte 0 the sign, then the 23-bit
         /// mantissa without its leading 1 in bytes 0 (high 7 bits), 3 and 2; four zero bytes are 0.
         /// </summary>
-        protected static byte[] TO_FLOAT(double value)
+        private static byte[] TO_FLOAT(double value)
         {
             if (value == 0) return new byte[4];
             var sign = value < 0 ? 0x80 : 0;
@@ -204,7 +206,7 @@ namespace IrDA
             return new[] { (byte)(sign | mantissa >> 16), (byte)exponent, (byte)mantissa, (byte)(mantissa >> 8) };
         }
 
-        protected static double FROM_FLOAT(byte[] b, int at)
+        private static double FROM_FLOAT(byte[] b, int at)
         {
             if (b[at] == 0 && b[at + 1] == 0 && b[at + 2] == 0 && b[at + 3] == 0) return 0;
             var mantissa = (b[at] & 0x7F) << 16 | b[at + 3] << 8 | b[at + 2];

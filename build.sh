@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build RadiationDoseTracker.sln -nologo -v q
 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-    tests/bin/RadiationDoseTracker.Tests.dll -noshadow "$@"
+    tests/bin/RadiationDoseTracker.Tests.dll -noshadow -parallel none "$@"

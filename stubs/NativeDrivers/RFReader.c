@@ -1,0 +1,87 @@
+/* Stand-in for RFReader.dll, the native library of the radio reader that reads PM1610 dosimeters
+ * (003 RF/RfDetector.cs and RF2.RFReader), built as bin/libRFReader.so. The reader is there while
+ * the RDT_DEVICES file exists; each reading takes the next "device PM1610 ..." in the file, in
+ * turn: its serial number, its RFID ("param RFID", else the serial number), its dose (uSv) and the
+ * rate of its last "rate" record (uSv/h, 0 without one). Strings are 8-bit (CharSet.Auto under
+ * Mono); the RF2 buffers are StringBuilders of the default capacity, so at most 15 characters. */
+#include "device_state.h"
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <strings.h>
+#include <unistd.h>
+
+#define EXPORT __attribute__((visibility("default")))
+
+static int _NEXT;
+
+/* RF.RfDeviceData */
+typedef struct
+{
+    char device_number[255];
+    double dose_rate;
+    double dose;
+} rf_device_data;
+
+/* The next PM1610 in turn; 0 when there is none. */
+static int READ(char *serial, size_t serial_size, char *rfid, size_t rfid_size, double *rate, double *dose)
+{
+    sim_state state;
+    sim_load(&state);
+    int found = 0;
+    for (int tries = 0; tries < state.count && !found; tries++)
+    {
+        sim_device *device = &state.devices[_NEXT++ % state.count];
+        if (strcmp(device->model, "PM1610") != 0)
+            continue;
+        snprintf(serial, serial_size, "%s", device->serial);
+        if (rfid)
+            snprintf(rfid, rfid_size, "%s", sim_param(device, "RFID", device->serial));
+        *dose = device->dose;
+        *rate = 0;
+        for (int r = 0; r < device->record_count; r++)
+            if (strcasecmp(device->records[r].type, "rate") == 0)
+                *rate = device->records[r].value;
+        found = 1;
+    }
+    sim_free(&state);
+    return found;
+}
+
+static int READER_PRESENT(void)
+{
+    const char *path = getenv("RDT_DEVICES");
+    return path && access(path, R_OK) == 0;
+}
+
+EXPORT void RFReader_InitLibrary(void)
+{
+    _NEXT = 0;
+}
+
+EXPORT void RFReader_CloseLibrary(void)
+{
+}
+
+EXPORT int RFReader_GetDeviceData(rf_device_data *data)
+{
+    memset(data, 0, sizeof(*data));
+    return READER_PRESENT() && READ(data->device_number, sizeof(data->device_number), NULL, 0, &data->dose_rate, &data->dose);
+}
+
+EXPORT int OpenDevice(void)
+{
+    return READER_PRESENT();
+}
+
+EXPORT int CloseDevice(void)
+{
+    return 1;
+}
+
+EXPORT int GetDeviceData(char *serial, char *rfid, double *rate, double *dose)
+{
+    *rate = *dose = -1;
+    serial[0] = rfid[0] = 0;
+    return READER_PRESENT() && READ(serial, 16, rfid, 16, rate, dose);
+}

@@ -8,7 +8,7 @@ namespace PM1610
         /// <summary>
         /// Язык (0 - английский, 3 - русский).
         /// </summary>
-        D_LANGUAGE,
+        SELECTED_LANG,
 
         /// <summary>
         /// Уровень громкости (0 - выкл, 113 - {146 dB}).
@@ -18,17 +18,17 @@ namespace PM1610
         /// <summary>
         /// Яркость светодиода.
         /// </summary>
-        LIGHT_SIGNAL,
+        LIGHT_SIGNAL_ENABLED,
 
         /// <summary>
         /// Уровень вибросигнала.
         /// </summary>
-        VIBRO_SIGNAL,
+        VIBRO_SIGNAL_ENABLED,
 
         /// <summary>
         /// Единицы измерения.
         /// </summary>
-        MEASURE_UNITS,
+        DOSE_RATE_UNITS,
 
         /// <summary>
         /// Шаг.
@@ -93,17 +93,17 @@ namespace PM1610
         /// <summary>
         /// Блокировка порога ЭН.
         /// </summary>
-        BLOCK_DE_THRESHOLD,
+        BLOCK_CHANGE_DE_THRESHOLDS,
 
         /// <summary>
         /// Блокировка порога ЭД.
         /// </summary>
-        BLOCK_DER_THRESHOLD,
+        BLOCK_CHANGE_DERATE_THRESHOLDS,
 
         /// <summary>
         /// Блокировка параметров истории.
         /// </summary>
-        BLOCK_HISTORY_PARAM,
+        BLOCK_HISTORY,
 
         /// <summary>
         /// Блокировка сброса ЭН.
@@ -113,6 +113,6 @@ namespace PM1610
         /// <summary>
         /// Блокировка отключения прибора.
         /// </summary>
-        BLOCK_TURN_OFF
+        BLOCK_DEVICE_OFF
     }
 }

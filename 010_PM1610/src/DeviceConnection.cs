@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PM1610wrap;
 using RDTShared;
-using RDTShared.ExceptionTypes;
 
 namespace PM1610
 {
@@ -14,6 +13,45 @@ namespace PM1610
   internal class DeviceConnection : RDTShared.ADeviceConnection
   {
     private bool _isPortInit;
+    /// <summary>
+    /// The driver's event codes and the history record types of the same names.
+    /// </summary>
+    private static readonly Dictionary<DeviceDrv.EVENTTYPE, Byte> _EVENT_TYPES = new Dictionary<DeviceDrv.EVENTTYPE, Byte>
+    {
+      { DeviceDrv.EVENTTYPE.DeviceReset, HistoryRecordType.DEVICE_RESET },
+      { DeviceDrv.EVENTTYPE.Background, HistoryRecordType.BACKGROUND },
+      { DeviceDrv.EVENTTYPE.RateAlarm1_Excess, HistoryRecordType.RATEALARM1_EXCESS },
+      { DeviceDrv.EVENTTYPE.RateAlarm1_Descent, HistoryRecordType.RATEALARM1_DESCENT },
+      { DeviceDrv.EVENTTYPE.RateAlarm2_Excess, HistoryRecordType.RATEALARM2_EXCESS },
+      { DeviceDrv.EVENTTYPE.RateAlarm2_Descent, HistoryRecordType.RATEALARM2_DESCENT },
+      { DeviceDrv.EVENTTYPE.DoseAlarm1_Excess, HistoryRecordType.DOSEALARM1_EXCESS },
+      { DeviceDrv.EVENTTYPE.DoseAlarm2_Excess, HistoryRecordType.DOSEALARM2_EXCESS },
+      { DeviceDrv.EVENTTYPE.ManualStatisticsReset, HistoryRecordType.MANUAL_STATISTICS_RESET },
+      { DeviceDrv.EVENTTYPE.AutomaticStatisticsReset, HistoryRecordType.AUTOMATIC_STATISTICS_RESET },
+      { DeviceDrv.EVENTTYPE.SetTime, HistoryRecordType.SET_TIME },
+      { DeviceDrv.EVENTTYPE.SetHistoryMode, HistoryRecordType.SET_HISTORY_MODE },
+      { DeviceDrv.EVENTTYPE.SetRateAlarm1, HistoryRecordType.SET_RATE_ALARM1 },
+      { DeviceDrv.EVENTTYPE.SetRateAlarm2, HistoryRecordType.SET_RATE_ALARM2 },
+      { DeviceDrv.EVENTTYPE.SetDoseAlarm1, HistoryRecordType.SET_DOSE_ALARM1 },
+      { DeviceDrv.EVENTTYPE.SetDoseAlarm2, HistoryRecordType.SET_DOSE_ALARM2 },
+      { DeviceDrv.EVENTTYPE.ResetDose, HistoryRecordType.RESET_DOSE },
+      { DeviceDrv.EVENTTYPE.ResetTotalDose, HistoryRecordType.RESET_TOTAL_DOSE },
+      { DeviceDrv.EVENTTYPE.LowVoltage, HistoryRecordType.LOW_VOLTAGE },
+      { DeviceDrv.EVENTTYPE.USBStart, HistoryRecordType.USB_START },
+      { DeviceDrv.EVENTTYPE.USBStop, HistoryRecordType.USB_STOP },
+      { DeviceDrv.EVENTTYPE.ChargeStart, HistoryRecordType.CHARGE_START },
+      { DeviceDrv.EVENTTYPE.ChargeStop, HistoryRecordType.CHARGE_STOP },
+      { DeviceDrv.EVENTTYPE.LowTemperature, HistoryRecordType.LOW_TEMPERATURE },
+      { DeviceDrv.EVENTTYPE.HighTemperature, HistoryRecordType.HIGH_TEMPERATURE },
+      { DeviceDrv.EVENTTYPE.HVMalfunction, HistoryRecordType.HV_MALFUNCTION },
+      { DeviceDrv.EVENTTYPE.DetectorMalfunction, HistoryRecordType.DETECTOR_MALFUNCTION },
+      { DeviceDrv.EVENTTYPE.HistoryWipe, HistoryRecordType.HISTORY_WIPE },
+      { DeviceDrv.EVENTTYPE.OverloadRate, HistoryRecordType.OVERLOAD_RATE },
+      { DeviceDrv.EVENTTYPE.OverloadDose, HistoryRecordType.OVERLOAD_DOSE },
+      { DeviceDrv.EVENTTYPE.UserRequest, HistoryRecordType.USER_REQUEST },
+      { DeviceDrv.EVENTTYPE.OffInstrument, HistoryRecordType_Base.DEVICE_OFF },
+      { DeviceDrv.EVENTTYPE.OnInstrument, HistoryRecordType_Base.DEVICE_ON }
+    };
     #region Change Connection
     /// <summary>
     /// Opens the port. A null comPort means the first port the driver reports. A boundRate of 0
@@ -199,39 +237,37 @@ namespace PM1610
       {
         // Threshold crossings are moved one second relative to the dose record at the same time,
         // so that sorting by time keeps them in a fixed order around it.
-        case DeviceDrv.EVENTTYPE.DERT_MAX:
-          deviceEvent = (Byte)DeviceEvents.PUSH_RATE_THRESHOLD;
+        case DeviceDrv.EVENTTYPE.RateAlarm1_Excess:
+        case DeviceDrv.EVENTTYPE.RateAlarm2_Excess:
+          deviceEvent = _EVENT_TYPES[record.ev_Code];
           t = record.ev_DateTime;
           record.ev_DoseTime = record.ev_DoseTime.Add(new TimeSpan(0, 0, 0, 1));
           break;
-        case DeviceDrv.EVENTTYPE.DERT_MIN:
-          deviceEvent = (Byte)DeviceEvents.PUSH_RATE_THRESHOLD_BACK;
+        case DeviceDrv.EVENTTYPE.RateAlarm1_Descent:
+        case DeviceDrv.EVENTTYPE.RateAlarm2_Descent:
+          deviceEvent = _EVENT_TYPES[record.ev_Code];
           t = record.ev_DateTime.Add(new TimeSpan(0, 0, 0, -1));
           break;
         default:
           switch (record.ev_Code)
           {
-            case DeviceDrv.EVENTTYPE.DET_PriceZero2:
-            case DeviceDrv.EVENTTYPE.DET_Price0:
-              deviceEvent = (Byte)DeviceEvents.PUSH_DOSE_THRESHOLD;
+            case DeviceDrv.EVENTTYPE.DoseAlarm1_Excess:
+            case DeviceDrv.EVENTTYPE.DoseAlarm2_Excess:
+              deviceEvent = _EVENT_TYPES[record.ev_Code];
               t = record.ev_DateTime;
               record.ev_DoseTime = record.ev_DoseTime.Add(new TimeSpan(0, 0, 0, 1));
               break;
-            case DeviceDrv.EVENTTYPE.DET_BackPrice0:
-              deviceEvent = (Byte)DeviceEvents.PUSH_DOSE_BACK_THRESHOLD;
-              t = record.ev_DateTime.Add(new TimeSpan(0, 0, 0, -1));
-              break;
             default:
-              deviceEvent = (Byte)DeviceEvents.EMPTY;
+              deviceEvent = Byte.MaxValue;
               t = record.ev_DateTime;
               break;
           }
           break;
       }
 
-      // Only threshold crossings produce this extra record. Every other code is mapped to EMPTY
+      // Only threshold crossings produce this extra record. Every other code is mapped to Byte.MaxValue
       // and skipped here.
-      if (deviceEvent != (Byte)DeviceEvents.EMPTY)
+      if (deviceEvent != Byte.MaxValue)
       {
         //смотрим можно ли добавлять в историю дополнительные события (вычисленные по остаткам доз)
         HistoryRecord hyst_Add = new HistoryRecord()
@@ -246,15 +282,14 @@ namespace PM1610
       }
 
       //если найдено событие съема дозы то заносим время и дозу в историю
-      //событие с кодом 27 (Wrong price) не отображать т.к. оно нормальское я сам иногда с ним пользуюсь
-      if (record.ev_Code != DeviceDrv.EVENTTYPE.DERT_MAX && record.ev_Code != DeviceDrv.EVENTTYPE.RateMeterMode)
+      if (record.ev_Code != DeviceDrv.EVENTTYPE.RateAlarm1_Excess && record.ev_Code != DeviceDrv.EVENTTYPE.RateAlarm2_Excess)
       {
         //Handle dose history.
         HistoryRecord hdose = new HistoryRecord()
         {
           Channel = 2,
           DateTime = record.ev_DateTime,
-          Type = (Byte)DeviceEvents.PULLDOSE,
+          Type = HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA,
           ValueUnits = 2,
           DeviceDose = record.ev_Dose / 1000,
         };
@@ -292,7 +327,7 @@ namespace PM1610
           {
             Channel = 2,
             DateTime = record.ev_DateTime,
-            Type = (Byte)DeviceEvents.RATE,
+            Type = HistoryRecordType_Base.DOSE_RATE,
             Value = record.ev_Rate / 1000,
             ValueUnits = 8,
             DeviceDose = record.ev_Dose / 1000
@@ -360,7 +395,7 @@ namespace PM1610
         {
           Channel = 2,
           DateTime = record.ev_DateTime,
-          Type = (Byte)DeviceEvents.PULLDOSE,
+          Type = HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA,
           Value = dDose / 1000,
           ValueUnits = 2,
           DeviceDose = record.ev_Dose / 1000,
@@ -373,7 +408,7 @@ namespace PM1610
           {
             Channel = 2,
             DateTime = record.ev_DateTime,
-            Type = (Byte)DeviceEvents.RATE,
+            Type = HistoryRecordType_Base.DOSE_RATE,
             Value = record.ev_Rate / 1000,
             ValueUnits = 8,
             DeviceDose = record.ev_Dose / 1000
@@ -391,117 +426,29 @@ namespace PM1610
             DeviceDose = record.ev_Dose / 1000
           };
 
-        //ну тут все просто конвертирую события,,,,,,,т.к англ не знаю и переводчка....  то вот что получилось :([
+        // The driver's events map onto the module's history record types of the same names.
+        Byte type;
+        _EVENT_TYPES.TryGetValue(record.ev_Code, out type);
+        hitem.Type = type;
         switch (record.ev_Code)
         {
-          case DeviceDrv.EVENTTYPE.DATA_ERR:
-            hitem.Type = (Byte)DeviceEvents.MEM_ERROR; //0x5                 
-            break;
-          case DeviceDrv.EVENTTYPE.WP34_Err: //
-            hitem.Type = (Byte)DeviceEvents.PROCESSOR_ERROR; //0x6
+          case DeviceDrv.EVENTTYPE.Background:
+          case DeviceDrv.EVENTTYPE.LowVoltage:
+          case DeviceDrv.EVENTTYPE.SetTime:
             hitem.Channel = 2;
             break;
-          case DeviceDrv.EVENTTYPE.DET_Calibr:
-            hitem.Type = (Byte)DeviceEvents.CALIBRATION_ON; //0x7
-            break;
-          case DeviceDrv.EVENTTYPE.CalibratCurrentRateEnd:
-            hitem.Type = (Byte)DeviceEvents.CALIBRATION_OFF; //0x8
-            break;
-          case DeviceDrv.EVENTTYPE.CheckSelfTest:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_TEST; //0xA
-            break;
-          case DeviceDrv.EVENTTYPE.ClearAll_PRICE0:
-            hitem.Type = (Byte)DeviceEvents.CLEAR_ALL; //0x9                 
-            break;
-          case DeviceDrv.EVENTTYPE.FON2:
-            hitem.Type = (Byte)DeviceEvents.BACKGROUND_TWO_CHANNEL_DETECTOR; //0xB
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.FON1:
-            hitem.Type = (Byte)DeviceEvents.BACKGROUND_ONE_CHANNEL_DETECTOR; //0xC
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.SoundOFF:
-            hitem.Type = (Byte)DeviceEvents.SOUND_DISABLE; //0xD
-            break;
-          case DeviceDrv.EVENTTYPE.RateMeterMode:
-            hitem.Type = (Byte)DeviceEvents.I_MODE; //0x0E
-            break;
-          case DeviceDrv.EVENTTYPE.CONTROL_OFF:
-            hitem.Type = (Byte)DeviceEvents.CHECK_MODE; //0x0F                 
-            break;
-          case DeviceDrv.EVENTTYPE.DET_PriceZero1:
-            hitem.Type = (Byte)DeviceEvents.PUSH_CLEAR;//0x10                 
-            break;
-          case DeviceDrv.EVENTTYPE.DET_PriceZero2:
-            hitem.Type = (Byte)DeviceEvents.PUSH_MODE;
+          case DeviceDrv.EVENTTYPE.RateAlarm1_Excess:
+          case DeviceDrv.EVENTTYPE.RateAlarm2_Excess:
+          case DeviceDrv.EVENTTYPE.DoseAlarm1_Excess:
+          case DeviceDrv.EVENTTYPE.DoseAlarm2_Excess:
             hitem.DateTime += oneMSEC;
             break;
-          case DeviceDrv.EVENTTYPE.DRT_PriceZero:
-            hitem.Type = (Byte)DeviceEvents.PUSH_DRT;
-            break;
-          case DeviceDrv.EVENTTYPE.CheckBatteryTest:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_BATTERY_TEST;
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.FON_Price:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_BACKGROUND_CHANGED;
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.Time_PRICE0:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_CLOCK_ADJUST;
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.Date_PRICE0:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_DATE_ADJUST;
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.PriceSigLST:
-            hitem.Type = (Byte)DeviceEvents.B_ID;
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.BATTERY_LOW:
-            hitem.Type = (Byte)DeviceEvents.BATTERY_ALARM;
-            hitem.Channel = 2;
-            break;
-          case DeviceDrv.EVENTTYPE.DET_Price250:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_ON;
-            break;
-          case DeviceDrv.EVENTTYPE.DET_PriceSleep:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_OFF;
-            break;
-          case DeviceDrv.EVENTTYPE.MODE_ERR:
-            hitem.Type = (Byte)DeviceEvents.PM1703MO_ERROR;
-            break;
-          case DeviceDrv.EVENTTYPE.MODE_START:
-            hitem.Type = (Byte)DeviceEvents.PM1703MO_OK;
-            break;
-          case DeviceDrv.EVENTTYPE.NT_PriceS:
-            hitem.Type = (Byte)DeviceEvents.DEVICE_TEMPERATURE_ERROR;
-            break;
-          case DeviceDrv.EVENTTYPE.DERT_MAX:
-            hitem.Type = (Byte)DeviceEvents.PUSH_RATE_THRESHOLD;
-            hitem.DateTime += oneMSEC;
-            break;
-          case DeviceDrv.EVENTTYPE.DERT_MIN:
-            hitem.Type = (Byte)DeviceEvents.PUSH_RATE_THRESHOLD_BACK;
+          case DeviceDrv.EVENTTYPE.RateAlarm1_Descent:
+          case DeviceDrv.EVENTTYPE.RateAlarm2_Descent:
             hitem.DateTime -= oneMSEC;
-            break;
-          case DeviceDrv.EVENTTYPE.DetPrice1:
-            hitem.Type = (Byte)DeviceEvents.ALARM_BREAK;
-            break;
-          case DeviceDrv.EVENTTYPE.DET_BackPrice0:
-            hitem.Type = (Byte)DeviceEvents.PUSH_DOSE_BACK_THRESHOLD;
-            hitem.DateTime -= oneMSEC;
-            break;
-          case DeviceDrv.EVENTTYPE.DET_Price0:
-            hitem.Type = (Byte)DeviceEvents.PUSH_DOSE_THRESHOLD;
-            hitem.DateTime += oneMSEC;
             break;
         }
-        // Processor-error events are left out of the list.
-        if (hitem.Type != (Byte)DeviceEvents.PROCESSOR_ERROR)
-          hlist.Add(hitem);
+        hlist.Add(hitem);
       }
 
       return hlist;

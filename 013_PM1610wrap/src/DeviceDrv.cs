@@ -1530,7 +1530,7 @@ public class DeviceDrv
         // The two hex strings are passed to PortDetect as they are. An empty string means no
         // matching port was found.
         var pd = new PortDetect("ff46", "04d8");
-        var nn = pd.DetectPort();
+        var nn = pd.detectPort();
         return nn;
     }
 

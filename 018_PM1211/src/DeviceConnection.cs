@@ -11,6 +11,14 @@ namespace PM1211
         private bool _isPortInit = false;
 
         /// <summary>
+        /// The connection info as this module's type (set by the device class).
+        /// </summary>
+        private new ConnectionInfo ConnectionInfo
+        {
+            get { return (ConnectionInfo)base.ConnectionInfo; }
+        }
+
+        /// <summary>
         /// Инициализация устройства.
         /// </summary>
         /// <param name="comPort">Имя порта устройства.</param>
@@ -162,22 +170,22 @@ namespace PM1211
                 DateTime mapTime = record.ev_DateTime;
 
                 switch (record.ev_Code) {
-                case PM1610wrap.DeviceDrv.EVENTTYPE.AutoStart: 
-                    // AutoStart, Event and Shutdown_Need_Write map to types 102, 100 and 101. The
-                    // shifted mapTime puts an EventEnd one second before the dose records at the
+                case PM1610wrap.DeviceDrv.EVENTTYPE.LowVoltage: 
+                    // LowVoltage, USBStop and USBStart map to types 102, 100 and 101. The
+                    // shifted mapTime puts a USBStart one second before the dose records at the
                     // same timestamp. The ev_DoseTime changes only touch this local copy and are
                     // not read again here.
-                    type = 102; // ClockSet
+                    type = 102;
                     mapTime = record.ev_DateTime;
                     record.ev_DoseTime += new TimeSpan(0,0,0,1);
                     break;
-                case PM1610wrap.DeviceDrv.EVENTTYPE.Event: 
-                    type = 100; // EventBegin
+                case PM1610wrap.DeviceDrv.EVENTTYPE.USBStop: 
+                    type = 100;
                     mapTime = record.ev_DateTime;
                     record.ev_DoseTime += new TimeSpan(0,0,0,1);
                     break;
-                case PM1610wrap.DeviceDrv.EVENTTYPE.Shutdown_Need_Write: 
-                    type = 101; // EventEnd
+                case PM1610wrap.DeviceDrv.EVENTTYPE.USBStart: 
+                    type = 101;
                     mapTime = record.ev_DateTime - new TimeSpan(0,0,0,1);
                     break;
                 default:
@@ -196,9 +204,9 @@ namespace PM1211
                     });
                 }
 
-                // Event and BckgMeas records carry no dose or rate entry; every other code,
+                // USBStop and HistoryWipe records carry no dose or rate entry; every other code,
                 // including unmapped ones, adds one dose and one rate record on channel 2.
-                if (record.ev_Code != PM1610wrap.DeviceDrv.EVENTTYPE.Event && record.ev_Code != PM1610wrap.DeviceDrv.EVENTTYPE.BckgMeas) {
+                if (record.ev_Code != PM1610wrap.DeviceDrv.EVENTTYPE.USBStop && record.ev_Code != PM1610wrap.DeviceDrv.EVENTTYPE.HistoryWipe) {
                     HistoryRecord dose = new HistoryRecord() {
                         Channel = 2,
                         DateTime = record.ev_DateTime,
@@ -282,7 +290,7 @@ namespace PM1211
 
             bool isFirst = true;
             // A one millisecond shift orders event items around the dose records that share their
-            // timestamp: begin and auto-start items come just after, and an end item comes just
+            // timestamp: USB stop and low voltage items come just after, and a USB start item comes just
             // before.
             TimeSpan timeOneMsec = new TimeSpan(0,0,0,0,1);
 
@@ -322,71 +330,71 @@ namespace PM1211
                 // Codes not listed here leave item.Type at its default value and are still added.
                 switch (record.ev_Code)
                 {
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.Measurment:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.Background:
                         item.Type = 6;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.MeasurmentBegin:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.DeviceReset:
                         item.Type = 9;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.Alert:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.DoseAlarm1_Excess:
                         item.Type = 11;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.Alarm:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.DoseAlarm2_Excess:
                         item.Type = 12;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.BckgMeas:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.HistoryWipe:
                         item.Type = 14;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.AutoStart:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.LowVoltage:
                         item.Type = 17;
                         item.DateTime += timeOneMsec;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.DetectorAlert:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.OverloadRate:
                         item.Type = 19;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.DERAlarm:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm1_Descent:
                         item.Type = 22;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.DERAlert:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm1_Excess:
                         item.Type = 21;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.FluxDERAlarm:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm2_Descent:
                         item.Type = 24;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.FluxDERAlert:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm2_Excess:
                         item.Type = 23;
                         item.Channel = 2;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.ForecastTimer:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.ResetDose:
                         item.Type = 25;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.Reset:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.SetDoseAlarm1:
                         item.Type = 31;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.PowerOn:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.SetDoseAlarm2:
                         item.Type = 32;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.Shutdown:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.SetTime:
                         item.Type = 27;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.Event:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.USBStop:
                         item.Type = 100;
                         item.DateTime += timeOneMsec;
                         break;
-                    case PM1610wrap.DeviceDrv.EVENTTYPE.Shutdown_Need_Write:
+                    case PM1610wrap.DeviceDrv.EVENTTYPE.USBStart:
                         item.Type = 101;
                         item.DateTime -= timeOneMsec;
                         break;
                 }
 
-                // Measurment records are already covered by the dose and rate entries, so the type
+                // Background records are already covered by the dose and rate entries, so the type
                 // 6 item is dropped.
                 if (item.Type != 6) // filter event interval item
                     hlist.Add(item);
@@ -553,7 +561,7 @@ namespace PM1211
                     result = bretval;
                     break;
                 case (byte)DeviceParameter.HistoryStep:
-                    if (!PM1610wrap.DeviceDrv.GetHistoryStep(ref tretval))
+                    if (!PM1610wrap.DeviceDrv.GetHistoryStep(out tretval))
                         ConfigReadingError();
                     // Whole minutes only; any seconds are dropped.
                     result = (Int32)tretval.TotalMinutes;

@@ -54,8 +54,8 @@ namespace PM1211
     /// </summary>
     enum ConfigureParams : byte
     {
-        MEASURE_UNITS,
-        HISTORY_STEP,
+        MU_SV,
+        OVERLAY_STEP,
         DOSE_RATE_TH1_ENABLED,
         DOSE_RATE_TH2_ENABLED,
         DOSE_TH1_ENABLED,
@@ -69,10 +69,10 @@ namespace PM1211
         DOSE_TH1,
         DOSE_TH2,
         NEXT_CALIBRATION_DATE,
-        HISTORY_TYPE,
-        BLOCK_DE_THRESHOLD,
-        BLOCK_DER_THRESHOLD,
-        BLOCK_HISTORY_PARAM,
-        BLOCK_RESET_DE,
+        OVERLAY_MODE,
+        BLOCK_DOSETH_CHANGE,
+        BLOCK_DOSERATE_CHANGE,
+        BLOCK_OVERLAY,
+        BLOCK_CLEAR,
     };
 }

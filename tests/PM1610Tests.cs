@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Win32;
+using RDTShared;
+using Xunit;
+
+namespace RadiationDoseTracker.Tests
+{
+    /// <summary>
+    /// Module 010 through its wrapper 013 and the native stand-in of PM1610drv.dll.
+    /// </summary>
+    public class PM1610Tests
+    {
+        private const byte DOSE_RATE_TH1 = 11; // PM1610.ConfigureParams.DOSE_RATE_TH1
+        private readonly IDeviceConnection _connection;
+        private readonly DeviceInfo _device;
+
+        public PM1610Tests()
+        {
+            WRITE_DEVICES("device PM1610 1234", "dose 150",
+                          "record 2026-12-01T08:00:00 dose 100", "record 2026-12-01T08:00:00 rate 0.2",
+                          "record 2026-12-01T09:00:00 RateAlarm1_Excess", "record 2026-12-01T10:00:00 dose 150");
+            PLUG_USB("04d8", "ff46", "COM7");
+            _connection = new PM1610.PM1610().DeviceConnection;
+            _device = _connection.FindDevice();
+        }
+
+        /// <summary>
+        /// A simulated device list in a file of its own, named by RDT_DEVICES.
+        /// </summary>
+        internal static void WRITE_DEVICES(params string[] lines)
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllLines(file, lines);
+            Environment.SetEnvironmentVariable("RDT_DEVICES", file);
+        }
+
+        /// <summary>
+        /// Lists a USB serial device in the registry as Windows does when it is plugged in.
+        /// </summary>
+        internal static void PLUG_USB(string vid, string pid, string port)
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Enum\USB\VID_" + vid + "&PID_" + pid + @"\1\Device Parameters"))
+                key.SetValue("PortName", port);
+            using (var key = Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM"))
+                key.SetValue(@"\Device\USBSER" + port, port);
+        }
+
+        [Fact]
+        public void ReadsSerialDoseAndHistory()
+        {
+            Assert.Equal(1234, _device.SerialNumber);
+            Assert.Equal(150, _connection.GetDose(_device));
+
+            var history = _connection.GetHistory(_device);
+            Assert.Equal(0.05, history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
+            Assert.Contains(history, r => r.Type == PM1610.HistoryRecordType.RATEALARM1_EXCESS);
+
+            var doseHistory = _connection.GetDoseHistory(_device, new DateTime(2026, 12, 1, 7, 0, 0), null);
+            Assert.Equal(0.05, doseHistory.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
+            Assert.Contains(doseHistory, r => r.Type == PM1610.HistoryRecordType.RATEALARM1_EXCESS);
+        }
+
+        [Fact]
+        public void WritesAThresholdAndReadsItBack()
+        {
+            _connection.SetDeviceParameters(_device, new Dictionary<byte, object> { { DOSE_RATE_TH1, 30m } });
+            var parameters = new Dictionary<byte, object> { { DOSE_RATE_TH1, null } };
+            _connection.GetDeviceParameters(_device, ref parameters);
+            Assert.Equal(30.0, parameters[DOSE_RATE_TH1]);
+        }
+
+        [Fact]
+        public void ClearsTheHistory()
+        {
+            _connection.ClearHistory(_device);
+            Assert.Empty(_connection.GetHistory(_device));
+        }
+
+        [Fact]
+        public void TurnsTheDeviceOff()
+        {
+            _connection.TurnOff(_device);
+            Assert.ThrowsAny<Exception>(() => _connection.FindDevice());
+        }
+    }
+}

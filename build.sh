@@ -12,5 +12,7 @@ native libPM1211drv.so stubs/NativeDrivers/PM1211drv.c stubs/NativeDrivers/drive
 native libRFReader.so stubs/NativeDrivers/RFReader.c
 dotnet build RadiationDoseTracker.sln -nologo -v q
 # The tests share one process: RDT_DEVICES and the registry (a fresh one) are process-wide.
-LD_LIBRARY_PATH="$PWD/bin" MONO_REGISTRY_PATH="$(mktemp -d)" xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+registry=$(mktemp -d)
+trap 'rm -rf "$registry"' EXIT
+LD_LIBRARY_PATH="$PWD/bin" MONO_REGISTRY_PATH="$registry" xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
     tests/bin/RadiationDoseTracker.Tests.dll -noshadow -parallel none "$@"

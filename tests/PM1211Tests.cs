@@ -29,21 +29,22 @@ namespace RadiationDoseTracker.Tests
         public void ReadsSerialDoseAndHistory()
         {
             Assert.Equal(5678, _device.SerialNumber);
-            Assert.Equal(0.002, _connection.GetDose(_device), 9);
+            Assert.Equal(2000, _connection.GetDose(_device));
 
             var history = _connection.GetHistory(_device);
-            Assert.Equal(1, history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
+            Assert.Equal(1000, history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
             Assert.Contains(history, r => r.Type == PM1211.HistoryRecordType.RATEALARM1_EXCESS && r.Channel == 2);
+            Assert.Contains(history, r => r.Type == HistoryRecordType_Base.DOSE_RATE && Math.Abs(r.Value - 0.2) < 1e-9);
             Assert.DoesNotContain(history, r => r.Type == PM1211.HistoryRecordType.BACKGROUND);
         }
 
         [Fact]
         public void WritesAThresholdAndReadsItBack()
         {
-            _connection.SetDeviceParameters(_device, new Dictionary<byte, object> { { DOSE_RATE_TH1, 0.00003m } });
+            _connection.SetDeviceParameters(_device, new Dictionary<byte, object> { { DOSE_RATE_TH1, 0.5m } });
             var parameters = new Dictionary<byte, object> { { DOSE_RATE_TH1, null } };
             _connection.GetDeviceParameters(_device, ref parameters);
-            Assert.Equal(0.00003, parameters[DOSE_RATE_TH1]);
+            Assert.Equal(0.5, parameters[DOSE_RATE_TH1]);
         }
 
         [Fact]

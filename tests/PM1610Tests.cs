@@ -55,11 +55,12 @@ namespace RadiationDoseTracker.Tests
             Assert.Equal(150, _connection.GetDose(_device));
 
             var history = _connection.GetHistory(_device);
-            Assert.Equal(0.05, history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
+            Assert.Equal(50, history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
             Assert.Contains(history, r => r.Type == PM1610.HistoryRecordType.RATEALARM1_EXCESS);
+            Assert.Contains(history, r => r.Type == HistoryRecordType_Base.DOSE_RATE && Math.Abs(r.Value - 0.2) < 1e-9);
 
             var doseHistory = _connection.GetDoseHistory(_device, new DateTime(2026, 12, 1, 7, 0, 0), null);
-            Assert.Equal(0.05, doseHistory.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
+            Assert.Equal(50, doseHistory.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 9);
             Assert.Contains(doseHistory, r => r.Type == PM1610.HistoryRecordType.RATEALARM1_EXCESS);
         }
 

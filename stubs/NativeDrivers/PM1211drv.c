@@ -2,8 +2,10 @@
  * bin/libPM1211drv.so. Behind it a simulated PM1211: the first switched-on "device PM1211 ..." in
  * the RDT_DEVICES file answers on any port. Record types: dose (accumulated uSv), rate (uSv/h) and
  * the driver's event names (DeviceReset, Background, RateAlarm1_Excess, ..., OverloadRate; see
- * DRV_EVENT_NAMES). Parameters beside driver.c's: DERThresh1/2 (Sv/h), DEThresh1/2 (Sv), DoseTime
- * (minutes), UtcHour, UtcMin, DstHour, DstMin (the zone the device was set to). */
+ * DRV_EVENT_NAMES). Parameters beside driver.c's: DERThresh1/2 and DEThresh1/2 as the module writes
+ * them (its screen: mR/h and mR), DoseTime (minutes), UtcHour, UtcMin, DstHour, DstMin (the zone the
+ * device was set to). Doses come out in uSv, the unit of the program's history (module 018 compares
+ * the dose it reads with the doses of the records). */
 #include "driver.h"
 #include <stdint.h>
 #include <stdio.h>
@@ -18,7 +20,8 @@ const char *const DRV_EVENT_NAMES[] = {
 const int DRV_EVENT_COUNT = sizeof(DRV_EVENT_NAMES) / sizeof(DRV_EVENT_NAMES[0]);
 const int DRV_BACKGROUND = 1;
 
-/* The wrapper's CCEventData: dose in uSv, rate in uSv/h * 10, temperature in tenths of a degree. */
+/* The wrapper's CCEventData. The wrapper divides the rate by 10 and module 018 divides dose and rate
+ * by 1000 into the program's uSv and uSv/h: so nSv and nSv/h * 10 here. */
 typedef struct
 {
     int32_t number;
@@ -40,7 +43,7 @@ void drv_fill_record(void *target, int number, const drv_event *event, const sim
 {
     record *r = target;
     *r = (record){.number = number, .code = (char)event->code, .time = sim_filetime(event->time),
-                  .rate = event->rate * 10, .dose = event->dose,
+                  .rate = event->rate * 10000, .dose = event->dose * 1000,
                   .utc = (int8_t)sim_param_double(device, "UtcHour", 0), .dst = (uint8_t)sim_param_double(device, "DstHour", 0)};
 }
 
@@ -119,7 +122,7 @@ EXPORT int PM1610Drv_SetDERThresh(int num, double value)
 EXPORT int PM1610Drv_GetDERThresh(int num, double *value)
 {
     char name[32];
-    return THRESHOLD_NAME("DER", num, name) && drv_get_double(name, 1.2e-6 * num, value);
+    return THRESHOLD_NAME("DER", num, name) && drv_get_double(name, 0.12 * num, value);
 }
 
 EXPORT int PM1610Drv_SetDEThresh(int num, double value)
@@ -131,17 +134,16 @@ EXPORT int PM1610Drv_SetDEThresh(int num, double value)
 EXPORT int PM1610Drv_GetDEThresh(int num, double *value)
 {
     char name[32];
-    return THRESHOLD_NAME("DE", num, name) && drv_get_double(name, 1e-3 * num, value);
+    return THRESHOLD_NAME("DE", num, name) && drv_get_double(name, 100 * num, value);
 }
 
-/* The dose in Sv. */
 EXPORT int PM1610Drv_GetDose(double *dose, long long *minutes)
 {
     sim_state state;
     sim_device *device = drv_device(&state);
     if (!device)
         return 0;
-    *dose = device->dose / 1e6;
+    *dose = device->dose;
     *minutes = (long long)sim_param_double(device, "DoseTime", 0);
     return drv_done(&state, 0);
 }

@@ -4,8 +4,10 @@
  * the driver's event names (DeviceReset, Background, RateAlarm1_Excess, ..., OnInstrument; see
  * DRV_EVENT_NAMES). Parameters beside driver.c's: Lang, Sound, Contrast, Light, Vibro, Backlight,
  * HistoryDelay (seconds), TurnOffLock, NextCalibrationDate, DoseTime (minutes), TotalDose (uSv),
- * DERThresh1/2 (uSv/h) and DEThresh1/2 (uSv), each with a ...State (1 on, 0 off). Strings come in
- * as UTF-16 where the wrapper marks them LPWStr. */
+ * DERThresh1/2 and DEThresh1/2 as the module writes them (its screen: uR/h and uR), each with a
+ * ...State (1 on, 0 off). Doses come out in uSv, the unit of the program's history (module 010
+ * compares the dose it reads with the doses of the records). Strings come in as UTF-16 where the
+ * wrapper marks them LPWStr. */
 #include "driver.h"
 #include <stdint.h>
 #include <stdio.h>
@@ -22,7 +24,8 @@ const char *const DRV_EVENT_NAMES[] = {
 const int DRV_EVENT_COUNT = sizeof(DRV_EVENT_NAMES) / sizeof(DRV_EVENT_NAMES[0]);
 const int DRV_BACKGROUND = 1;
 
-/* The wrapper's CCEventData: doses in uSv * 100, rate in uSv/h, times in minutes. */
+/* The wrapper's CCEventData. The wrapper divides the doses by 100 and module 010 divides doses and
+ * rate by 1000 into the program's uSv and uSv/h: so nSv * 100 and nSv/h here. Times in minutes. */
 typedef struct
 {
     int32_t number;
@@ -40,9 +43,9 @@ const int DRV_RECORD_SIZE = sizeof(record);
 void drv_fill_record(void *target, int number, const drv_event *event, const sim_device *device)
 {
     record *r = target;
-    *r = (record){.number = number, .code = (char)event->code, .time = sim_filetime(event->time), .rate = event->rate,
-                  .dose = event->dose * 100, .total_dose = event->dose * 100,
-                  .threshold = sim_param_double(device, "DERThresh1", 1.2)};
+    *r = (record){.number = number, .code = (char)event->code, .time = sim_filetime(event->time), .rate = event->rate * 1000,
+                  .dose = event->dose * 100000, .total_dose = event->dose * 100000,
+                  .threshold = sim_param_double(device, "DERThresh1", 120)};
 }
 
 /* The wrapper's LPWStr strings: UTF-16, kept as ASCII here. */
@@ -142,9 +145,9 @@ static int GET_THRESHOLD(const char *kind, int num, double by_default, double *v
 }
 
 EXPORT int PM1610Drv_SetDERThresh(int num, double value, int state) { return SET_THRESHOLD("DER", num, value, state); }
-EXPORT int PM1610Drv_GetDERThresh(int num, double *value, int *state) { return GET_THRESHOLD("DER", num, 1.2, value, state); }
+EXPORT int PM1610Drv_GetDERThresh(int num, double *value, int *state) { return GET_THRESHOLD("DER", num, 120, value, state); }
 EXPORT int PM1610Drv_SetDEThresh(int num, double value, int state) { return SET_THRESHOLD("DE", num, value, state); }
-EXPORT int PM1610Drv_GetDEThresh(int num, double *value, int *state) { return GET_THRESHOLD("DE", num, 1000, value, state); }
+EXPORT int PM1610Drv_GetDEThresh(int num, double *value, int *state) { return GET_THRESHOLD("DE", num, 100000, value, state); }
 
 EXPORT int PM1610Drv_GetDose(double *dose, long long *minutes)
 {

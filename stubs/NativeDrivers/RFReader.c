@@ -1,9 +1,10 @@
 /* Stand-in for RFReader.dll, the native library of the radio reader that reads PM1610 dosimeters
  * (003 RF/RfDetector.cs and RF2.RFReader), built as bin/libRFReader.so. The reader is there while
  * the RDT_DEVICES file exists; each reading takes the next "device PM1610 ..." in the file, in
- * turn: its serial number, its RFID ("param RFID", else the serial number), its dose (uSv) and the
- * rate of its last "rate" record (uSv/h, 0 without one). Strings are 8-bit (CharSet.Auto under
- * Mono); the RF2 buffers are StringBuilders of the default capacity, so at most 15 characters. */
+ * turn: its serial number, its RFID ("param RFID", else the serial number), its dose and the rate of
+ * its last "rate" record (0 without one), in tenths of uSv and uSv/h (RfDetector.writeRF divides them
+ * by 10 into the program's units). Strings are 8-bit (CharSet.Auto under Mono); the RF2 buffers are
+ * StringBuilders of the default capacity, so at most 15 characters. */
 #include "device_state.h"
 #include <stdio.h>
 #include <stdlib.h>
@@ -37,11 +38,11 @@ static int READ(char *serial, size_t serial_size, char *rfid, size_t rfid_size, 
         snprintf(serial, serial_size, "%s", device->serial);
         if (rfid)
             snprintf(rfid, rfid_size, "%s", sim_param(device, "RFID", device->serial));
-        *dose = device->dose;
+        *dose = device->dose * 10;
         *rate = 0;
         for (int r = 0; r < device->record_count; r++)
             if (strcasecmp(device->records[r].type, "rate") == 0)
-                *rate = device->records[r].value;
+                *rate = device->records[r].value * 10;
         found = 1;
     }
     sim_free(&state);

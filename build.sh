@@ -11,6 +11,9 @@ native libPM1610drv.so stubs/NativeDrivers/PM1610drv.c stubs/NativeDrivers/drive
 native libPM1211drv.so stubs/NativeDrivers/PM1211drv.c stubs/NativeDrivers/driver.c
 native libRFReader.so stubs/NativeDrivers/RFReader.c
 dotnet build RadiationDoseTracker.sln -nologo -v q
+# The tests' database server listens beside the default port, so a connection that drops MySQLPort fails.
+export RDT_DB_PORT="${RDT_DB_PORT:-3307}"
+db/start-db.sh
 # The tests share one process: RDT_DEVICES and the registry (a fresh one) are process-wide.
 registry=$(mktemp -d)
 trap 'rm -rf "$registry"' EXIT

@@ -2,6 +2,7 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System;
 using System.Collections.Generic;
+using PM1605wrap;
 
 namespace PM1610wrap
 {
@@ -1530,7 +1531,7 @@ public class DeviceDrv
         // The two hex strings are passed to PortDetect as they are. An empty string means no
         // matching port was found.
         var pd = new PortDetect("ff46", "04d8");
-        var nn = pd.detectPort();
+        var nn = pd.DetectPort();
         return nn;
     }
 

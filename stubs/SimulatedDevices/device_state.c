@@ -58,16 +58,16 @@ void sim_load(sim_state *state)
         return;
     locale_t previous = uselocale(C_LOCALE());
     sim_device *device = NULL;
-    char line[1024];
+    char line[4096];
     while (fgets(line, sizeof(line), file))
     {
         char *hash = strchr(line, '#');
         if (hash)
             *hash = 0;
-        char *fields[8];
+        char *fields[128];
         int count = 0;
         char *rest = NULL;
-        for (char *token = strtok_r(line, " \t\r\n", &rest); token && count < 8; token = strtok_r(NULL, " \t\r\n", &rest))
+        for (char *token = strtok_r(line, " \t\r\n", &rest); token && count < 128; token = strtok_r(NULL, " \t\r\n", &rest))
             fields[count++] = token;
         if (count == 0)
             continue;
@@ -81,7 +81,7 @@ void sim_load(sim_state *state)
             device->clock = strtod(fields[1], NULL);
         else if (strcmp(fields[0], "param") == 0)
         {
-            char value[208] = "";
+            char value[960] = "";
             for (int i = 2; i < count; i++)
             {
                 if (i > 2)
@@ -136,7 +136,10 @@ void sim_save(const sim_state *state)
 void sim_free(sim_state *state)
 {
     for (int d = 0; d < state->count; d++)
+    {
         free(state->devices[d].records);
+        free(state->devices[d].params);
+    }
     free(state->devices);
     memset(state, 0, sizeof(*state));
 }
@@ -175,9 +178,7 @@ void sim_set_param(sim_device *device, const char *name, const char *value)
         p++;
     if (p == device->param_count)
     {
-        if (p == (int)(sizeof(device->params) / sizeof(device->params[0])))
-            return;
-        device->param_count++;
+        device->params = realloc(device->params, sizeof(sim_parameter) * ++device->param_count);
         COPY(device->params[p].name, sizeof(device->params[p].name), name);
     }
     COPY(device->params[p].value, sizeof(device->params[p].value), value);

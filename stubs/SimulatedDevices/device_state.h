@@ -13,8 +13,8 @@ typedef struct
 
 typedef struct
 {
-    char name[48];
-    char value[208];
+    char name[64];
+    char value[960];
 } sim_parameter;
 
 typedef struct
@@ -24,7 +24,7 @@ typedef struct
     double dose;  /* accumulated dose, uSv */
     double clock; /* seconds the device's clock is ahead of the machine's */
     int param_count;
-    sim_parameter params[64];
+    sim_parameter *params;
     int record_count;
     sim_record *records;
 } sim_device;

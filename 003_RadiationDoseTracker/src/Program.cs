@@ -28,6 +28,14 @@ namespace RadiationDoseTracker
 			Path.DirectorySeparatorChar + "Galraro" + Path.DirectorySeparatorChar +
 			"Personal Dose Tracker (MySQL)" + Path.DirectorySeparatorChar +
 			"UserPhotos" + Path.DirectorySeparatorChar;
+		/// <summary>
+		/// The folder that the installer fills from the program's Database folder; no separator at
+		/// the end, callers add it.
+		/// </summary>
+		public static readonly string DATABASE_PATH =
+			Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ) +
+			Path.DirectorySeparatorChar + "Galraro" + Path.DirectorySeparatorChar +
+			"Personal Dose Tracker (MySQL)" + Path.DirectorySeparatorChar + "Database";
 
 		public static SharedDataSource DATA_SOURCE { get; set; }
 

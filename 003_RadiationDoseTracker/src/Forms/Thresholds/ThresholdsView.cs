@@ -116,7 +116,12 @@ namespace RadiationDoseTracker.Forms.Thresholds
                     }
                     catch (System.Exception)
                     {
+                        // The committed delete detached the view's threshold row, so its id can
+                        // no longer be read: the view goes as well.
+                        ThresholdUserList.RemoveAt(i);
+                        i--;
                         wasChanged = true;
+                        break;
                     }
 
             bool wasAdded = false;

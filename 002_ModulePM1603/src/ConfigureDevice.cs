@@ -83,7 +83,7 @@ namespace Module_PM1603 {
                 ROW(this.Switch(ConfigureParams.DEIndicationAccTime, "Accumulation time", true), this.Switch(ConfigureParams.DEIndicationTime, "Time", true),
                     this.Switch(ConfigureParams.DEIndicationOff, "Off", true))));
             this.Controls.Add(columns);
-            this.Size = new Size(640, 400);
+            this.Size = new Size(970, 400);
             this.Synchronize.CheckedChanged += (sender, e) => this._synchronizeDateTime = this.Synchronize.Checked;
             this.reader.DoWork += this.reader_DoWork;
             this.reader.RunWorkerCompleted += this.reader_RunWorkerCompleted;

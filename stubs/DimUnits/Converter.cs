@@ -82,6 +82,9 @@ namespace Galraro.DimUnits
             Unit from = UNITS[value.Code], to = UNITS[target];
             if ((from.FamilyScale == 0) != (to.FamilyScale == 0))
                 throw new ArgumentException(string.Format("Can't convert {0} to {1}", from.Ext, to.Ext));
+            // A dose rate stays a rate, a dose a dose: the value is the same, the unit its pair.
+            if (from.FamilyScale != 0 && from.IsRate != to.IsRate)
+                to = UNITS[target = GET_UNIT_PAIR(target)];
             double result = from.FamilyScale == 0 ? value.Value : value.Value * from.Scale / to.Scale;
             return new UnitValue(result, target, value.Accuracy, autoScale);
         }

@@ -184,6 +184,8 @@ namespace RadiationDoseTracker
 
 		private static void _THRESHOLDS_VIEW_THRESHOLD_USER_EXCEEDED( ThresholdUserView thresholdUserView )
 		{
+			// New history is stored on a worker thread, and Mono shows a balloon only from the UI thread.
+			if( _MF != null && _MF.InvokeRequired ) { _MF.BeginInvoke( new ThresholdUserExceeded( _THRESHOLDS_VIEW_THRESHOLD_USER_EXCEEDED ), thresholdUserView ); return; }
 			TRAY_ICON.Tag = thresholdUserView;
 
 			// Dividing by threshold/100 gives CurrentValue as a percent of threshold. For example,
@@ -198,6 +200,7 @@ namespace RadiationDoseTracker
 
 		private static void _THRESHOLDS_VIEW_THRESHOLD_GROUP_EXCEEDED( ThresholdGroupView thresholdGroupView )
 		{
+			if( _MF != null && _MF.InvokeRequired ) { _MF.BeginInvoke( new ThresholdGroupExceeded( _THRESHOLDS_VIEW_THRESHOLD_GROUP_EXCEEDED ), thresholdGroupView ); return; }
 			TRAY_ICON.Tag = thresholdGroupView;
 
 			double thresholdInUsiverts   = thresholdGroupView.Threshold.threshold / 100d;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Galraro.DimUnits;
 using RadiationDoseTracker.Database;
 using RadiationDoseTracker.Properties;
 
@@ -146,17 +147,8 @@ namespace RadiationDoseTracker.Forms.Thresholds
                 if (userList.Changed.IndexOf(ThresholdUserList[i].Threshold) != -1)
                 {
                     wasModified = true;
-                    // Reaching the limit exactly counts as exceeded.
-                    if (ThresholdUserList[i].CurrentValue >= ThresholdUserList[i].Threshold.threshold)
-                    {
-                        ThresholdUserList[i].Exceeded = true;
-                        if (ThresholdUserExceeded != null)
-                        {
-                            ThresholdUserExceeded(ThresholdUserList[i]);
-                        }
-                    }
-                    else
-                        ThresholdUserList[i].Exceeded = false;
+                    // The period or channel may have changed too, so the dose is summed again.
+                    GetUserCurrentValue(ThresholdUserList[i]);
                 }
             if (wasAdded || wasChanged || wasModified)
             {
@@ -345,6 +337,8 @@ namespace RadiationDoseTracker.Forms.Thresholds
                     thresholdGroupView.CurrentValue += (double)o;
             }
 
+            // The days hold the stored dose unit (μSv); ThresholdGroup keeps the limit in Sv.
+            thresholdGroupView.CurrentValue = Converter.CONVERT(new UnitValue(thresholdGroupView.CurrentValue, UnitCode.SIEVERT), UnitCode.Sv).Value;
             // Equal to the limit counts as exceeded. The event fires on every recalculation while
             // the limit stays exceeded, not only when it is first crossed.
             if (thresholdGroupView.CurrentValue >= thresholdGroupView.Threshold.threshold)
@@ -387,6 +381,8 @@ namespace RadiationDoseTracker.Forms.Thresholds
                 if (o != null) 
                     thresholdUserView.CurrentValue += (double)o;
             }
+            // ThresholdUser keeps the limit in RAD.
+            thresholdUserView.CurrentValue = Converter.CONVERT(new UnitValue(thresholdUserView.CurrentValue, UnitCode.SIEVERT), UnitCode.RAD).Value;
             // Same rule as for groups: reaching the limit counts as exceeded, and the event fires
             // on each recalculation.
             if (thresholdUserView.CurrentValue >= thresholdUserView.Threshold.threshold)

@@ -1,7 +1,8 @@
 /* Stand-in for RFReader.dll, the native library of the radio reader that reads PM1610 dosimeters
  * (003 RF/RfDetector.cs and RF2.RFReader), built as bin/libRFReader.so. The reader is there while
- * the RDT_DEVICES file exists; each reading takes the next "device PM1610 ..." in the file, in
- * turn: its serial number, its RFID ("param RFID", else the serial number), its dose and the rate of
+ * the RDT_DEVICES file exists; it reaches the PM1610s that carry an RF tag ("param RFID"), so a
+ * PM1610 without one is only read through its USB driver. Each reading takes the next such
+ * "device PM1610 ..." in the file, in turn: its serial number, its RFID, its dose and the rate of
  * its last "rate" record (0 without one), in tenths of uSv and uSv/h (RfDetector.writeRF divides them
  * by 10 into the program's units). Strings are 8-bit (CharSet.Auto under Mono); the RF2 buffers are
  * StringBuilders of the default capacity, so at most 15 characters. */
@@ -33,11 +34,11 @@ static int READ(char *serial, size_t serial_size, char *rfid, size_t rfid_size, 
     for (int tries = 0; tries < state.count && !found; tries++)
     {
         sim_device *device = &state.devices[_NEXT++ % state.count];
-        if (strcmp(device->model, "PM1610") != 0)
+        if (strcmp(device->model, "PM1610") != 0 || !sim_param(device, "RFID", NULL))
             continue;
         snprintf(serial, serial_size, "%s", device->serial);
         if (rfid)
-            snprintf(rfid, rfid_size, "%s", sim_param(device, "RFID", device->serial));
+            snprintf(rfid, rfid_size, "%s", sim_param(device, "RFID", ""));
         *dose = device->dose * 10;
         *rate = 0;
         for (int r = 0; r < device->record_count; r++)

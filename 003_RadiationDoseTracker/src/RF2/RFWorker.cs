@@ -149,6 +149,14 @@ namespace RadiationDoseTracker.RF2
                         break;
 
                     case State.DATAREADED:
+                        // The reading goes to the user who holds this PM1610, as MainForm finds the holder of a device.
+                        int serial = Convert.ToInt32(_deviceSerial.ToString());
+                        foreach (Database.RDTDataSet.UsersRow user in Program.DATA_SOURCE.rDTDataSet.Users)
+                            if (!user.IslinkedDeviceSNNull() && user.linkedDeviceSN == serial && user.linkedDeviceClass == RF.RfDetector.GUID)
+                            {
+                                RF.RfDetector.writeRF(user, _rate, _dose, RF.RfDetector.GUID, serial);
+                                new Forms.Device.InfoReadDevice(user, _rate, _dose, RF.RfDetector.GUID, serial).Show();
+                            }
                         break;
 
                     default:

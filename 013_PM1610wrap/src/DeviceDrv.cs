@@ -2,6 +2,7 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System;
 using System.Collections.Generic;
+using PM1605wrap;
 
 namespace PM1610wrap
 {

@@ -166,21 +166,21 @@ namespace RadiationDoseTracker.Forms.Components
                 {
                     switch (hr.type)
                     {
-                        // Type 3 values are doses stored in mkR and are converted to the user's
-                        // chosen dose unit. Device accuracy is used when the device module is
-                        // found.
+                        // Type 3 values are doses stored in their valueUnits and are converted to
+                        // the user's chosen dose unit. Device accuracy is used when the device
+                        // module is found.
                         case 3:
                             {
                                 RDTShared.IDeviceClass m = ModuleLoader.FIND_MODULE(hr.linkedDeviceClass);
                                 if (m != null)
-                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, Galraro.DimUnits.UnitCode.mkR, m.DoseAccuracy).Convert(
+                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, (Galraro.DimUnits.UnitCode)hr.valueUnits, m.DoseAccuracy).Convert(
                                         (Galraro.DimUnits.UnitCode)Settings.Default.DimensionUnits); //Units
                                 else
-                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, Galraro.DimUnits.UnitCode.mkR).Convert(
+                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, (Galraro.DimUnits.UnitCode)hr.valueUnits).Convert(
                                         (Galraro.DimUnits.UnitCode)Settings.Default.DimensionUnits); //Units
                             } break;
-                        // Type 4 values are dose rates stored in mkR_h and are shown in the rate
-                        // unit paired with the chosen dose unit.
+                        // Type 4 values are dose rates stored in their valueUnits and are shown in
+                        // the rate unit paired with the chosen dose unit.
                         case 4:
                             {
                                 Galraro.DimUnits.UnitCode dosePair =
@@ -188,10 +188,10 @@ namespace RadiationDoseTracker.Forms.Components
                                                                                 Settings.Default.DimensionUnits);
                                 RDTShared.IDeviceClass m = ModuleLoader.FIND_MODULE(hr.linkedDeviceClass);
                                 if (m != null)
-                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, Galraro.DimUnits.UnitCode.mkR_h, m.DoseAccuracy).Convert(
+                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, (Galraro.DimUnits.UnitCode)hr.valueUnits, m.DoseAccuracy).Convert(
                                         dosePair); //DosePair Units
                                 else
-                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, Galraro.DimUnits.UnitCode.mkR_h).Convert(
+                                    e.Value = new Galraro.DimUnits.UnitValue(hr.value, (Galraro.DimUnits.UnitCode)hr.valueUnits).Convert(
                                         dosePair); //DosePair Units
                             } break;
                         // Other record types show no value.

@@ -52,7 +52,10 @@ namespace RadiationDoseTracker.Forms.Print
                             UnitValue stored = module != null
                                                    ? new UnitValue(row.value, (UnitCode) row.valueUnits, module.DoseAccuracy)
                                                    : new UnitValue(row.value, (UnitCode) row.valueUnits);
-                            value = Converter.CONVERT(stored, (UnitCode) Settings.Default.DimensionUnits, true).ToString();
+                            // A dose rate in the rate unit of that dose unit, as the day grid shows it.
+                            UnitCode unit = (UnitCode) Settings.Default.DimensionUnits;
+                            if (row.type == HistoryRecordType_Base.DOSE_RATE) unit = Converter.GET_UNIT_PAIR(unit);
+                            value = Converter.CONVERT(stored, unit, true).ToString();
                         }
                         catch (Exception)
                         {

@@ -15,7 +15,7 @@ namespace RadiationDoseTracker.Tests
     [Collection("RDT_DEVICES")]
     public class IrdaModuleTests
     {
-        private static readonly string DEVICES = Path.Combine(Path.GetTempPath(), "irda-devices.txt");
+        internal static readonly string DEVICES = Path.Combine(Path.GetTempPath(), "irda-devices.txt");
 
         static IrdaModuleTests()
         {
@@ -25,7 +25,7 @@ namespace RadiationDoseTracker.Tests
         /// <summary>
         /// Writes the devices file and finds the device through the module of that model.
         /// </summary>
-        private static IDeviceConnection Find(string model, string devices, out DeviceInfo info)
+        internal static IDeviceConnection Find(string model, string devices, out DeviceInfo info)
         {
             File.WriteAllText(DEVICES, devices);
             Environment.SetEnvironmentVariable("RDT_DEVICES", DEVICES);

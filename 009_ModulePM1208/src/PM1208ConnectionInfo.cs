@@ -1,5 +1,4 @@
 using RDTShared;
-using IrDAdrv;
 
 namespace Module_PM1208
 {

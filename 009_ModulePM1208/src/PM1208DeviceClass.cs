@@ -40,6 +40,7 @@ namespace Module_PM1208
             HistoryRecordTypes.Add(10, Properties.Resources.ResourceManager.GetString("DetectorMalfunction", System.Threading.Thread.CurrentThread.CurrentCulture));
             HistoryRecordTypes.Add(15, Properties.Resources.ResourceManager.GetString("HVMalfunction", System.Threading.Thread.CurrentThread.CurrentCulture));
             HistoryRecordTypes.Add(40, Properties.Resources.ResourceManager.GetString("TIME_ZONE_CHANGE", System.Threading.Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(27, Properties.Resources.ResourceManager.GetString("SetTime", System.Threading.Thread.CurrentThread.CurrentCulture));
         }
 
         /// <summary>Возвращает имя класса устройства.</summary>

@@ -365,7 +365,7 @@ namespace Module_PM1208
         /// <summary>
         /// чтение параметров
         /// </summary>
-        public object GetDeviceParam(RDTShared.ConfigureParams param)
+        public object GetDeviceParam(ConfigureParams param)
         {
             try
             {
@@ -422,7 +422,7 @@ namespace Module_PM1208
         /// запись параметров
         /// </summary>
         public void SetDeviceParam(
-            RDTShared.ConfigureParams param, object value)
+            ConfigureParams param, object value)
         {
             AddLog(string.Format("Setting device parameter {0} = {1}", param, value));
             try
@@ -445,7 +445,7 @@ namespace Module_PM1208
                         _newPar.CurrentED = (decimal)value;
                         break;
                     case ConfigureParams.HistoryType:
-                        _newPar.HistoryMode = (byte)(int)value;
+                        _newPar.HistoryMode = Convert.ToByte(value);
                         break;
                     case ConfigureParams.HistoryDelay:
                         _newPar.HistoryDelay = (TimeSpan)value;

@@ -37,6 +37,8 @@ namespace IrDA
                 {
                     { "PM1603", d => new PM1603(d) },
                     { "PM1621", d => new PM1621(d) },
+                    { "PM1703MO1", d => new PM1703(d) },
+                    { "PM1208", d => new PM1208(d) },
                 };
 
         private static readonly object Sync = new object();
@@ -107,9 +109,8 @@ namespace IrDA
             lock (Sync)
             {
                 Close();
-                if (index < 0 || index >= _found.Count) return false;
-                _current = _found[index];
-                return true;
+                _current = index >= 0 && index < _found.Count ? _found[index] : null;
+                return _current != null;
             }
         }
 
@@ -166,25 +167,24 @@ namespace IrDA
             }
         }
 
+        /// <summary>
+        /// Closes the link; the device stays chosen, and Connect(bool) opens the link to it again.
+        /// </summary>
         public void Close()
         {
             lock (Sync)
             {
-                _current = null;
                 _received.Clear();
             }
         }
 
         /// <summary>
-        /// Closes the link and forgets the last discovery.
+        /// Closes the link. The real driver unloads and finds its devices again once loaded; the
+        /// simulation keeps its last discovery, so Connect(int) finds the same devices after InitLibraty.
         /// </summary>
         public void CloseLibrary()
         {
-            lock (Sync)
-            {
-                Close();
-                _found.Clear();
-            }
+            Close();
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace Module_PM1703MO1
 {
     /// <summary>
-    /// Values are explicit and run 0..12, so adding or reordering members cannot shift the existing
+    /// Values are explicit and run 0..16, so adding or reordering members cannot shift the existing
     /// numbers.
     /// </summary>
     public enum ConfigureParams : byte
@@ -19,5 +19,9 @@ namespace Module_PM1703MO1
         VibroEnabled = 10,
         DERIndicationValue = 11,
         DEIndicationValue = 12,
+        DoseRateUnits = 13,
+        Start = 14,
+        ShtoreqStatus = 15,
+        RSD_CS137 = 16,
     }
 }

@@ -34,20 +34,20 @@ namespace Module_PM1703MO1
             Resources.Culture = Thread.CurrentThread.CurrentCulture;
 
             // The codes are cast to byte, so each history code must fit in 0..255.
-            HistoryRecordTypes.Add((byte)HistoryType.DeviceReset, Resources.DeviceReset);
-            HistoryRecordTypes.Add((byte)HistoryType.DoseAlarm1Exceeded, Resources.DoseAlarm1_Excess);
-            HistoryRecordTypes.Add((byte)HistoryType.DoseAlarm2Exceeded, Resources.DoseAlarm2_Excess);
-            HistoryRecordTypes.Add((byte)HistoryType.LowVoltage, Resources.LowVoltage);
-            HistoryRecordTypes.Add((byte)HistoryType.Overload, Resources.OverloadRate);
-            HistoryRecordTypes.Add((byte)HistoryType.OverloadEnd, Resources.OverloadRateEnd);
-            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm1Exceeded, Resources.RateAlarm1_Excess);
-            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm1Descent, Resources.RateAlarm1_Descent);
-            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm2Exceeded, Resources.RateAlarm2_Excess);
-            HistoryRecordTypes.Add((byte)HistoryType.RateAlarm2Descent, Resources.RateAlarm2_Descent);
-            HistoryRecordTypes.Add((byte)HistoryType.ResetDose, Resources.ResetDose);
-            HistoryRecordTypes.Add((byte)HistoryType.DoseRateValue, Resources.DoseRateValue);
-            HistoryRecordTypes.Add((byte)HistoryType.DoseValue, Resources.DoseValue);
-            HistoryRecordTypes.Add((byte)HistoryType.Error, Resources.Error);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.DEVICE_RESET, Resources.DeviceReset);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.DOSEALARM1_EXCESS, Resources.DoseAlarm1_Excess);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.DOSEALARM2_EXCESS, Resources.DoseAlarm2_Excess);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.LOW_VOLTAGE, Resources.LowVoltage);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.OVERLOAD_RATE, Resources.OverloadRate);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.END_OVERLOAD_RATE, Resources.OverloadRateEnd);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM1_EXCESS, Resources.RateAlarm1_Excess);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM1_DESCENT, Resources.RateAlarm1_Descent);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM2_EXCESS, Resources.RateAlarm2_Excess);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM2_DESCENT, Resources.RateAlarm2_Descent);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.RESET_DOSE, Resources.ResetDose);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEVALUE, Resources.DoseRateValue);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.DOSEVALUE, Resources.DoseValue);
+            HistoryRecordTypes.Add((byte)HistoryRecordType.ERROR, Resources.Error);
         }
 
         #region ADeviceClass implementation

@@ -87,54 +87,54 @@ namespace Module_PM1703MO1
 				}
 				
 				foreach (DeviceParameter dp in communicated_parameters) {
-					//find history time parameter
-					if (dp.Type == DParamType.HISTORY && dp.Param == 4)		//DateTime
+					//find history step parameter
+					if (dp.Type == DParamType.HISTORY && dp.Param == 4)		//HistoryRecordingInterval
 					{
-						parameters [(byte)Parameters.DEVICE_DATE_TIME] =  dp.Value;
+						parameters [(byte)ConfigureParams.HistoryStep] =  dp.Value;
 						continue;
 					}
-					//find serial
-					if (dp.Type == DParamType.NONE && dp.Param == 32) {			//SerialNumber
+					//find display units
+					if (dp.Type == DParamType.INDICATION && dp.Param == 32) {			//Roentgen scale
 						dp.Get.Invoke ();
 
-						parameters [(byte)Parameters.SERIAL] = dp.Value;
+						parameters [(byte)ConfigureParams.DoseRateUnits] = dp.Value;
 						continue;
 					}
 
 					if (dp.Type == DParamType.SOUND) {
 						switch (dp.Param) {
-						case (ushort)tSignalSound.HARD:
-							parameters [(byte)Parameters.HARDNESS_GAMMA] = dp.Value;
+						case DMEM_ADDR.ALLOW_SOUND:
+							parameters [(byte)ConfigureParams.AudioEnabled] = dp.Value;
 							continue;
-						case (ushort)tSignalSound.MEDIUM:
-							parameters [(byte)Parameters.HARDNESS_NEUTRONS] = dp.Value;
+						case DMEM_ADDR.ALLOW_VIBRATOR:
+							parameters [(byte)ConfigureParams.VibroEnabled] = dp.Value;
 							continue;
 						}
 					}
 
 					if (dp.Type == DParamType.THRESHOLDS) {
 						switch (dp.Param) {
-						case (ushort)tThreshold.GAMMA_U2:
+						case DMEM_ADDR.DOSE_RATE_THRESHOLD2:
 						{
 							// Rounding to 9 digits removes binary noise before the value is
-							// wrapped in threshold units.
+							// converted from threshold units to the Sv that the screen keeps.
 							double val = Math.Round((double)(dp.Value),_C_ROUND_DIGITS,MidpointRounding.ToEven);
 							UnitValue ux = new UnitValue (val, _C_THRESHOLD_UNITS);
-							parameters [(byte)Parameters.GammaThreshold2] = ux.Value;
+							parameters [(byte)ConfigureParams.DoseRateTh2] = ux.Convert(UnitCode.Sv).Value;
 						}
 							continue;
-						case (ushort)tThreshold.GAMMA_U1:
+						case DMEM_ADDR.DOSE_RATE_THRESHOLD1:
 						{
 							double val = Math.Round((double)(dp.Value),_C_ROUND_DIGITS,MidpointRounding.ToEven);
 							UnitValue ux = new UnitValue (val, _C_THRESHOLD_UNITS);
-							parameters [(byte)Parameters.GammaThreshold1] = ux.Value;
+							parameters [(byte)ConfigureParams.DoseRateTh1] = ux.Convert(UnitCode.Sv).Value;
 						}
 						continue;
-						case (ushort)tThreshold.NEUTRON:
+						case DMEM_ADDR.DOSE_THRESHOLD:
 						{
 							double val = Math.Round((double)(dp.Value),_C_ROUND_DIGITS,MidpointRounding.ToEven);
-							UnitValue ux = new UnitValue (val, _C_NEUTRON_THRESHOLD_UNITS);
-							parameters [(byte)Parameters.NeutronsGammaThreshold] = ux.Value;
+							UnitValue ux = new UnitValue (val, _C_THRESHOLD_UNITS);
+							parameters [(byte)ConfigureParams.DoseTh1] = ux.Convert(UnitCode.Sv).Value;
 						}
 							continue;
 					}
@@ -156,8 +156,8 @@ namespace Module_PM1703MO1
 
 		/// <summary>
 		/// Copies values from parameters into the device parameters and then runs the writer worker
-		/// to completion. Every threshold, date, serial and sound key that the device exposes must
-		/// be present, or the indexer throws KeyNotFoundException.
+		/// to completion. Every threshold, history step, unit and sound key that the device exposes
+		/// must be present, or the indexer throws KeyNotFoundException.
 		/// </summary>
 		public void SetDeviceParams (Dictionary<byte, object> parameters)
 		{
@@ -169,46 +169,46 @@ namespace Module_PM1703MO1
 				{
 					if (dp.Type == DParamType.THRESHOLDS) {
 						switch (dp.Param) {
-						case (ushort)tThreshold.GAMMA_U2:
+						case DMEM_ADDR.DOSE_RATE_THRESHOLD2:
 							{
-								UnitValue obj = new UnitValue ((Double)(parameters [(byte)Parameters.GammaThreshold2]), _C_THRESHOLD_UNITS);
+								UnitValue obj = new UnitValue ((Double)(parameters [(byte)ConfigureParams.DoseRateTh2]), UnitCode.Sv).Convert(_C_THRESHOLD_UNITS);
 								dp.Value = obj.Value;
 							}
 							continue;
-						case (ushort)tThreshold.GAMMA_U1:
+						case DMEM_ADDR.DOSE_RATE_THRESHOLD1:
 							{
-								UnitValue obj = new UnitValue ((Double)(parameters [(byte)Parameters.GammaThreshold1]), _C_THRESHOLD_UNITS);
+								UnitValue obj = new UnitValue ((Double)(parameters [(byte)ConfigureParams.DoseRateTh1]), UnitCode.Sv).Convert(_C_THRESHOLD_UNITS);
 								dp.Value = obj.Value;
 							}
 							continue;
-						case (ushort)tThreshold.NEUTRON:
+						case DMEM_ADDR.DOSE_THRESHOLD:
 							{
-								UnitValue obj = new UnitValue ((Double)(parameters [(byte)Parameters.NeutronsGammaThreshold]), _C_NEUTRON_THRESHOLD_UNITS);
+								UnitValue obj = new UnitValue ((Double)(parameters [(byte)ConfigureParams.DoseTh1]), UnitCode.Sv).Convert(_C_THRESHOLD_UNITS);
 								dp.Value = obj.Value;
 							}
 							continue;
 					}
 					}
-					if (dp.Type == DParamType.HISTORY && dp.Param == 4)		//DateTime
+					if (dp.Type == DParamType.HISTORY && dp.Param == 4)		//HistoryRecordingInterval
 					{
-						dp.Value = parameters[(byte)Parameters.DEVICE_DATE_TIME];
+						dp.Value = parameters[(byte)ConfigureParams.HistoryStep];
 						continue;
 					}
 
-					//find serial
-					if (dp.Type == DParamType.NONE && dp.Param == 32)		//Serial Number
+					//find display units
+					if (dp.Type == DParamType.INDICATION && dp.Param == 32)		//Roentgen scale
 					{
-						dp.Value = parameters[(byte)Parameters.SERIAL];
+						dp.Value = parameters[(byte)ConfigureParams.DoseRateUnits];
 						continue;
 					}
 
 					if (dp.Type == DParamType.SOUND) {
 						switch (dp.Param) {
-						case (ushort)tSignalSound.HARD:
-							dp.Value = parameters [(byte)Parameters.HARDNESS_GAMMA];
+						case DMEM_ADDR.ALLOW_SOUND:
+							dp.Value = parameters [(byte)ConfigureParams.AudioEnabled];
 							continue;
-						case (ushort)tSignalSound.MEDIUM:
-							dp.Value = parameters [(byte)Parameters.HARDNESS_NEUTRONS];
+						case DMEM_ADDR.ALLOW_VIBRATOR:
+							dp.Value = parameters [(byte)ConfigureParams.VibroEnabled];
 							continue;
 						}
 					}
@@ -233,7 +233,9 @@ namespace Module_PM1703MO1
 			try
 			{
 				object result = null;
-
+				var parameters = new Dictionary<byte, object>();
+				GetDeviceParams(ref parameters);
+				parameters.TryGetValue((byte)param, out result);
 				return result;
 			}
 			catch (Exception e)
@@ -256,6 +258,11 @@ namespace Module_PM1703MO1
 					case ConfigureParams.DoseRateTh2:
 														break;
 				}
+				// The device takes its settings all together: read them, change the one, write them.
+				var parameters = new Dictionary<byte, object>();
+				GetDeviceParams(ref parameters);
+				parameters[(byte)param] = value;
+				SetDeviceParams(parameters);
 			}
 			catch (Exception e)
 			{
@@ -286,7 +293,7 @@ namespace Module_PM1703MO1
 			HistoryRecord result = new HistoryRecord
 			{
 				Value = rate,
-				Type = (byte)HistoryTypes.DOSE_RATE,
+				Type = HistoryRecordType_Base.DOSE_RATE,
 				ValueUnits = _C_RATE_UNITS,
 				Channel = 2,
 				DateTime = dt
@@ -310,7 +317,7 @@ namespace Module_PM1703MO1
 			HistoryRecord result = new HistoryRecord
 			{
 				Value = dif,
-				Type = (byte)tEventType.POINT,
+				Type = HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA,
 				ValueUnits = _C_DOSE_UNITS,
 				Channel = 2,
 				DateTime = dt,
@@ -469,18 +476,29 @@ namespace Module_PM1703MO1
 
 		public void ClearHistory()
 		{
-			// Runs asynchronously; the call returns before the device has finished.
+			// Waits for the worker, as the other device calls do, so that the next call finds the
+			// device free and the history cleared.
 			Device.CLEAR_HISTORY_PROCESSOR.RunWorkerAsync ();
+			while (Device.CLEAR_HISTORY_PROCESSOR.IsBusy)
+				Thread.Sleep(100);
 		}
 		//clear device dose
 		public void ClearDose()
 		{
 			Device.RESET_DOSE_PROCESSOR.RunWorkerAsync();
+			while (Device.RESET_DOSE_PROCESSOR.IsBusy)
+				Thread.Sleep(100);
 		}
 
+		/// <summary>
+		/// The device tells its accumulated dose in its history records only: the dose of the newest
+		/// record, 0 without one.
+		/// </summary>
 		public double GetDose()
 		{
-			return double.NaN;
+			GetHistory();
+			List<PM1703MO1_wrap.HistoryRecord> hlist = Device.HISTORY;
+			return hlist.Count == 0 ? 0 : hlist[hlist.Count - 1].DE.Value * _C_VALUE_SCALE;
 		}
 		#endregion
 	}

@@ -3,7 +3,6 @@ using System;
 using System.Globalization;
 using System.Collections.Generic;
 using Galraro.DimUnits;
-using IrDA.IrDAdrv;
 using System.IO;
 using System.Windows.Forms;
 using PM1703MO1_wrap;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Galraro.Application;
 using System.Linq;
 using Galraro.Communications.DataCommunication;
 using Galraro.DimUnits;
@@ -35,43 +34,43 @@ namespace PM1703MO1_wrap
         readonly IrDA.IrDAdrv _irda;
         double _battThreshold;
 
-        private ushort _statDsp;
+        private ushort? _statDsp;
         public ushort StatDsp
         {
             get
             {
                 byte[] ret;
-                // Zero is used as the "not yet read" marker, so a genuine device value of 0 causes
-                // the device to be queried again on every access. A failed read also returns 0.
-                if ( _statDsp == 0 && 
+                // Read once after each Connect; a failed read returns 0 and is tried again on the
+                // next access.
+                if ( _statDsp == null && 
                     _irda.transfer(DMEM_ADDR.DEV_COMM[DevCommands.GET_STAT_DSP], out ret) &&
                     Device.CHECK_RESULT(ret, DevCommands.OK4))
                 {
                     _statDsp = (ushort)(ret[6] | ret[7] << 8);
                 }
-                return _statDsp;
+                return _statDsp ?? 0;
             }
             set { _statDsp = value; }
         }
         public void CommitStatDsp()
         {
-            _CommitStat(DevCommands.SET_STAT_DSP, _statDsp);
+            _CommitStat(DevCommands.SET_STAT_DSP, StatDsp);
         }
 
 
-        private ushort _statAlarm;
+        private ushort? _statAlarm;
         public ushort StatAlarm
         {
             get
             {
                 byte[] ret;
-                if (_statAlarm == 0)
+                if (_statAlarm == null)
                     if (_irda.transfer(DMEM_ADDR.DEV_COMM[DevCommands.GET_STAT_ALARM], out ret))
                         if (Device.CHECK_RESULT(ret, DevCommands.OK4))
                         {
                             _statAlarm = (ushort)(ret[6] | ret[7] << 8);
                         }
-                return _statAlarm;
+                return _statAlarm ?? 0;
             }
             set { _statAlarm = value; }
         }
@@ -99,7 +98,7 @@ namespace PM1703MO1_wrap
 
         public void CommitStatAlarm()
         {
-            _CommitStat(DevCommands.SET_STAT_ALARM, _statAlarm);
+            _CommitStat(DevCommands.SET_STAT_ALARM, StatAlarm);
         }
 
         private void _CommitStat(DevCommands comm, ushort stat)
@@ -369,6 +368,8 @@ namespace PM1703MO1_wrap
             {
                 throw new DeviceConnectionException();
             }
+            // The status words are read again from the device now on the link.
+            _statDsp = _statAlarm = null;
             byte[] result;
             if (_irda.transfer(DMEM_ADDR.DEV_COMM[DevCommands.GET_DEVICE_ID], out result))
                 if (Device.CHECK_RESULT(result, DevCommands.OK_ARR))

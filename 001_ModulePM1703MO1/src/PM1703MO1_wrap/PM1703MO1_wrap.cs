@@ -187,6 +187,7 @@ namespace PM1703MO1_wrap
         GET_HISTORY_NEXT,
         SEND_COMMAND,
         SET_ADDRESS,
+        NULL_INSTRSET,
     }
 
     /// <summary>

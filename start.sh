@@ -21,11 +21,12 @@ usb 04d8 ff46 COM7
 usb 04d8 f1ef COM8
 printf '<values>\n<value name="\\Device\\USBSERCOM7"\ntype="string">COM7</value>\n<value name="\\Device\\USBSERCOM8"\ntype="string">COM8</value>\n</values>\n' \
     > "$MONO_REGISTRY_PATH/LocalMachine/hardware/devicemap/serialcomm/values.xml"
-# The update check reaches the update server stand-in as its HTTP proxy.
+# The update check reaches the update server stand-in as its HTTP proxy. Like the database server it
+# stays up when the program ends, so the program's own restarts (language, options, import) find it.
 port="${RDT_UPDATE_PORT:-8471}"
-mono bin/UpdateServer.exe "$port" "${RDT_UPDATES:-examples/updates.txt}" >/dev/null &
-server=$!
-trap 'kill $server' EXIT
+if ! (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then
+    nohup mono bin/UpdateServer.exe "$port" "${RDT_UPDATES:-examples/updates.txt}" >/dev/null 2>&1 &
+fi
 export http_proxy="http://127.0.0.1:$port"
 cd bin
 mono RadiationDoseTracker.exe "$@"

@@ -331,6 +331,7 @@ namespace RadiationDoseTracker.Database
                     if (dialogResult != DialogResult.OK)
                     {
                         Program.EXIT(true);
+                        return;
                     }
                     continue;
                 }

@@ -51,8 +51,6 @@ namespace RadiationDoseTracker.Forms
 
 		private void mainLoader_DoWork( object sender, System.ComponentModel.DoWorkEventArgs e )
 		{
-			try
-			{
 				// Worker threads do not take the UI thread's culture in .NET Framework 4.0, so it
 				// is copied here.
 				Thread.CurrentThread.CurrentCulture = _culture;
@@ -79,12 +77,6 @@ namespace RadiationDoseTracker.Forms
 				}
 
 				SetLoadingText( Properties.Resources.InitialDataLoaded );
-			}
-
-			catch( Exception E )
-			{
-				MessageBox.Show( E.Message + Environment.NewLine + E.StackTrace, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
-			}
 		}
 
 

@@ -344,6 +344,9 @@ namespace RadiationDoseTracker.Forms
 			foreach (CultureInfo culture in Localization.INSTALLED_LANGUAGES)
 				if (culture.NativeName == ((ToolStripMenuItem)sender).Text)
 					Properties.Settings.Default.Language = culture;
+			// Saved now: Mono's Application.Restart starts the new copy before the form's closing
+			// handlers, which save the settings on exit, run (and it runs none of them).
+			Properties.Settings.Default.Save();
 
 			if (STDMessages.RESTART_PROGRAM() == DialogResult.OK)
 				Application.Restart();
@@ -452,6 +455,8 @@ namespace RadiationDoseTracker.Forms
 
 		private void contextMenuTray_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
 		{
+			// Each menu is closed before its dialog opens; Mono leaves it open over the form otherwise.
+			contextMenuTray.Close();
 			if (e.ClickedItem == exitTrayMenuItem)
 			{
 				Program.EXIT(true);
@@ -669,6 +674,8 @@ namespace RadiationDoseTracker.Forms
 					// contextMenuUser that slot is the delete item, and it is enabled only while
 					// the user has no linked device serial number.
 					selectedNode.ContextMenuStrip.Items[1].Enabled = usr.IslinkedDeviceSNNull();
+					detachDeviceToolStripMenuItem.Enabled = !usr.IslinkedDeviceSNNull();
+					assignDeviceToolStripMenuItem.Enabled = usr.IslinkedDeviceSNNull();
 				}
 
 				selectedNode.ContextMenuStrip.Show(selectedNode.Bounds.Location);
@@ -754,6 +761,7 @@ namespace RadiationDoseTracker.Forms
 
 		private void contextMenuUserGroupsRoot_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
 		{
+			contextMenuUserGroupsRoot.Close();
 			if (e.ClickedItem == addGroupToolStripMenuItem)
 			{
 				Program.DATA_SOURCE.AddUserGroup();
@@ -766,6 +774,7 @@ namespace RadiationDoseTracker.Forms
 			// selected node is the target.
 			Database.RDTDataSet.UserGroupsRow selectedGroup = (Database.RDTDataSet.UserGroupsRow)contextMenuUserGroup.Tag ??
 			                                                  (Database.RDTDataSet.UserGroupsRow)treeView.SelectedNode.Tag;
+			contextMenuUserGroup.Close();
 
 			if (e.ClickedItem == editGroupToolStripMenuItem)
 			{
@@ -793,12 +802,20 @@ namespace RadiationDoseTracker.Forms
 		{
 			Database.RDTDataSet.UsersRow selectedUser = (Database.RDTDataSet.UsersRow)contextMenuUser.Tag ??
 			                                            (Database.RDTDataSet.UsersRow)treeView.SelectedNode.Tag;
+			contextMenuUser.Close();
 
 			if (e.ClickedItem == editUserToolStripMenuItem)
 				Program.DATA_SOURCE.EditUser(selectedUser);
 
 			if (e.ClickedItem == deleteUserToolStripMenuItem)
 				Program.DATA_SOURCE.DeleteUser(selectedUser);
+
+			// Detach and Assign do what the user's card does with its device button.
+			if (e.ClickedItem == detachDeviceToolStripMenuItem || e.ClickedItem == assignDeviceToolStripMenuItem)
+			{
+				UserInfoRequested(this, selectedUser);
+				_userCard.userTool_ItemClicked(this, new ToolStripItemClickedEventArgs(_userCard.linkedDeviceBtn));
+			}
 		}
 
 		private void treeView_KeyUp(object sender, KeyEventArgs e)

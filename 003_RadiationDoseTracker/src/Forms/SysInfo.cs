@@ -26,8 +26,10 @@ namespace RadiationDoseTracker.Forms
 		private void SysInfo_Load( object sender, EventArgs e )
 		{
 			// AutoGenerateColumns is false, so only the DeviceClassName, Version and Description
-			// columns appear. The designer binding source only supplies their schema.
-			modulesList.DataSource = ModuleLoader.MODULES;
+			// columns appear. The designer binding source only supplies their schema. An array
+			// binds by its element type, IDeviceClass; Mono binds a list by its first module's
+			// class, which fails for the others.
+			modulesList.DataSource = ModuleLoader.MODULES.ToArray();
 		}
 
 		protected override void Dispose( bool disposing )

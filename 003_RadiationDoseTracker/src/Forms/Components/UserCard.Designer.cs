@@ -230,7 +230,7 @@ namespace RadiationDoseTracker.Forms.Components
         private System.Windows.Forms.ToolStripMenuItem editToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem deleteToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
-        private System.Windows.Forms.ToolStripButton linkedDeviceBtn;
+        internal System.Windows.Forms.ToolStripButton linkedDeviceBtn;
         private System.Windows.Forms.Label name;
         private System.Windows.Forms.StatusStrip statusStrip1;
         private System.Windows.Forms.ToolStripStatusLabel linkedDeviceStatusLabel;

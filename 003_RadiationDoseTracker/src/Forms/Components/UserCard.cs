@@ -132,7 +132,7 @@ namespace RadiationDoseTracker.Forms.Components
             if (e.ClickedItem == deleteToolStripMenuItem) Program.DATA_SOURCE.DeleteUser(_row);
         }
 
-        private void userTool_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        internal void userTool_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             if (e.ClickedItem == linkedDeviceBtn)
             {                

@@ -225,7 +225,6 @@ namespace RadiationDoseTracker.Forms.Device
                 _button1CancelMode = true;
                 button1.Text = Properties.Resources.Cancel;
 
-                button1.Enabled = false;
                 button2.Enabled = false;
                 
                 progressBar1.Run();

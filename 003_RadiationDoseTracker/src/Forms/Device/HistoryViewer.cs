@@ -146,8 +146,9 @@ namespace RadiationDoseTracker.Forms.Device
             {
                 // A cancelled run is restarted at once. This pairs with the Load handler, which
                 // cancels instead of starting when the worker is still busy, so the form ends up
-                // with one fresh read.
-                historyReader.RunWorkerAsync();
+                // with one fresh read. A run cancelled by closing the form is not restarted.
+                if (!_closing)
+                    historyReader.RunWorkerAsync();
                 EnableControls();
                 return;
             }
@@ -613,8 +614,11 @@ namespace RadiationDoseTracker.Forms.Device
             return unityValue.ToString(2);
         }
 
+        private bool _closing;
+
         private void HistoryViewer_FormClosing(object sender, FormClosingEventArgs e)
         {
+            _closing = true;
             Cancel();
         }
 

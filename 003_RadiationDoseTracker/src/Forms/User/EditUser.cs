@@ -58,6 +58,9 @@ namespace RadiationDoseTracker.Forms.User {
             if (_row.RowState != System.Data.DataRowState.Detached && image != null)
                 pictureBox.Image = image;
 
+            // A new user has no birth date yet; Mono's binding throws on reading DBNull, so the row
+            // starts from the picker's date.
+            if (_row.IsNull(_table.birthDateColumn)) _row.birthDate = birthDate.Value;
             name.DataBindings.Add(new Binding("Text", _row, _table.nameColumn.ColumnName, false, DataSourceUpdateMode.OnPropertyChanged));
             surname.DataBindings.Add(new Binding("Text", _row, _table.surnameColumn.ColumnName, false, DataSourceUpdateMode.OnPropertyChanged));
             birthDate.DataBindings.Add(new Binding("Value", _row, _table.birthDateColumn.ColumnName, true, DataSourceUpdateMode.OnPropertyChanged));

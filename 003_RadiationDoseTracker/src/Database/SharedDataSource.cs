@@ -493,13 +493,9 @@ namespace RadiationDoseTracker.Database
 
             RadiationDoseTracker.Forms.User.EditUser dlg = new RadiationDoseTracker.Forms.User.EditUser(newRow, initialUserGroup);
             // A new user gets a fresh Guid before the dialog opens, so the dialog can already link
-            // group rows to it, and today as its birth date: the dialog binds the date, and the
-            // column has no default.
+            // group rows to it.
             if (newRow.RowState == System.Data.DataRowState.Detached)
-            {
                 newRow.id = HASH_USER(newRow);
-                newRow.birthDate = DateTime.Today;
-            }
 
             if (dlg.ShowDialog() == DialogResult.OK)
             {

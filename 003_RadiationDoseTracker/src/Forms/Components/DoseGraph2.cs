@@ -166,9 +166,9 @@ namespace RadiationDoseTracker.Forms.Components
                 {
                     switch (hr.type)
                     {
-                        // Type 3 values are doses in their stored units, converted to the user's
-                        // chosen dose unit. Device accuracy is used when the device module is
-                        // found.
+                        // Type 3 values are doses stored in their valueUnits and are converted to
+                        // the user's chosen dose unit. Device accuracy is used when the device
+                        // module is found.
                         case 3:
                             {
                                 RDTShared.IDeviceClass m = ModuleLoader.FIND_MODULE(hr.linkedDeviceClass);
@@ -179,8 +179,8 @@ namespace RadiationDoseTracker.Forms.Components
                                     e.Value = new Galraro.DimUnits.UnitValue(hr.value, (Galraro.DimUnits.UnitCode)hr.valueUnits).Convert(
                                         (Galraro.DimUnits.UnitCode)Settings.Default.DimensionUnits); //Units
                             } break;
-                        // Type 4 values are dose rates in their stored units, shown in the rate
-                        // unit paired with the chosen dose unit.
+                        // Type 4 values are dose rates stored in their valueUnits and are shown in
+                        // the rate unit paired with the chosen dose unit.
                         case 4:
                             {
                                 Galraro.DimUnits.UnitCode dosePair =

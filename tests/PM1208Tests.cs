@@ -33,13 +33,14 @@ namespace RadiationDoseTracker.Tests
             Assert.Equal("PM1208M 20123", info.FirmwareVersion);
             Assert.Equal(12.5, connection.GetDose(info), 4);
             var history = connection.GetHistory(info);
-            // Milliroentgen per hour and milliroentgen: 1 mR = 10 μSv.
+            // The device's mR/h and mR come in the program's μSv/h and μSv: 1 mR = 10 μSv.
             var rates = history.Where(r => r.Type == HistoryRecordType_Base.DOSE_RATE).ToList();
-            Assert.Equal(new[] { 0.012, 0.012, 0.012, 0.05 }, rates.Select(r => Math.Round(r.Value, 4)));
-            Assert.All(rates, r => Assert.Equal(11, r.ValueUnits));
+            Assert.Equal(new[] { 0.12, 0.12, 0.12, 0.5 }, rates.Select(r => Math.Round(r.Value, 4)));
+            Assert.All(rates, r => Assert.Equal(8, r.ValueUnits));
             var doses = history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).ToList();
-            Assert.Equal(new[] { 0, 1.5, 0.5, 0 }, doses.Select(r => Math.Round(r.Value, 4)));
-            Assert.Equal(2, doses[2].DeviceDose, 4);
+            Assert.Equal(new[] { 0.0, 15, 5, 0 }, doses.Select(r => Math.Round(r.Value, 4)));
+            Assert.All(doses, r => Assert.Equal(2, r.ValueUnits));
+            Assert.Equal(20, doses[2].DeviceDose, 4);
             Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), doses[2].DateTime);
             // Each event has its label, in the module or, from 100 on, in the program.
             var labels = ModuleLoader.MODULES.First(m => m.DeviceClassName == "PM1208").HistoryRecordTypes;

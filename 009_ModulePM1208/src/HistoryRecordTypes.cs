@@ -29,19 +29,19 @@ namespace Module_PM1208
     }
 
     /// <summary>
-    /// HistoryRecord.ValueUnits of a dose rate record: the device counts in milliroentgen per hour.
+    /// HistoryRecord.ValueUnits of a dose rate record: the program's μSv/h (the device counts in mR/h).
     /// </summary>
     public enum RateUnits : byte
     {
-        R = UnitCode.MILLIROENTGEN_PER_HOUR
+        R = UnitCode.MICROSIEVERT_PER_HOUR
     }
 
     /// <summary>
-    /// HistoryRecord.ValueUnits of a dose record (milliroentgen), and of an event, which has no value.
+    /// HistoryRecord.ValueUnits of a dose record (μSv; the device counts in mR), and of an event, which has no value.
     /// </summary>
     public enum EquivDoseUnits : byte
     {
         None = 0,
-        R = UnitCode.MILLIROENTGEN
+        R = UnitCode.MICROSIEVERT
     }
 }

@@ -713,8 +713,9 @@ namespace Module_PM1208
                     _accumulated = 0;
                     foreach (var record in recList)
                     {
-                        r.Add(GenRate(record.Rate, record.Date));
-                        r.Add(GenDoseDelta(record.Dose, record.Date));
+                        // The device counts in mR/h and mR; the program's history in μSv/h and μSv (1 mR = 10 μSv).
+                        r.Add(GenRate(record.Rate * 10, record.Date));
+                        r.Add(GenDoseDelta(record.Dose * 10, record.Date));
                         //send events && alarms
                         var typeList = new List<byte>();
                         if ((record.Type & 0b01000000) > 0)
@@ -747,7 +748,7 @@ namespace Module_PM1208
                                 DateTime = record.Date,
                                 Type = checktype,
                                 ValueUnits = (byte) EquivDoseUnits.None,
-                                DeviceDose = (double) record.Dose
+                                DeviceDose = (double) record.Dose * 10
                             };
                             r.Add(recordEvent);
                         }

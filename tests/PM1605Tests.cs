@@ -44,7 +44,7 @@ namespace RadiationDoseTracker.Tests
             var history = _connection.GetDoseHistory(device, DateTime.MinValue, null);
             Assert.Equal(1.5, history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Sum(r => r.Value), 6);
             Assert.Equal(0.25, history.Where(r => r.Type == HistoryRecordType_Base.DOSE_RATE).Max(r => r.Value), 6);
-            Assert.Equal(new byte[] { 102, 103 }, history.Where(r => r.Channel == 0).Select(r => r.Type));
+            Assert.Equal(new[] { HistoryRecordType_Base.DEVICE_ON, HistoryRecordType_Base.DEVICE_OFF }, history.Where(r => r.Channel == 0).Select(r => r.Type));
         }
 
         [Fact]

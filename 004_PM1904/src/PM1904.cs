@@ -299,13 +299,13 @@ namespace PM1904
                 switch (record.Code)
                 {
                     case PM1904Library.HistoryEventCode.Off:
-                        recordType = (Byte)103;
+                        recordType = (Byte)102;
                         // The switch-off marker is placed one second before the event, so it sorts
                         // ahead of the dose records written at the event time.
                         recordTime = record.Time.Add(new TimeSpan(0, 0, 0, -1));
                         break;
                     case PM1904Library.HistoryEventCode.On:
-                        recordType = (Byte)102;
+                        recordType = (Byte)103;
                         recordTime = record.Time;
                         // This writes the shifted time back into the record itself. The dose
                         // records below, and previousItemDate, then use a time one second after
@@ -524,12 +524,12 @@ namespace PM1904
                         event_.Type = 25;
                         break;
                     case PM1904Library.HistoryEventCode.Off:
-                        event_.Type = 0x67;
+                        event_.Type = 0x66;
                         // Switch-off is placed 1 ms before the event, and switch-on 1 ms after it.
                         event_.DateTime = event_.DateTime.Subtract(delayToSwitchOn);
                         break;
                     case PM1904Library.HistoryEventCode.On:
-                        event_.Type = 0x66;
+                        event_.Type = 0x67;
                         event_.DateTime = event_.DateTime.Add(delayToSwitchOn);
                         break;
                 }

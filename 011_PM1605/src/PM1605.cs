@@ -175,7 +175,7 @@ namespace PM1605
 
         /// <summary>
         /// Dose records (type 3, the share of the first one after startDate) and dose rate records
-        /// (type 4) on channel 2, with on (102) and off (103) markers, between the two dates.
+        /// (type 4) on channel 2, with on (103) and off (102) markers, between the two dates.
         /// </summary>
         public override List<HistoryRecord> GetDoseHistory(DeviceInfo deviceInfo, DateTime startDate, DateTime? endDate)
         {
@@ -200,7 +200,7 @@ namespace PM1605
                                   {
                                       Channel = 0,
                                       DateTime = record.Code == HistoryEventCode.Off ? record.Time.AddSeconds(-1) : record.Time,
-                                      Type = record.Code == HistoryEventCode.Off ? (byte)103 : (byte)102,
+                                      Type = record.Code == HistoryEventCode.Off ? HistoryRecordType_Base.DEVICE_OFF : HistoryRecordType_Base.DEVICE_ON,
                                       DeviceDose = record.Dose,
                                       Value = record.DoseRate
                                   });
@@ -261,8 +261,8 @@ namespace PM1605
                     case HistoryEventCode.DoseRateThreshold1: event_.Type = 21; event_.Channel = 2; break;
                     case HistoryEventCode.DoseRateThreshold2: event_.Type = 23; event_.Channel = 2; break;
                     case HistoryEventCode.DoseReset: event_.Type = 25; break;
-                    case HistoryEventCode.Off: event_.Type = 0x67; event_.DateTime -= delayToSwitchOn; break;
-                    case HistoryEventCode.On: event_.Type = 0x66; event_.DateTime += delayToSwitchOn; break;
+                    case HistoryEventCode.Off: event_.Type = HistoryRecordType_Base.DEVICE_OFF; event_.DateTime -= delayToSwitchOn; break;
+                    case HistoryEventCode.On: event_.Type = HistoryRecordType_Base.DEVICE_ON; event_.DateTime += delayToSwitchOn; break;
                 }
                 // Background measurements give their dose records only.
                 if (event_.Type != 6) hlist.Add(event_);

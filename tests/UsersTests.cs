@@ -255,6 +255,26 @@ namespace RadiationDoseTracker.Tests
             }
         }
 
+        /// <summary>
+        /// A click on Export of the toolbar as the toolbar reports it (Mono's PerformClick raises no
+        /// ItemClicked); the save dialog gets the file name and Save, the message is closed.
+        /// </summary>
+        private static void Export(DoseGraph2 graph, string toolbar, string item, string file)
+        {
+            var tools = Find<ToolStrip>(graph, toolbar);
+            Action click = () => typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tools, new object[] { new ToolStripItemClickedEventArgs(tools.Items[item]) });
+            List<string> captions = Drive(click, form =>
+            {
+                List<Control> controls = All(form).ToList();
+                ComboBox name = controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (name == null) { form.DialogResult = DialogResult.OK; return; }
+                name.Text = file;
+                controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Save").PerformClick();
+            });
+            Assert.Equal(new[] { Resources.SelectFileToExport, "" }, captions);
+        }
+
         [Fact]
         public void DayExportWritesOneLinePerMomentInTheDisplayUnits()
         {
@@ -262,21 +282,8 @@ namespace RadiationDoseTracker.Tests
             using (var host = new Form())
             {
                 DoseGraph2 graph = ChartOfADay(host);
-                // A click on Export as the toolbar reports it (Mono's PerformClick raises no ItemClicked).
-                var tools = Find<ToolStrip>(graph, "dayTools");
-                Action click = () => typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(tools, new object[] { new ToolStripItemClickedEventArgs(tools.Items["exportHistoryDay"]) });
-                List<string> captions = Drive(click, form =>
-                {
-                    // The save dialog: the file name typed, then Save; then the message is closed.
-                    List<Control> controls = All(form).ToList();
-                    ComboBox name = controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                    if (name == null) { form.DialogResult = DialogResult.OK; return; }
-                    name.Text = file;
-                    controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Save").PerformClick();
-                });
+                Export(graph, "dayTools", "exportHistoryDay", file);
                 graph.Row = null;
-                Assert.Equal(new[] { Resources.SelectFileToExport, "" }, captions);
             }
 
             string rate = Data.HistoryRecordTypes[(byte)HistoryRecordTypesEnum.DoseRate];
@@ -285,6 +292,35 @@ namespace RadiationDoseTracker.Tests
             Assert.Equal(3, lines.Length);
             Assert.Equal(" #4321;" + rate + ";0.05 mSv/h;0.02 mSv;0.12 mSv", string.Join(";", lines[1].Split(';').Skip(1).Take(5)));
             Assert.Equal(" #4321;" + rate + ";0.1 mSv/h;0.03 mSv;0.15 mSv", string.Join(";", lines[2].Split(';').Skip(1).Take(5)));
+        }
+
+        [Fact]
+        public void DayAndMonthExportsListTheDetachmentOfTheDosimeter()
+        {
+            RDTDataSet.UsersRow user = User(Guid.NewGuid().ToString("N").Substring(0, 12), Group(Guid.NewGuid().ToString(), false));
+            user.linkedDeviceClass = Guid.Empty;
+            user.linkedDeviceSN = 160301;
+            user.LinkedDeviceDT = DateTime.Now;
+            Data.DetachDevice(user, true, 0);
+            string detach = Data.HistoryRecordTypes[(byte)HistoryRecordTypesEnum.DetachDevice];
+            string file = Path.Combine(Path.GetTempPath(), "rdt-detach-" + Guid.NewGuid() + ".csv");
+            using (var host = new Form())
+            {
+                var graph = new DoseGraph2 { Dock = DockStyle.Fill };
+                host.Controls.Add(graph);
+                host.Show();
+                Find<DateTimePicker>(graph, "dayPicker").Value = DateTime.Now.AddSeconds(1);
+                Read(graph, 3, () => graph.Row = user);
+                foreach (string[] export in new[] { new[] { "dayTools", "exportHistoryDay" }, new[] { "monthTools", "exportHistoryMonth" } })
+                {
+                    Export(graph, export[0], export[1], file);
+                    string[] lines = File.ReadAllLines(file);
+                    File.Delete(file);
+                    Assert.Equal(2, lines.Length);
+                    Assert.Equal(" #160301;" + detach, string.Join(";", lines[1].Split(';').Skip(1).Take(2)));
+                }
+                graph.Row = null;
+            }
         }
 
         private static IEnumerable<Control> All(Control parent)

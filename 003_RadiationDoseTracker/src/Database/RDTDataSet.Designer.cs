@@ -2046,6 +2046,7 @@ namespace RadiationDoseTracker.Database {
                 this.columnmanualData.AllowDBNull = false;
                 this.columnmanualData.DefaultValue = false;
                 this.columnuser.AllowDBNull = false;
+                this.columndeviceDose.DefaultValue = 0D;
             }
             
             public HistoryRow NewHistoryRow() {

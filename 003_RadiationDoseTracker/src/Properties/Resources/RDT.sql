@@ -53,7 +53,7 @@ CREATE TABLE IF NOT EXISTS `rdt`.`history` (
   `note` VARCHAR(255) NULL DEFAULT NULL,
   `manualData` TINYINT(1) NOT NULL DEFAULT 0,
   `user` CHAR(36) NOT NULL,
-  `deviceDose` DOUBLE NULL DEFAULT NULL,
+  `deviceDose` DOUBLE NULL DEFAULT 0,
   PRIMARY KEY (`nId`),
   KEY `date` (`dateTime`),
   KEY `type` (`type`),

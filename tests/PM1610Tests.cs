@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Microsoft.Win32;
+using RadiationDoseTracker.Forms.Device;
 using RDTShared;
 using Xunit;
 
@@ -13,7 +17,8 @@ namespace RadiationDoseTracker.Tests
     /// </summary>
     public class PM1610Tests
     {
-        private const byte DOSE_RATE_TH1 = 11; // PM1610.ConfigureParams.DOSE_RATE_TH1
+        private const byte DOSE_RATE_TH1 = 11; // PM1610.ConfigureParams.DOSE_RATE_TH1 .. DOSE_TH2
+        private static readonly byte[] THRESHOLDS = { DOSE_RATE_TH1, 12, 13, 14 };
         private readonly IDeviceConnection _connection;
         private readonly DeviceInfo _device;
 
@@ -71,6 +76,48 @@ namespace RadiationDoseTracker.Tests
             var parameters = new Dictionary<byte, object> { { DOSE_RATE_TH1, null } };
             _connection.GetDeviceParameters(_device, ref parameters);
             Assert.Equal(30.0, parameters[DOSE_RATE_TH1]);
+        }
+
+        /// <summary>Each threshold of the configuration screen with the unit beside it.</summary>
+        private static string[] SHOWN(Control screen)
+        {
+            return new[] { "doseRTh1", "doseRTh2", "doseTh1", "doseTh2" }.Zip(new[] { "drth1l", "drth2l", "dth1", "dth2" },
+                (value, unit) => ((double)((NumericUpDown)screen.Controls.Find(value, true)[0]).Value).ToString("0.#####", CultureInfo.InvariantCulture)
+                                 + " " + screen.Controls.Find(unit, true)[0].Text).ToArray();
+        }
+
+        /// <summary>Starts a read or write of the dialog and waits until it has ended.</summary>
+        private static void RUN(Form dialog, Action start)
+        {
+            Button read = All(dialog).OfType<Button>().First(b => b.Text == "Read");
+            start();
+            for (var clock = Stopwatch.StartNew(); !read.Enabled && clock.Elapsed.TotalSeconds < 30; )
+                Application.DoEvents();
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        [Fact]
+        public void ConfigureShowsTheThresholdsInTheUnitsItNamesAndASwitchOfUnitWritesThemUnchanged()
+        {
+            var module = new PM1610.PM1610();
+            using (var dialog = new Configure(module, _connection.FindDevice()))
+            {
+                RUN(dialog, dialog.Show);
+                Control screen = (Control)All(dialog).OfType<IConfigureDevice>().Single();
+                Assert.Equal(new[] { "0.0012 mSv/h", "0.0024 mSv/h", "1 mSv", "2 mSv" }, SHOWN(screen));
+                // 1.5 µSv/h entered beside mSv/h, then the roentgen unit chosen and written.
+                ((NumericUpDown)screen.Controls.Find("doseRTh1", true)[0]).Value = 0.0015m;
+                ((RadioButton)screen.Controls.Find("mu_Rh", true)[0]).Checked = true;
+                Assert.Equal(new[] { "0.15 mR/h", "0.24 mR/h", "100 mR", "200 mR" }, SHOWN(screen));
+                RUN(dialog, All(dialog).OfType<Button>().First(b => b.Text == "Write").PerformClick);
+            }
+            var parameters = THRESHOLDS.ToDictionary(p => p, p => (object)null);
+            _connection.GetDeviceParameters(_device, ref parameters);
+            Assert.Equal(new[] { 150.0, 240, 100000, 200000 }, THRESHOLDS.Select(p => Math.Round((double)parameters[p], 6)));
         }
 
         [Fact]

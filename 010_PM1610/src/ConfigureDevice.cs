@@ -726,7 +726,7 @@ namespace PM1610
 			// _configParameters therefore always holds thresholds in one base unit, and switching
 			// units converts from that stored value instead of compounding rounding from the
 			// displayed one.
-			var uc = mu_Rh.Checked ? UnitCode.MICRO_ROENTGEN_PER_HOUR : UnitCode.MICRO_SIEVERT_PER_HOUR;
+			var uc = mu_Rh.Checked ? UnitCode.MROENTGEN_PER_HOUR : UnitCode.MSIEVERT_PER_HOUR;
 			_configParameters[(byte)cp] = Convert.ToDecimal(Converter.CONVERT(new UnitValue((double)sender.Value, uc),
 																UnitCode.MICRO_ROENTGEN_PER_HOUR).Value);
 		}
@@ -756,7 +756,7 @@ namespace PM1610
 
 			// The displayed thresholds are in the unit of the checked radio button. Each one is
 			// converted back to micro-roentgen per hour before it is sent.
-			var uc = mu_Rh.Checked ? UnitCode.MICRO_ROENTGEN_PER_HOUR : UnitCode.MICRO_SIEVERT_PER_HOUR;
+			var uc = mu_Rh.Checked ? UnitCode.MROENTGEN_PER_HOUR : UnitCode.MSIEVERT_PER_HOUR;
             // Threshold 1 is clamped to threshold 2 before the values are collected, so the device
             // never receives a first threshold above the second.
             if (doseRTh1.Value > doseRTh2.Value)
@@ -861,10 +861,6 @@ namespace PM1610
 				blockChangeHistory.Checked = (bool)_configParameters[(byte)ConfigureParams.BLOCK_HISTORY]; 
 				blockTurningOff.Checked = (bool)_configParameters[(byte)ConfigureParams.BLOCK_DEVICE_OFF]; 
 
-				// Ranges are set only after _ConvertValues has already written Value, so a
-				// converted value is checked against the ranges of the previous unit mode.
-				_SetRanges();
-
 				if (EndReading != null)
 				EndReading(this, null);
 			}
@@ -899,30 +895,38 @@ namespace PM1610
 		/// </summary>
 		private void _ConvertValues()
 		{
-			// Any failure here is swallowed, including a NumericUpDown range exception or a null
+			// Any failure here is swallowed, including a value outside the unit's range or a null
 			// stored value before the first read. The spinners and labels then keep whatever state
 			// they had reached when it failed.
 			try
 			{
-				var uc = mu_Rh.Checked ? UnitCode.MICRO_ROENTGEN_PER_HOUR : UnitCode.MICRO_SIEVERT_PER_HOUR;
-				doseRTh1.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_RATE_TH1]),
+				var uc = mu_Rh.Checked ? UnitCode.MROENTGEN_PER_HOUR : UnitCode.MSIEVERT_PER_HOUR;
+				decimal rTh1 = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_RATE_TH1]),
 														UnitCode.MICRO_ROENTGEN_PER_HOUR), uc).Value);
+				decimal rTh2 = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_RATE_TH2]),
+														UnitCode.MICRO_ROENTGEN_PER_HOUR), uc).Value);
+				decimal th1 = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_TH1]),
+														UnitCode.MICRO_ROENTGEN_PER_HOUR), uc).Value);
+				decimal th2 = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_TH2]),
+														UnitCode.MICRO_ROENTGEN_PER_HOUR), uc).Value);
+				// The new unit's ranges are set once the stored values are converted and before
+				// they are shown. A spinner that the new range clamps stores that value, and the
+				// converted value shown next stores the right one again.
+				_SetRanges();
+				doseRTh1.Value = rTh1;
 				doseRTh1.Text = doseRTh1.Value.ToString();
-				doseRTh2.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_RATE_TH2]),
-														UnitCode.MICRO_ROENTGEN_PER_HOUR), uc).Value);
+				doseRTh2.Value = rTh2;
 				doseRTh2.Text = doseRTh2.Value.ToString();
-				doseTh1.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_TH1]),
-														UnitCode.MICRO_ROENTGEN_PER_HOUR), uc).Value);
+				doseTh1.Value = th1;
 				doseTh1.Text = doseTh1.Value.ToString();
-				doseTh2.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DOSE_TH2]),
-														UnitCode.MICRO_ROENTGEN_PER_HOUR), uc).Value);
+				doseTh2.Value = th2;
 				doseTh2.Text = doseTh2.Value.ToString();
-				if (uc == UnitCode.MICRO_ROENTGEN_PER_HOUR)
+				if (uc == UnitCode.MROENTGEN_PER_HOUR)
 				{
-					drth1l.Text = Galraro.DimUnits.Properties.Resources.MREM_PER_HOUR;
-					drth2l.Text = Galraro.DimUnits.Properties.Resources.ResourceManager.GetString("MREM_PER_HOUR", DeviceClass.DeviceConnection.Culture);
-					dth1.Text = Galraro.DimUnits.Properties.Resources.ResourceManager.GetString("MREM", DeviceClass.DeviceConnection.Culture);
-					dth2.Text = Galraro.DimUnits.Properties.Resources.ResourceManager.GetString("MREM", DeviceClass.DeviceConnection.Culture);
+					drth1l.Text = Galraro.DimUnits.Properties.Resources.ResourceManager.GetString("MROENTGEN_PER_HOUR", DeviceClass.DeviceConnection.Culture);
+					drth2l.Text = Galraro.DimUnits.Properties.Resources.ResourceManager.GetString("MROENTGEN_PER_HOUR", DeviceClass.DeviceConnection.Culture);
+					dth1.Text = Galraro.DimUnits.Properties.Resources.ResourceManager.GetString("MROENTGEN", DeviceClass.DeviceConnection.Culture);
+					dth2.Text = Galraro.DimUnits.Properties.Resources.ResourceManager.GetString("MROENTGEN", DeviceClass.DeviceConnection.Culture);
 				}
 				else
 				{

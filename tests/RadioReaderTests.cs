@@ -19,7 +19,7 @@ namespace RadiationDoseTracker.Tests
         public RadioReaderTests(DataFixture db) { _db = db; }
 
         [Fact]
-        public void AReadingIsWrittenForTheHolderAndANegativeOrEmptyOneIsNot()
+        public void AReadingIsWrittenOnceForTheHolderAndANegativeOrEmptyOneIsNot()
         {
             RDTDataSet.UsersRow admin = _db.Data.rDTDataSet.Users.FindByid(new Guid(SharedDataSource.MAIN_ADMIN_GUIDSTR));
             Guid pm1610 = new PM1610.PM1610().Guid;
@@ -40,7 +40,15 @@ namespace RadiationDoseTracker.Tests
                 Assert.Equal(new double[] { 0, 150, 2 }, new double[] { dose.value, dose.deviceDose, dose.valueUnits });
                 Assert.Equal(new double[] { 0.2, 8 }, new double[] { rate.value, rate.valueUnits });
                 Assert.Equal(1500, admin.currentDeviceDose);
-                Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is InfoReadDevice);
+                Assert.Single(Application.OpenForms.Cast<Form>(), f => f is InfoReadDevice);
+
+                // The same reading is not read again; a raised dose is read once.
+                Pump(() => false, 3500);
+                Assert.Equal(2, readings().Length);
+                PM1610Tests.WRITE_DEVICES("device PM1610 1610", "dose 160", "param RFID 77", "record 2026-12-01T09:00:00 rate 0.2");
+                Pump(() => readings().Length > 2, 10000);
+                Pump(() => false, 3500);
+                Assert.Equal(4, readings().Length);
             }
             finally
             {

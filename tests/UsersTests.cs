@@ -10,6 +10,8 @@ using RadiationDoseTracker.Database;
 using RadiationDoseTracker.Forms;
 using RadiationDoseTracker.Forms.Components;
 using RadiationDoseTracker.Utils;
+using RDTShared;
+using RDTShared.Utils;
 using Xunit;
 using ZedGraph;
 using Resources = RadiationDoseTracker.Properties.Resources;
@@ -167,6 +169,48 @@ namespace RadiationDoseTracker.Tests
             finally
             {
                 Program.USER = signedIn;
+            }
+        }
+
+        [Fact]
+        public void TheDevicesPageShowsAnAssignmentAndADetachmentAtOnce()
+        {
+            if (!ModuleLoader.MODULES.Any())
+                ModuleLoader.LOAD(Path.GetDirectoryName(typeof(UsersTests).Assembly.Location), "RDTShared.IDeviceClass");
+            IDeviceClass pm1610 = ModuleLoader.MODULES.First(m => m.DeviceClassName == "PM1610");
+            RDTDataSet.UsersRow user = User("Page", Group(Guid.NewGuid().ToString(), false));
+            FieldInfo trayIcon = typeof(Program).GetField("TRAY_ICON", BindingFlags.NonPublic | BindingFlags.Static);
+            object tray = trayIcon.GetValue(null);
+            trayIcon.SetValue(null, new NotifyIcon());
+            Settings.Default.AutoUpdate = false;
+            var main = new MainForm();
+            try
+            {
+                // The main window opens on the Devices page: the modules above, the assigned devices below.
+                main.Show();
+                DataGridView[] grids = All(All(main).OfType<DevClassList>().Single()).OfType<DataGridView>()
+                                           .OrderBy(g => g.Columns.Contains("assigned") ? 0 : 1).ToArray();
+                Func<object[]> shown = () =>
+                {
+                    for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 500; Thread.Sleep(20))
+                        Application.DoEvents();
+                    return new object[] {
+                        grids[0].Rows.Cast<DataGridViewRow>().Single(r => r.Tag == pm1610).Cells["assigned"].Value,
+                        grids[1].Rows.Cast<DataGridViewRow>().Count(r => r.Tag == user) };
+                };
+                object[] before = shown();
+                Data.AttachDevice(user, 161001, pm1610.Guid, "", DateTime.Now, 0);
+                Assert.Equal(new object[] { (int)before[0] + 1, 1 }, shown());
+                Data.DetachDevice(user, true, 0);
+                Assert.Equal(before, shown());
+            }
+            finally
+            {
+                main.Hide();
+                main.Dispose();
+                MainForm._mainForm = null;
+                ((NotifyIcon)trayIcon.GetValue(null)).Dispose();
+                trayIcon.SetValue(null, tray);
             }
         }
 

@@ -189,6 +189,7 @@ namespace RadiationDoseTracker.Forms
 				Program.DATA_SOURCE.rDTDataSet.Users2Groups.Users2GroupsRowChanged += Users2Groups_Users2GroupsRowChanged;
 				Program.DATA_SOURCE.rDTDataSet.Users2Groups.Users2GroupsRowDeleting += Users2Groups_Users2GroupsRowDeleting;
 				Program.DATA_SOURCE.rDTDataSet.Users.UsersRowDeleted += Users_UsersRowDeleted;
+				Program.DATA_SOURCE.rDTDataSet.Users.UsersRowChanged += Users_UsersRowChanged;
 				Program.TRAY_ICON.ContextMenuStrip = contextMenuTray;
 
 				var groupsNodes = new List<TreeNodeTypeGroup>();
@@ -272,6 +273,22 @@ namespace RadiationDoseTracker.Forms
 					if (row == null || row.RowState == DataRowState.Deleted)
 						_groupRoot.Nodes[i].Nodes[j].Remove();
 				}
+		}
+
+		/// <summary>
+		/// A user row changes when a device is assigned to the user or detached. The Devices page
+		/// that shows is filled again; a hidden one fills itself when it is shown. The change may
+		/// come from a worker thread, or after a new main form has replaced this one.
+		/// </summary>
+		private void Users_UsersRowChanged(object sender, Database.RDTDataSet.UsersRowChangeEvent e)
+		{
+			if (Disposing || IsDisposed)
+				return;
+			BeginInvoke((MethodInvoker)delegate
+			{
+				if (_devClassList.Visible) _devClassList.Refill();
+				if (_devicesList.Visible) _devicesList.Fill();
+			});
 		}
 
 		/// <summary>

@@ -63,6 +63,15 @@ namespace RadiationDoseTracker.Forms.Components
             if (Visible && !DesignMode) Fill();
         }
 
+        /// <summary>
+        /// Fills the module list and the devices list again.
+        /// </summary>
+        internal void Refill()
+        {
+            Fill();
+            _devicesList.Fill();
+        }
+
         private void Fill()
         {
             if (Program.DATA_SOURCE == null) return;

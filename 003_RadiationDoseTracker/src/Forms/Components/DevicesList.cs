@@ -91,7 +91,7 @@ namespace RadiationDoseTracker.Forms.Components
         /// <summary>
         /// Lists the assigned devices from the loaded users, then reads their doses.
         /// </summary>
-        private void Fill()
+        internal void Fill()
         {
             if (Program.DATA_SOURCE == null) return;
             // A read in progress finishes first; its completion fills the list again.

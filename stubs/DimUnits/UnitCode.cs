@@ -50,7 +50,7 @@ namespace Galraro.DimUnits
         // Module 001: the display scale flag chooses roentgen or sievert.
         UR_UNIT_RH = MICRO_ROENTGEN_PER_HOUR,
         UR_UNIT_MU_RH = MICROSIEVERT_PER_HOUR,
-        // Module 010: the threshold units of its configuration screen.
+        // Module 010: tells the two unit modes of its configuration screen apart.
         MICRO_SIEVERT_PER_HOUR = MICROSIEVERT_PER_HOUR,
         // Modules 011 and 018: the threshold units of their configuration screens.
         RH = MILLIROENTGEN_PER_HOUR,

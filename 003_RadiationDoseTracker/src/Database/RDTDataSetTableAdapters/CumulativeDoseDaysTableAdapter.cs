@@ -40,8 +40,7 @@ namespace RadiationDoseTracker.Database.RDTDataSetTableAdapters
             command.Parameters.AddWithValue("@USER", USER);
             command.Parameters.AddWithValue("@CHANNEL", CHANNEL);
             RDTDataSet.CumulativeDoseDaysDataTable dataTable = new RDTDataSet.CumulativeDoseDaysDataTable();
-            this.Adapter.SelectCommand = command;
-            this.Adapter.Fill(dataTable);
+            this.Fill(dataTable, command);
             return dataTable;
         }
 

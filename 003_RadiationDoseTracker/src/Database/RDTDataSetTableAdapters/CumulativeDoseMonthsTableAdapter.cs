@@ -38,8 +38,7 @@ namespace RadiationDoseTracker.Database.RDTDataSetTableAdapters
             command.Parameters.AddWithValue("@MONTH", MONTH);
             command.Parameters.AddWithValue("@CHANNEL", CHANNEL);
             RDTDataSet.CumulativeDoseMonthsDataTable dataTable = new RDTDataSet.CumulativeDoseMonthsDataTable();
-            this.Adapter.SelectCommand = command;
-            this.Adapter.Fill(dataTable);
+            this.Fill(dataTable, command);
             return dataTable;
         }
 

@@ -31,9 +31,9 @@ namespace PM1703MO1_wrap
 				string hexStr = String.Empty;
 				if (buffer != null) {
 					foreach (byte b in buffer) {
-						// A high nibble of zero is left out of the hex string, so byte 0x05 adds
-						// "5" and 0x15 adds "15".
-						if (b / 16 != 0)
+						// A leading high nibble of zero is left out of the hex string, so a first
+						// byte 0x05 adds "5" and 0x15 adds "15".
+						if (b / 16 != 0 || hexStr.Length > 0)
 							hexStr += String.Format ("{0:X}", b / 16);
 						hexStr += String.Format ("{0:X}", b % 16);
 					}

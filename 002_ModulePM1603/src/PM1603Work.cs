@@ -91,7 +91,7 @@ namespace Module_PM1603
 			_DevComm["OkHistory"] = new byte[] { 0x90, 0x00, 0x36, 0x72, 0x00 };//2й - количество следующих байт
 			_DevComm["GetHistoryNext"] = new byte[] { 0x83, 0x00, 0x03 };
 
-			_DevComm["SendCommand"] = new byte[] { 0x82, 0x00, 0x0A, 0xB1, 0x00 };		//4й - команда
+			_DevComm["SendCommand"] = new byte[] { 0x82, 0x00, 0x05, 0xB1, 0x00 };		//4й - команда
 		}
 
 		/// <summary>

@@ -50,9 +50,10 @@ namespace RadiationDoseTracker.Tests
         }
 
         /// <summary>
-        /// Runs the dialog's Read history; answers the boxes it opens with Cancel and returns their texts.
+        /// Runs the dialog's Read history, and presses Cancel at once when cancel is set; answers the boxes
+        /// it opens with Cancel and returns their texts.
         /// </summary>
-        private List<string> DETACH()
+        private List<string> DETACH(bool cancel = false)
         {
             var dialog = new DetachDevice(_user);
             var texts = new List<string>();
@@ -71,7 +72,9 @@ namespace RadiationDoseTracker.Tests
             dialog.Shown += (sender, e) =>
                                 {
                                     timer.Start();
-                                    ((Button)dialog.Controls.Find("button1", true).Single()).PerformClick();
+                                    var button = (Button)dialog.Controls.Find("button1", true).Single();
+                                    button.PerformClick();
+                                    if (cancel) button.PerformClick();
                                 };
             dialog.ShowDialog();
             timer.Dispose();
@@ -101,6 +104,14 @@ namespace RadiationDoseTracker.Tests
             string device = File.ReadAllText(_devices);
             Assert.DoesNotContain("record", device);
             Assert.DoesNotContain("clock 600", device);
+        }
+
+        [Fact]
+        public void ACancelledDetachStoresNothingAndLeavesTheDeviceAssigned()
+        {
+            Assert.Empty(DETACH(true));
+            Assert.Equal(0L, QUERY("SELECT COUNT(*) FROM rdt.history WHERE user = @user AND type > 2"));
+            Assert.Equal(190401, QUERY("SELECT linkedDeviceSN FROM rdt.users WHERE id = @user"));
         }
 
         [Fact]

@@ -104,6 +104,7 @@ namespace RadiationDoseTracker.Forms.Device
             var newHistoryRows = _module.DeviceConnection.GetDoseHistory(device, _row.LinkedDeviceDT, null);
             if (worker.CancellationPending)
             {
+                e.Cancel = true;
                 return;
             }
             var _historyRows = new System.Collections.Generic.List<Database.RDTDataSet.HistoryRow>();
@@ -117,6 +118,7 @@ namespace RadiationDoseTracker.Forms.Device
             {
                 if (worker.CancellationPending)
                 {
+                    e.Cancel = true;
                     return;
                 }
                 // Progress is the share of records walked so far. Example: 4 records report 25,
@@ -152,7 +154,10 @@ namespace RadiationDoseTracker.Forms.Device
                 _historyRows.Add(newHRow);
             }
             if (worker.CancellationPending)
+            {
+                e.Cancel = true;
                 return;
+            }
             // Reaching 100 makes the progress handler switch to a marquee bar and lock both
             // buttons, so from here the remaining device steps cannot be cancelled.
             worker.ReportProgress(100);

@@ -327,7 +327,8 @@ namespace RadiationDoseTracker.Forms
 						_groupRoot.Nodes[groupIndex.Value].Nodes.Add(usrNode);
 						break;
 					case DataRowState.Modified:
-						_groupRoot.Nodes[groupIndex.Value].Nodes.Add(usrNode);
+						if (!_FIND_NODE(user, _groupRoot.Nodes[groupIndex.Value]).HasValue)
+							_groupRoot.Nodes[groupIndex.Value].Nodes.Add(usrNode);
 						break;
 				}
 			}
@@ -443,10 +444,12 @@ namespace RadiationDoseTracker.Forms
 					var drl = dbs.ShowDialog();
 					if (drl == DialogResult.OK)
 					{
-						// Accepting new database settings replaces the shared data source.
-						// Row-change handlers were attached to the previous data set in
-						// MainForm_Load, so the tree is fed by that earlier instance.
+						// Accepting new database settings replaces the shared data source. The tree
+						// and the cards subscribed to the previous data set at start, so the program
+						// is restarted to show the new one.
 						Program.DATA_SOURCE = new Database.SharedDataSource();
+						if (STDMessages.RESTART_PROGRAM() == DialogResult.OK)
+							Application.Restart();
 					}
 				}
 			}
@@ -707,6 +710,8 @@ namespace RadiationDoseTracker.Forms
 		private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
 		{
 			ResetLeftView();
+			contextMenuUserGroup.Tag = null;
+			contextMenuUser.Tag = null;
 
 			// The exact runtime type is compared, so a subclass of these node types would match
 			// none of the branches.
@@ -791,6 +796,7 @@ namespace RadiationDoseTracker.Forms
 			// selected node is the target.
 			Database.RDTDataSet.UserGroupsRow selectedGroup = (Database.RDTDataSet.UserGroupsRow)contextMenuUserGroup.Tag ??
 			                                                  (Database.RDTDataSet.UserGroupsRow)treeView.SelectedNode.Tag;
+			contextMenuUserGroup.Tag = null;
 			contextMenuUserGroup.Close();
 
 			if (e.ClickedItem == editGroupToolStripMenuItem)
@@ -819,6 +825,7 @@ namespace RadiationDoseTracker.Forms
 		{
 			Database.RDTDataSet.UsersRow selectedUser = (Database.RDTDataSet.UsersRow)contextMenuUser.Tag ??
 			                                            (Database.RDTDataSet.UsersRow)treeView.SelectedNode.Tag;
+			contextMenuUser.Tag = null;
 			contextMenuUser.Close();
 
 			if (e.ClickedItem == editUserToolStripMenuItem)

@@ -77,6 +77,7 @@ namespace RadiationDoseTracker.Forms.Print
             // designer; a mismatch leaves the report without data.
             var dataSource = new ReportDataSource(
                 "RadiationDoseTracker_Forms_Print_DevicesAssignHistoryReportListItems", DevicesAssignHistoryReportListItems);
+            reportViewer1.LocalReport.DataSources.Clear();
             reportViewer1.LocalReport.DataSources.Add(dataSource);
 
             // Every parameter declared in the report must be set here before refresh, or rendering

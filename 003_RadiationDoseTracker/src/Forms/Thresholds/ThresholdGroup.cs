@@ -83,12 +83,15 @@ namespace RadiationDoseTracker.Forms.Thresholds {
         private void ThresholdUser_FormClosing(object sender, FormClosingEventArgs e) {
             if (DialogResult == DialogResult.OK) {
                 try {
+                    bool editing = _boundItem.RowState != DataRowState.Detached;
+                    if (editing) _boundItem.BeginEdit();
                     _boundItem.channel = (byte) channel.SelectedValue;
                     _boundItem.name = name.Text;
                     // Converts the entered value back to Sv so the row always holds Sv regardless
                     // of the display unit setting.
                     _boundItem.threshold = Converter.CONVERT(new UnitValue((double) threshold.Value, (UnitCode) Properties.Settings.Default.DimensionUnits), UnitCode.Sv).Value;
                     _boundItem.period = (int) period.Value;
+                    if (editing) _boundItem.EndEdit();
 
                     // A new row is added to the table only on OK, after its fields are set; a
                     // cancelled new item never reaches the dataset.
@@ -109,6 +112,7 @@ namespace RadiationDoseTracker.Forms.Thresholds {
                     }
                 }
                 catch (Exception) {
+                    if (_boundItem.RowState != DataRowState.Detached) _boundItem.CancelEdit();
                     // Any failure while saving, such as a duplicate name or an invalid combination
                     // of channel, period and threshold, ends here; the message lists those fields
                     // with their colons and unit suffix stripped.

@@ -86,6 +86,8 @@ namespace RadiationDoseTracker.Forms.Thresholds
                 }
                 catch (Exception )
                 {
+                    // A detached row keeps its values in the proposed version, so only table rows are reverted.
+                    if (_boundItem.RowState != DataRowState.Detached) _boundItem.CancelEdit();
                     MessageBox.Show(Properties.Resources.PleaseMakeShureThat + ":"  + Environment.NewLine +
                         "1) " + nameLabel.Text.Replace(':', ' ') + " " + Properties.Resources.FieldHasUniqueValue + Environment.NewLine +
                         "2) " + Properties.Resources.ValuesSet + " " + channelLabel.Text.Replace(":", "") + ", " + periodLabel.Text.Replace(":", "") + 

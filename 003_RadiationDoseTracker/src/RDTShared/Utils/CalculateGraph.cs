@@ -49,7 +49,7 @@ namespace RDTShared.Utils
                 if (hr.IsvalueNull())
                     continue;
 
-                if (xMin == null)
+                if (xMin == null || hr.dateTime < xMin)
                     xMin = hr.dateTime;
 
                 if (xMax == null || hr.dateTime > xMax)

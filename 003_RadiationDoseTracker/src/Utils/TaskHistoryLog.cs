@@ -84,6 +84,11 @@ namespace RadiationDoseTracker.Utils
             return true;
         }
 
+        public HistoryRec Copy()
+        {
+            return (HistoryRec)MemberwiseClone();
+        }
+
         /// <summary>
         /// Orders by Number first and by Date only when the numbers tie.
         /// </summary>
@@ -132,14 +137,15 @@ namespace RadiationDoseTracker.Utils
             {
                 history = h.Value;
                 coveredByOtherTypes = false;
-                // Each type other than dose or rate adds the same object again, so Type ends as
-                // the last such type for every copy in the list.
+                // Each type other than dose or rate adds its own copy of the entry carrying that
+                // type.
                 foreach (var type in history.LType)
                 {
                     if ((type != HistoryRec.RECORD_DOSE) && (type != HistoryRec.RECORD_RATE))
                     {
-                        history.Type = type;
-                        lResult.Add(history);
+                        HistoryRec copy = history.Copy();
+                        copy.Type = type;
+                        lResult.Add(copy);
                         coveredByOtherTypes = true;
                     }
                 }

@@ -80,10 +80,10 @@ namespace PM1904
             if (DeviceClass == null || DeviceInfo == null) return;
             if (StartReading != null) StartReading(this, null);
             
-            // Before a new read starts, the fields are reset to the first control's current
+            // Before a new read starts, the fields are reset to each control's current
             // minimum so stale values are not shown while the background read runs.
-            doseRTh1.Value = doseRTh2.Value = doseRTh1.Minimum;
-            doseTh1.Value = doseTh2.Value = doseTh1.Minimum;                       
+            doseRTh1.Value = doseRTh1.Minimum; doseRTh2.Value = doseRTh2.Minimum;
+            doseTh1.Value = doseTh1.Minimum; doseTh2.Value = doseTh2.Minimum;                       
 
             reader.RunWorkerAsync();
             ShowProgress(reader, pb);
@@ -134,11 +134,11 @@ namespace PM1904
 
         private void reader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // When no ReadError handler is attached, the code carries on after an error and uses
-            // whatever the dictionary holds. The same applies to WriteError after a failed write.
-            if (e.Error != null && ReadError != null)
+            // After a read error the method returns, raising ReadError if a handler is attached.
+            // When no WriteError handler is attached, a failed write carries on.
+            if (e.Error != null)
             {
-                ReadError(e.Error);
+                if (ReadError != null) ReadError(e.Error);
                 return;
             }
             // The device stores the interval in seconds. It is divided by 60 to get whole minutes,

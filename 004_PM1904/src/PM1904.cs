@@ -350,15 +350,15 @@ namespace PM1904
                     // s after startDate gives 0.6/60*20 = 0.2.
                     if (startCollecting)
                     {
-                        // With no earlier record in range, or one at the same instant, no rate can
-                        // be derived, so the first value is 0. This also avoids dividing by a zero
+                        // With no earlier record, or one at the same instant, no rate can be
+                        // derived, so the first value is 0. This also avoids dividing by a zero
                         // time span.
                         if (previousItemDate != null && record.Time != previousItemDate)
                         {
                             double doseTimeSpan = record.Time.Subtract((DateTime) previousItemDate).TotalSeconds;
                             double doseTimeN = delta/doseTimeSpan;
                             TimeSpan secondTimeSpan = record.Time.Subtract(startDate);
-                            history.Value = secondTimeSpan.TotalSeconds*doseTimeN;
+                            history.Value = Math.Min(secondTimeSpan.TotalSeconds, doseTimeSpan)*doseTimeN;
                         }
                         else
                         {
@@ -388,10 +388,10 @@ namespace PM1904
                                                                      UnitCode.C_uSv_h).Value
                                   });
                 }
-                // This is updated only for records inside the range, so the first-record scaling
-                // above uses the last in-range time seen.
-                previousItemDate = record.Time;
             }
+            // This is updated for every record, so the first-record scaling above uses the time of
+            // the record just before it.
+            previousItemDate = record.Time;
         }
 
 

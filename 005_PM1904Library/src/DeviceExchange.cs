@@ -111,6 +111,7 @@ namespace PM1904Library
         }
 
         private bool isPortInit = false;
+        private uint _openID;
         private void ExchangeData(uint ID, byte[] send, out byte[] recv, uint timeout = 1000)
         {
             lock (Locked)
@@ -146,7 +147,7 @@ namespace PM1904Library
             lock (Locked)
             {
                 // Opens only if needed, so blocks of one transfer reuse the open port.
-                if (!isPortInit)
+                if (!isPortInit || _openID != ID)
                 {
                     HistoryConnect(ID);
                 }                
@@ -165,6 +166,7 @@ namespace PM1904Library
                 } while (--count > 0);
                 if (recv == null)
                 {
+                    isPortInit = false;
                     _exchangeUSBExpress.CloseDevice();
                     throw new DeviceExceptions.DeviceNotFoundException(@"Read exception");
                 }
@@ -236,6 +238,7 @@ namespace PM1904Library
 
         public void Connect(uint deviceID)
         {
+            _openID = deviceID;
             if (isPortInit == true)
                 Close();
             for (var i = 0; i < 3; i++)
@@ -251,6 +254,7 @@ namespace PM1904Library
         }
         public void HistoryConnect(uint deviceID)
         {
+            _openID = deviceID;
             if (isPortInit == true)
                 Close();
             for (var i = 0; i < 3; i++)

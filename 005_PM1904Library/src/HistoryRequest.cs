@@ -69,8 +69,9 @@ namespace PM1904Library {
                 // the trailing \0, and the check below rejects any other mode or block tag.
                 var rex = new Regex(@"^(?<mmode>\w*)=(?<modename>\w*)\s*(?<mblk>\w*)=(?<blknumb>\d*)\s*(?<data>[^\0]+?)\z", RegexOptions.IgnoreCase); // последний символ \0
                 Match resultMatch = rex.Match(response.StringData);
-                // If the regex does not match, Result returns the literal text and the compare
-                // fails, so a malformed reply gives null rather than an exception.
+                // A reply that does not match at all is a bad response.
+                if (!resultMatch.Success)
+                    throw new DeviceResponseException();
                 if ((string.Compare("read_history", resultMatch.Result("${modename}"), StringComparison.OrdinalIgnoreCase) != 0) ||
                     (string.Compare("BLK", resultMatch.Result("${mblk}"), StringComparison.OrdinalIgnoreCase) != 0)) {
                     return null;

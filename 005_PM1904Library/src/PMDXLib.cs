@@ -84,7 +84,7 @@ namespace PM1904Library
         {
             // Keeps reporting once a second until progress reaches 99; if the progress never gets
             // there, the loop never ends.
-            while (_gProcessProgress < 99)
+            while (_gProcessProgress < 99 && !refreshWorker.CancellationPending)
             {
                 if (OnCommantProcessAction != null)
                 {
@@ -95,8 +95,10 @@ namespace PM1904Library
         }
         private void refreshWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Unlike DoWork, this call has no null check on the handler.
-            OnCommantProcessAction(_gProcessProgress);
+            if (OnCommantProcessAction != null)
+            {
+                OnCommantProcessAction(_gProcessProgress);
+            }
         }
 
         /// <summary>
@@ -280,6 +282,7 @@ namespace PM1904Library
             var request = new FirmwareSet(_exchange, serial);
             // The worker reports progress in parallel to the per-block callback below.
             refreshWorker.RunWorkerAsync();
+            Exception transferError = null;
             try
             {
                 foreach (var packet in fwData.GetData())
@@ -291,10 +294,11 @@ namespace PM1904Library
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // A failed transfer stops the reporting, but the device is still told to start so
                 // it leaves the loader.
+                transferError = ex;
                 refreshWorker.CancelAsync();
             }
             // Starting the device is given a longer 10 s timeout.
@@ -302,6 +306,10 @@ namespace PM1904Library
             _exchange.Close(serial);
             // Waits for the device to come back in its normal mode.
             WaitConnection();
+            if (transferError != null)
+            {
+                throw transferError;
+            }
         }
 
         /// <summary>

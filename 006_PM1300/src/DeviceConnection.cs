@@ -207,9 +207,8 @@ namespace PM1300
                             double onesecondDose = (double)(delta / period.TotalSeconds);
                             // count from the start
                             var part = record.Time.Subtract(startDate);
-                            // Seconds is only the seconds component of the span (0 to 59), not the
-                            // total seconds.
-                            drecord.Value = (part.Seconds * onesecondDose);
+                            // The share after startDate is at most the whole span.
+                            drecord.Value = (Math.Min(part.TotalSeconds, period.TotalSeconds) * onesecondDose);
                         }
                         startCollecting = false;
                     }
@@ -223,10 +222,11 @@ namespace PM1300
                     hlist.Add(new HistoryRecord { Channel = 2, DateTime = record.Time, Type = 4, Value = Converter.CONVERT(new UnitValue(record.DoseRate, UnitCode.i_SvPerSecond), UnitCode.u_SvPerSecond).Value, ValueUnits = 8, DeviceDose = Converter.CONVERT(new UnitValue(record.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value });
                 }
 
-                // Updated only for events in range, so the first in-range record measures its span
-                // from the last in-range event.
-                previousItemDate = record.Time;
             }
+
+            // Updated for every event, so the first in-range record measures its span
+            // from the event before it.
+            previousItemDate = record.Time;
         }
 
         public override List<HistoryRecord> GetDoseHistory(DeviceInfo deviceInfo, DateTime startDate, DateTime? endDate)

@@ -16,7 +16,7 @@ namespace RDTShared.Utils
 
         public BitWiseValue(T value)
         {
-            state = (uint)Convert.ChangeType(value, typeof(uint));
+            state = unchecked((uint)(value is ulong ? (ulong)(object)value : (ulong)Convert.ToInt64(value)));
         }
 
         public void SetBit(int bit, bool value)

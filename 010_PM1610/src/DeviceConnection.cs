@@ -229,7 +229,10 @@ namespace PM1610
 
       // Both bounds are inclusive.
       if (record.ev_DateTime > endDate || record.ev_DateTime < startDate)
+      {
+        previousItemDate = record.ev_DateTime;
         return;
+      }
 
       Byte deviceEvent;
       DateTime t;
@@ -306,7 +309,7 @@ namespace PM1610
             TimeSpan timeDelta = record.ev_DateTime.Subtract(previousItemDate.Value);
             double rateDelta = dDose / (timeDelta.TotalSeconds);
             TimeSpan lastHourDuration = record.ev_DateTime.Subtract(startDate); //сколько секунд в последнем часе
-            hdose.Value = (lastHourDuration.Seconds * rateDelta);
+            hdose.Value = (Math.Min(lastHourDuration.TotalSeconds, timeDelta.TotalSeconds) * rateDelta);
           }
           else
           {

@@ -168,11 +168,12 @@ namespace PM1605
 
         private void reader_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // When an error occurs and no ReadError handler is attached, execution goes on and the
-            // casts below run on values that may never have been read.
-            if (e.Error != null && ReadError != null)
+            // When an error occurs the attached ReadError handler is told and the casts below are
+            // skipped, since the values may never have been read.
+            if (e.Error != null)
             {
-                ReadError(e.Error);
+                if (ReadError != null)
+                    ReadError(e.Error);
                 return;
             }
 
@@ -201,12 +202,13 @@ namespace PM1605
             historyTypeCyclic.Checked = !historyTypeLinear.Checked;
 
             // Setting the unit radio buttons fires their CheckedChanged handlers, which convert
-            // the stored uR_H values and apply ranges; the call to _ConvertValues below then
-            // repeats the conversion so the labels are updated even when the unit did not change.
+            // the stored uR_H values and apply ranges; the calls below then repeat the conversion
+            // and the ranges so labels and limits are updated even when the unit did not change.
             mu_Rh.Checked = Convert.ToBoolean(_configParameters[(byte)PM1605Library.DeviceParamName.Units]);
             mu_Sv.Checked = !mu_Rh.Checked;
 
                _ConvertValues();
+            _SetRanges();
 
             if (EndReading != null)
             {

@@ -52,6 +52,10 @@ namespace Module_PM1621 {
             // because the conversion target just below is read from mu_Rh.
             this.mu_Rh.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.Units]);
             this.mu_Sv.Checked = !this.mu_Rh.Checked;
+            // The limits of an earlier read in the other unit may not hold these values, so the
+            // designer's limits are restored; the read handler narrows them afterwards.
+            this.doseRTh1.Minimum = this.doseRTh2.Minimum = this.doseTh1.Minimum = this.doseTh2.Minimum = 0M;
+            this.doseRTh1.Maximum = this.doseRTh2.Maximum = this.doseTh1.Maximum = this.doseTh2.Maximum = 99999999999999999M;
             UnitCode code = this.mu_Rh.Checked ? UnitCode.MROENTGEN_PER_HOUR : UnitCode.MSIEVERT_PER_HOUR;
             // Stored thresholds are always in milliroentgen per hour and are converted into
             // whichever unit is displayed; assigning a value outside the control's current Minimum

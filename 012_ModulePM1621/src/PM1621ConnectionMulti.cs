@@ -119,22 +119,28 @@ namespace Module_PM1621
             try
             {
                 CheckDevice(deviceInfo);
-                // The bracket must be opened before the writes and closed after them; an exception
-                // skips the EndBitQuery calls and leaves the mode set.
+                // The bracket must be opened before the writes and closed after them, even when
+                // a write throws.
                 _Dw.StatusQueryMode = true;
                 _Dw.StartBitQuery(151);
                 _Dw.StartBitQuery(153);
                 _Dw.StartBitQuery(167);
                 _Dw.StartBitQuery(168);
                 _Dw.StartBitQuery(169);
-                foreach (byte key in parameters.Keys)
-                    this.SetDeviceParameter(key, parameters[key]);
-                _Dw.StatusQueryMode = false;
-                _Dw.EndBitQuery(151);
-                _Dw.EndBitQuery(153);
-                _Dw.EndBitQuery(167);
-                _Dw.EndBitQuery(168);
-                _Dw.EndBitQuery(169);
+                try
+                {
+                    foreach (byte key in parameters.Keys)
+                        this.SetDeviceParameter(key, parameters[key]);
+                }
+                finally
+                {
+                    _Dw.StatusQueryMode = false;
+                    _Dw.EndBitQuery(151);
+                    _Dw.EndBitQuery(153);
+                    _Dw.EndBitQuery(167);
+                    _Dw.EndBitQuery(168);
+                    _Dw.EndBitQuery(169);
+                }
             }
             catch (Exception ex)
             {
@@ -177,19 +183,25 @@ namespace Module_PM1621
                 _Dw.StartBitQuery(167);
                 _Dw.StartBitQuery(168);
                 _Dw.StartBitQuery(169);
-                // Keys are copied first because assigning values while enumerating the dictionary
-                // would break the enumeration.
-                List<byte> keys = new List<byte>();
-                foreach (var item in parameters)
-                    keys.Add(item.Key);
-                foreach (byte key in keys)
-                    parameters[key] = GetDeviceParameter(key);
-                _Dw.StatusQueryMode = false;
-                _Dw.EndBitQuery(151);
-                _Dw.EndBitQuery(153);
-                _Dw.EndBitQuery(167);
-                _Dw.EndBitQuery(168);
-                _Dw.EndBitQuery(169);
+                try
+                {
+                    // Keys are copied first because assigning values while enumerating the dictionary
+                    // would break the enumeration.
+                    List<byte> keys = new List<byte>();
+                    foreach (var item in parameters)
+                        keys.Add(item.Key);
+                    foreach (byte key in keys)
+                        parameters[key] = GetDeviceParameter(key);
+                }
+                finally
+                {
+                    _Dw.StatusQueryMode = false;
+                    _Dw.EndBitQuery(151);
+                    _Dw.EndBitQuery(153);
+                    _Dw.EndBitQuery(167);
+                    _Dw.EndBitQuery(168);
+                    _Dw.EndBitQuery(169);
+                }
             }
             catch (Exception ex)
             {

@@ -35,7 +35,7 @@ namespace SoftwareUpdateNetLibrary
 
         public override void Check(ref UpdateEventArgs e)
         {
-            var lastInfoStringDateTime = RequestData.LastInfo.ToString("yyyy-MM-ddTHH:mm:ss");
+            var lastInfoStringDateTime = RequestData.LastInfo.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
             var path = string.Format("webupdater/info/{0}/{1}/{2}", RequestData.Id, RequestData.Locale, lastInfoStringDateTime);
             Proceed(path, ref e);
         }

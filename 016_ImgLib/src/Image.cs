@@ -19,7 +19,8 @@ namespace ImgLib
         public Image(string imgPath)
         {
             SourceImgPath = imgPath;
-            SourceImage = System.Drawing.Image.FromFile(SourceImgPath);
+            using (var loaded = System.Drawing.Image.FromFile(SourceImgPath))
+                SourceImage = new Bitmap(loaded);
 
             // Aby zaladowalo miniaturki dla canona.
             SourceImage.RotateFlip(RotateFlipType.Rotate180FlipNone);

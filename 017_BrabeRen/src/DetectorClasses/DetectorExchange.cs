@@ -160,7 +160,7 @@ namespace BrabeRen.DetectorClasses
             {
                 // Expects name=mode followed by name=data; data runs to the end of the text and
                 // stops at a NUL.
-                var regAnswer = new Regex(@"^(?<mmode>\w*)=(?<modename>\w*)\s*(?<mblk>\w*)=\s*(?<data>[^\0]+?)\z", RegexOptions.IgnoreCase);
+                var regAnswer = new Regex(@"^(?<mmode>\w*)=(?<modename>\w*)\s*(?<mblk>\w*)=\s*(?<data>[^\0]+?)(?:\0|\z)", RegexOptions.IgnoreCase);
                 var m = regAnswer.Match(stringData);
                 string data = m.Result("${data}");
                 cmdResponse = ConvertToCmdResponse(data);

@@ -113,12 +113,8 @@ namespace BrabeRen.DetectorClasses.SpectrFolder
                     fs.WriteLine(string.Format(nfi, "{0:0.00#} 1408", (1408 - (double)spec.EnergyCalibration.CfA) / (double)spec.EnergyCalibration.CfB));
                     fs.WriteLine(string.Format(nfi, "{0:0.00#} 344.28", (344.28 - (double)spec.EnergyCalibration.CfA) / (double)spec.EnergyCalibration.CfB));
                 }
-                catch (Exception)
-                {
-                    // Write errors are swallowed, so the caller cannot tell that a file was left
-                    // partial.
-                    return;
-                }
+                // Write errors are passed on to the caller, because the file may have been
+                // left partial.
                 finally
                 {
                     if (fs != null)
@@ -228,10 +224,6 @@ namespace BrabeRen.DetectorClasses.SpectrFolder
                     {
                         fs.WriteLine((int)item);
                     }
-                }
-                catch (Exception)
-                {
-                    return;
                 }
                 finally
                 {

@@ -29,9 +29,8 @@ namespace BrabeRen.DetectorClasses.SpectrFolder
         public IEnergyCalibration EnergyCalibration
         {
             get { return _energyCalibration; }
-            // Any implementation other than CEnergyCalibration is stored as null, and later
-            // calibration reads will then throw.
-            set { _energyCalibration = value as CEnergyCalibration; }
+            // Any implementation is stored as a CEnergyCalibration with the same coefficients.
+            set { _energyCalibration = value == null ? null : new CEnergyCalibration(value.CfA, value.CfB, value.CfC); }
         }
 
         public Int16 Temperature { get; set; }

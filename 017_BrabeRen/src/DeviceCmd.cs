@@ -105,9 +105,10 @@ namespace BrabeRen
                        DEVICE_TYPE, SERIAL_CHAR, COUNT_CHAR, CRC_TXT),
                        RegexOptions.IgnoreCase);
 
-                   // A failed match is not checked here; empty groups then make the CRC parse
-                   // below throw FormatException instead of reporting a CRC error.
+                   // A failed match is reported as a CRC error.
                    var matchRes = regex.Match(cmd);
+                   if (!matchRes.Success)
+                       throw new DeviceExchangeException(ErrorId.Crc);
 
                    // The CRC covers everything from the device type up to and including "CRC=",
                    // but not the digits after it.

@@ -334,9 +334,9 @@ namespace BrabeRen
                 }
 
                 /*Добавление проверки количества доступных устройств. На PC портов нет в списке*/
-                if (_devices == null || (!_devices.Any() && !_devices.ContainsKey(serial)))
+                if (_devices == null || !_devices.Any() || !_devices.ContainsKey(serial))
                 {
-                    // Passes only when the list is empty and the serial is also absent.
+                    // Throws when the list is empty or the serial is absent.
                     throw new DeviceExchangeException(ErrorId.DeviceNotFound);
                 }
 

@@ -182,9 +182,17 @@ namespace BrabeRen
         /// </summary>
         public Dictionary<string, string> ToMenuModes()
         {
-            if (_parameters.Count != 1 || !_parameters.ContainsKey(DeviceParameters.GetParameterAsText(ParameterId.ModesInfo)))
-                throw new Exception();
-            var body = GetMultidataBody(Text);
+            string body;
+            try
+            {
+                if (_parameters.Count != 1 || !_parameters.ContainsKey(DeviceParameters.GetParameterAsText(ParameterId.ModesInfo)))
+                    throw new Exception();
+                body = GetMultidataBody(Text);
+            }
+            catch (Exception)
+            {
+                throw new DeviceExchangeException(ErrorId.IncorrectFormat);
+            }
             var regex = new Regex("\"(?<paramname>\\S+)\"=(?<paramval>\\d+)", RegexOptions.IgnoreCase);
             var matches = regex.Matches(body);
             var menuModeTable = new Dictionary<string, string>();
@@ -222,7 +230,7 @@ namespace BrabeRen
             var ind1 = text.IndexOf('{');
             var ind2 = text.IndexOf('}');
             if (ind1 < 0 || ind2 <= ind1)
-                throw new Exception();
+                throw new DeviceExchangeException(ErrorId.IncorrectFormat);
             return text.Substring(ind1 + 1, ind2 - ind1 - 1).Trim();
         }
     }

@@ -582,7 +582,7 @@ namespace BrabeRen
         }
 
         public void ReadDetectorMemory(string serial, uint beginadress, uint countByte,
-                                       EventHandler<ResultArg<IList<byte>>> onReady)
+                                       EventHandler<ProgressDataResultArg<IList<byte>>> onReady)
         {
             TransData(serial, beginadress, countByte, onReady, ReadDetectorMemoryTask);
         }
@@ -867,11 +867,11 @@ namespace BrabeRen
 
             var onready = pars[0] as EventHandler<ProgressDataResultArg<Dictionary<ParameterId, object>>>;
             var serial = pars[1] as string;
-            // The public wrapper accepts any IEnumerable, but only a List<ParameterId> survives
-            // this cast. Any other type leaves prms null, and the first use of prms.Count throws
+            // The public wrapper accepts any IEnumerable, which is copied into a list here. Any
+            // other type leaves prms null, and the first use of prms.Count throws
             // NullReferenceException inside the task, which the DeviceExchangeException catch does
             // not handle.
-            var prms = pars[2] as List<ParameterId>;
+            var prms = pars[2] is IEnumerable<ParameterId> ? ((IEnumerable<ParameterId>)pars[2]).ToList() : null;
             // The unboxing cast needs a boxed int. The public wrapper always passes 6.
             var packSize = (int)pars[3];
 
@@ -1210,9 +1210,10 @@ namespace BrabeRen
 
                     // Words 0 and 1 of the collected data form RealTime, low word first. For
                     // example, words 0x0010 and 0x0002 give 0x00020010. They are zeroed afterwards
-                    // so they do not count as channel data. This runs after every page, and it
-                    // runs after the final callback, which has already passed tspectr.
-                    tspectr.RealTime = ((uint)tspectr.SpectrData[1] << 16) | tspectr.SpectrData[0];
+                    // so they do not count as channel data. RealTime is taken after the first page
+                    // only; the zeroing runs after every page, and after the final callback, which
+                    // has already passed tspectr.
+                    if (i == 0) tspectr.RealTime = ((uint)tspectr.SpectrData[1] << 16) | tspectr.SpectrData[0];
 
                     tspectr.SpectrData[0] = 0;
                     tspectr.SpectrData[1] = 0;
@@ -1312,9 +1313,7 @@ namespace BrabeRen
             if (pars == null || pars.Length != 4)
                 return;
 
-            // The public wrapper takes an EventHandler<ResultArg<IList<byte>>>. Only a handler
-            // that is really a ProgressDataResultArg handler survives this cast. Otherwise onready
-            // is null and no report is made.
+            // The public wrapper takes an EventHandler<ProgressDataResultArg<IList<byte>>>.
             var onready = pars[0] as EventHandler<ProgressDataResultArg<IList<byte>>>;
             var serial = pars[1] as string;
             var beginaddress = (uint)pars[2];
@@ -1349,13 +1348,14 @@ namespace BrabeRen
                     // count in units of two bytes (64 units for 128 bytes).
                     beginaddress += 0x40;
                 }
+                res = new ProgressDataResultArg<IList<byte>>(true, ErrorId.None, null, null, 100, true, resByte);
             }
             catch (DeviceExchangeException e)
             {
                 res = new ProgressDataResultArg<IList<byte>>(false, e.ErrorCode, null, null, 0, true, null);
             }
-            // On success res is still null here, so the closing call passes a null argument. The
-            // data is available only through the progress reports.
+            // On success res carries the collected data, so the closing call passes it as well as
+            // the progress reports.
             if (onready != null)
                 onready(this, res);
         }

@@ -44,8 +44,8 @@ namespace PM1211
 
             // Only the radio button that becomes checked triggers a conversion, so switching units
             // converts once and not twice.
-            mu_Rh.CheckedChanged += (e, n) => { if (mu_Rh.Checked) { _ConvertValues(); } };
-            mu_Sv.CheckedChanged += (e, n) => { if (mu_Sv.Checked) { _ConvertValues(); } };
+            mu_Rh.CheckedChanged += (e, n) => { if (mu_Rh.Checked) { _ConvertValues(); _SetRanges(); } };
+            mu_Sv.CheckedChanged += (e, n) => { if (mu_Sv.Checked) { _ConvertValues(); _SetRanges(); } };
 
             doseRTh1.ValueChanged += (sender, e) => _Convertvalue(sender as NumericUpDown, ConfigureParams.DOSE_RATE_TH1);
             doseRTh2.ValueChanged += (sender, e) => _Convertvalue(sender as NumericUpDown, ConfigureParams.DOSE_RATE_TH2);
@@ -182,11 +182,14 @@ namespace PM1211
         }
         private void reader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // An error is only reported when a handler is subscribed; with no handler, the code
-            // goes on to read the dictionary, whose values may still be null.
-            if (e.Error != null && readingException != null)
+            // An error is reported when a handler is subscribed; in either case the dictionary,
+            // whose values may still be null, is not read.
+            if (e.Error != null)
             {
-                readingException(e.Error);
+                if (readingException != null)
+                {
+                    readingException(e.Error);
+                }
                 return;
             }
 
@@ -211,9 +214,8 @@ namespace PM1211
             blockResetDE.Checked = (bool)_configParameters[(byte)ConfigureParams.BLOCK_CLEAR];
             blockChangeHistory.Checked = (bool)_configParameters[(byte)ConfigureParams.BLOCK_OVERLAY];
 
-            // Ranges are set after the values have been converted. A converted value outside the
-            // previous range makes the assignment in _ConvertValues throw, and the catch there
-            // swallows it.
+            // Ranges are set after the values have been converted. _ConvertValues widens the
+            // ranges first, so converted values are accepted before the ranges are narrowed.
             _SetRanges();
 
             if (endReading != null)
@@ -258,11 +260,23 @@ namespace PM1211
                     = 0.00001m;
             }
         }
+        private void _WidenRanges()
+        {
+            doseRTh1.Maximum = Math.Max(doseRTh1.Maximum, 2000000m);
+            doseRTh2.Maximum = Math.Max(doseRTh2.Maximum, 2000000m);
+            doseTh1.Maximum = Math.Max(doseTh1.Maximum, 2000000m);
+            doseTh2.Maximum = Math.Max(doseTh2.Maximum, 2000000m);
+            doseRTh1.Minimum = Math.Min(doseRTh1.Minimum, 0.00001m);
+            doseRTh2.Minimum = Math.Min(doseRTh2.Minimum, 0.00001m);
+            doseTh1.Minimum = Math.Min(doseTh1.Minimum, 0.00001m);
+            doseTh2.Minimum = Math.Min(doseTh2.Minimum, 0.00001m);
+        }
         private void _ConvertValues()
         {
             try
             {
                 var ucode = mu_Rh.Checked ? UnitCode.rh : UnitCode.sv;
+                _WidenRanges();
 
                 // Stored thresholds are always kept in rem units; each one is converted to the
                 // selected display unit before it is shown.
@@ -318,11 +332,14 @@ namespace PM1211
         }
         private void writer_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // As with reading, a failure is silent when no WriteError handler is subscribed, and
-            // EndWriting is still raised in that case.
-            if (e.Error != null && writingException != null)
+            // As with reading, a failure is reported when a WriteError handler is subscribed, and
+            // EndWriting is not raised after a failure.
+            if (e.Error != null)
             {
-                writingException(e.Error);
+                if (writingException != null)
+                {
+                    writingException(e.Error);
+                }
                 return;
             }
             if (endWriting != null)

@@ -78,11 +78,10 @@ namespace PM1610wrap
 			return s;
 		}
 
-		private static string devPID;
-		private static string devVID;
+		private string devPID;
+		private string devVID;
 		/// <summary>
-		/// Static, like devPID and devVID, so every instance shares the last IDs given and one
-		/// list; each scan clears it first.
+		/// Static, so every instance shares one list; each scan clears it first.
 		/// </summary>
 		private static readonly System.Collections.ArrayList AllUSB = new System.Collections.ArrayList();
 	}

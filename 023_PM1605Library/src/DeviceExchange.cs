@@ -114,19 +114,22 @@ namespace PM1605Library
         /// </summary>
         public void ChangeSerial(string oldSerial, string newSerial)
         {
-            if (DeviceSerials == null || !DeviceSerials.Contains(oldSerial))
-                return;
+            lock (Locked)
+            {
+                if (DeviceSerials == null || !DeviceSerials.Contains(oldSerial))
+                    return;
 
-            if (String.Compare(oldSerial, newSerial, StringComparison.OrdinalIgnoreCase)==0)
-                return;
+                if (String.Compare(oldSerial, newSerial, StringComparison.OrdinalIgnoreCase)==0)
+                    return;
 
-            DeviceSerials.Remove(oldSerial);
-            DeviceSerials.Add(newSerial);
+                DeviceSerials.Remove(oldSerial);
+                DeviceSerials.Add(newSerial);
 
-            _devices.Add(newSerial, _devices[oldSerial]);
-            _devices.Remove(oldSerial);
-            // DeviceCmd also keeps its own record of the serial and is updated to match.
-            DeviceCmd.ChangeDeviceNumber(oldSerial, newSerial);
+                _devices.Add(newSerial, _devices[oldSerial]);
+                _devices.Remove(oldSerial);
+                // DeviceCmd also keeps its own record of the serial and is updated to match.
+                DeviceCmd.ChangeDeviceNumber(oldSerial, newSerial);
+            }
         }
 
         /// <summary>
@@ -135,14 +138,17 @@ namespace PM1605Library
         /// </summary>
         public void ExchangeData(string serial, byte[] send, out byte[] recv, int timeout = 1000)
         {
-            if ((serial!=null && !DeviceSerials.Contains(serial)) || !DeviceSerials.Any())
-                throw new DeviceNotFoundException();
-
             SerialPort devPort;
-            if (serial == null)
-                devPort = _devices[DeviceSerials[0]];
-            else
-                devPort = _devices[serial];
+            lock (Locked)
+            {
+                if ((serial!=null && !DeviceSerials.Contains(serial)) || !DeviceSerials.Any())
+                    throw new DeviceNotFoundException();
+
+                if (serial == null)
+                    devPort = _devices[DeviceSerials[0]];
+                else
+                    devPort = _devices[serial];
+            }
             ExchangeData(ref devPort, send, out recv, timeout);
             if (recv != null)
                 Console.WriteLine(Encoding.ASCII.GetString(recv));

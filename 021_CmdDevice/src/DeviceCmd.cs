@@ -47,6 +47,7 @@ namespace CmdDevice
             var pattern = @"\b(?<dtype>{0}\w*)\s*{1}(?<number>\d*)\s*\{2}(?<count>\d*)\s*(?<data>[^\0]+?)\s*{3}(?<crc>\d*)";
             var ptrn = new Regex(String.Format(pattern, DEVICE_TYPE, SERIAL_CHAR, COUNT_CHAR, CRC_TXT), RegexOptions.IgnoreCase);
             Match m = ptrn.Match(str);
+            if (!m.Success) throw new DeviceCrcException();
             // The checksum covers everything from the device type up to and including "CRC=", so
             // leading bytes before the type and the trailing digits are excluded.
             UInt16 crc = GetCRC(str.Substring(m.Groups["dtype"].Index, m.Groups["crc"].Index - m.Groups["dtype"].Index));

@@ -53,7 +53,7 @@ namespace PM1605Library
                 // other mode name or key is treated as a malformed response.
                 var reg = new Regex("^(?<mmode>\\w*)=(?<modename>\\w*)\\s*(?<mblk>\\w*)=(?<blknumb>\\d*)\\s*(?<data>[^\\0]+?)\\z", RegexOptions.IgnoreCase);
                 var m = reg.Match(devCmd.StringData);
-                if ((string.Compare("read_history", m.Result("${modename}"), StringComparison.OrdinalIgnoreCase) != 0) ||
+                if (!m.Success || (string.Compare("read_history", m.Result("${modename}"), StringComparison.OrdinalIgnoreCase) != 0) ||
                     (string.Compare("BLK", m.Result("${mblk}"), StringComparison.OrdinalIgnoreCase) != 0))
                 throw new DeviceResponseException();
 

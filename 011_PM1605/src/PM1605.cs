@@ -190,7 +190,11 @@ namespace PM1605
             {
                 var record = item;
                 double delta = _GET_DELTA(ref isFirst, ref accumulated, record);
-                if (record.Time > endDateValue || record.Time < startDate) continue;
+                if (record.Time > endDateValue || record.Time < startDate)
+                {
+                    previousItemDate = record.Time;
+                    continue;
+                }
 
                 if (record.Code == HistoryEventCode.Off || record.Code == HistoryEventCode.On)
                 {
@@ -215,7 +219,7 @@ namespace PM1605
                         // The first delta is spread over the time since the previous record and
                         // only its part after startDate counts.
                         history.Value = previousItemDate != null && record.Time != previousItemDate
-                                            ? delta / record.Time.Subtract((DateTime)previousItemDate).TotalSeconds * record.Time.Subtract(startDate).TotalSeconds
+                                            ? delta / record.Time.Subtract((DateTime)previousItemDate).TotalSeconds * Math.Min(record.Time.Subtract(startDate).TotalSeconds, record.Time.Subtract((DateTime)previousItemDate).TotalSeconds)
                                             : 0.0D;
                         startCollecting = false;
                     }

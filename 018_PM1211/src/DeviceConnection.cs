@@ -218,7 +218,7 @@ namespace PM1211
                     // startDate. The increment is spread evenly over the gap since the previous
                     // record, then multiplied by the seconds from startDate. Example: an increment
                     // of 600 over 600 s, with the record 120 s after startDate, gives 120. With no
-                    // earlier in-range record, or the same timestamp, the value is 0.
+                    // earlier record, or the same timestamp, the value is 0.
                     if (startCollecting) {
                         if (previousItemDate == null || record.ev_DateTime == previousItemDate) {
                             dose.Value = 0.0;
@@ -228,7 +228,7 @@ namespace PM1211
                             // above.
                             double velocity = dif / delta.TotalSeconds;
                             TimeSpan startDelta = record.ev_DateTime - startDate;
-                            dose.Value = startDelta.TotalSeconds * velocity;
+                            dose.Value = Math.Min(startDelta.TotalSeconds, delta.TotalSeconds) * velocity;
                         }
                         startCollecting = false;
                     } else {
@@ -247,10 +247,10 @@ namespace PM1211
                         DeviceDose = record.ev_Dose / 1000.0,
                     });
                 }
-                // Only in-range records update previousItemDate, so the first in-range record
-                // always gets the 0 branch above.
-                previousItemDate = record.ev_DateTime;
             }
+            // Every record updates previousItemDate, so the first in-range record is scaled from
+            // the record just before it.
+            previousItemDate = record.ev_DateTime;
         }
 
         /// <summary>

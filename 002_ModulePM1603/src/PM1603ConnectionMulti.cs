@@ -145,22 +145,28 @@ namespace Module_PM1603
             {
                 CheckDevice(deviceInfo);
                 // Status query mode and the bit queries wrap the whole batch. They are switched
-                // off only after the last parameter is written, in the same order they were
-                // started.
+                // off after the last parameter is written, or after a failed write, in the same
+                // order they were started.
                 dw.StatusQueryMode = true;
                 dw.StartBitQuery(151);
 				dw.StartBitQuery(153);
                 dw.StartBitQuery(167);
-                foreach (var paramCode in parameters.Keys)
+                try
                 {
-                    // Each call goes through SetDeviceParameter, so a failure raises
-                    // InvokeDataWritingError there and again in the outer catch.
-                    SetDeviceParameter(paramCode, parameters[paramCode]);
+                    foreach (var paramCode in parameters.Keys)
+                    {
+                        // Each call goes through SetDeviceParameter, so a failure raises
+                        // InvokeDataWritingError there and again in the outer catch.
+                        SetDeviceParameter(paramCode, parameters[paramCode]);
+                    }
                 }
-                dw.StatusQueryMode = false;
-                dw.EndBitQuery(151);
-				dw.EndBitQuery(153);
-                dw.EndBitQuery(167);
+                finally
+                {
+                    dw.StatusQueryMode = false;
+                    dw.EndBitQuery(151);
+                    dw.EndBitQuery(153);
+                    dw.EndBitQuery(167);
+                }
             }
             catch (Exception ex)
             {
@@ -214,17 +220,22 @@ namespace Module_PM1603
                 foreach (var kvp in parameters)
                     list.Add(kvp.Key);
 
-                foreach (var paramCode in list)
+                try
                 {
-                    parameters[paramCode] = GetDeviceParameter(paramCode);
+                    foreach (var paramCode in list)
+                    {
+                        parameters[paramCode] = GetDeviceParameter(paramCode);
+                    }
                 }
-                
-                dw.StatusQueryMode = false;
-                dw.EndBitQuery(151);
-				dw.EndBitQuery(153);
-                dw.EndBitQuery(167);
-                dw.EndBitQuery(168);
-                dw.EndBitQuery(169);
+                finally
+                {
+                    dw.StatusQueryMode = false;
+                    dw.EndBitQuery(151);
+                    dw.EndBitQuery(153);
+                    dw.EndBitQuery(167);
+                    dw.EndBitQuery(168);
+                    dw.EndBitQuery(169);
+                }
             }
             catch (Exception ex)
             {

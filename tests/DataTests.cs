@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Resources;
 using System.Threading;
@@ -194,6 +195,26 @@ namespace RadiationDoseTracker.Tests
             RDTDataSet.UsersRow stored = Reloaded().rDTDataSet.Users.FindByid(user.id);
             Assert.True(stored.IslinkedDeviceSNNull());
             Assert.Equal(0.0, stored.currentDeviceDose);
+        }
+
+        [Fact]
+        public void HistoryAddedUnderACultureWithAnotherCalendarIsStoredOnItsDay()
+        {
+            RDTDataSet.UserGroupsRow group;
+            RDTDataSet.UsersRow user = AddUserInNewGroup("Som", out group);
+            user.linkedDeviceClass = Guid.NewGuid();
+            user.linkedDeviceSN = 78;
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Data.AddHistory(new List<RDTDataSet.HistoryRow> { Delta(user, new DateTime(2023, 3, 10, 8, 0, 0), 0.2) });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Single(Rows<RDTDataSet.HistoryRow>(Data.GET_DAY_HISTORY(2023, 69, user.id)));
         }
 
         [Fact]

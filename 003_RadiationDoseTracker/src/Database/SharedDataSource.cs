@@ -1098,7 +1098,7 @@ namespace RadiationDoseTracker.Database
             // passed in.
             return string.Format(" ({0},'{1}',{2},'{3}',{4},{5},{6},{7},{8},{9},'{10}',{11})",
                 "null",
-                string.Format("{0:yyyy-MM-dd HH:mm:ss}", row.dateTime),
+                string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss}", row.dateTime),
                 row.linkedDeviceSN,
                 row.linkedDeviceClass,
                 row.type,

@@ -30,10 +30,9 @@ namespace PM1605wrap
         }
 
         /// <summary>
-        /// This is static and writes to the shared static _ALL_USB and the PID and VID fields, so
-        /// the last PortDetect built sets the filter for every instance.
+        /// Fills the shared static _ALL_USB with the ports that match this instance's PID and VID.
         /// </summary>
-        public static void GET_ALL_DEVICE_PORTS()
+        public void GET_ALL_DEVICE_PORTS()
         {
             _ALL_USB.Clear();
             RegistryKey bk = COMPort.GetSubKey(
@@ -95,8 +94,8 @@ namespace PM1605wrap
         #region Private data members
 
         private static readonly ArrayList _ALL_USB = new ArrayList();
-        private static string _DEV_PID;
-        private static string _DEV_VID;
+        private string _DEV_PID;
+        private string _DEV_VID;
 
         #endregion
     }

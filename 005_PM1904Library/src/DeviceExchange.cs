@@ -75,22 +75,25 @@ namespace PM1904Library
 
         public void ChangeSerial(string oldSerial, string newSerial)
         {
-            if ((DeviceSerials == null) || (!DeviceSerials.Contains(oldSerial)))
+            lock (Locked)
             {
-                return;
+                if ((DeviceSerials == null) || (!DeviceSerials.Contains(oldSerial)))
+                {
+                    return;
+                }
+                if (string.Compare(oldSerial, newSerial, StringComparison.OrdinalIgnoreCase) == 0)
+                {
+                    return;
+                }
+                DeviceSerials.Remove(oldSerial);
+                DeviceSerials.Add(newSerial);
+                // The index is added under the new key before the old key is removed, so the lookup
+                // still finds it.
+                _devices.Add(newSerial, _devices[oldSerial]);
+                _devices.Remove(oldSerial);
+                // Keeps the command layer's numbering in step with the rename.
+                DeviceCmd.ChangeDeviceNumber(oldSerial, newSerial);
             }
-            if (string.Compare(oldSerial, newSerial, StringComparison.OrdinalIgnoreCase) == 0)
-            {
-                return;
-            }
-            DeviceSerials.Remove(oldSerial);
-            DeviceSerials.Add(newSerial);
-            // The index is added under the new key before the old key is removed, so the lookup
-            // still finds it.
-            _devices.Add(newSerial, _devices[oldSerial]);
-            _devices.Remove(oldSerial);
-            // Keeps the command layer's numbering in step with the rename.
-            DeviceCmd.ChangeDeviceNumber(oldSerial, newSerial);
         }
         #endregion
 

@@ -169,8 +169,9 @@ namespace Module_PM1603 {
         }
 
         private void reader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-            if ((e.Error != null) && (this.ReadError != null)) {
-                this.ReadError(e.Error);
+            if (e.Error != null) {
+                if (this.ReadError != null)
+                    this.ReadError(e.Error);
                 return;
             }
             try {

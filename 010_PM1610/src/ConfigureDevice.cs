@@ -807,12 +807,12 @@ namespace PM1610
 
 		private void reader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			// An error is reported only when a ReadError handler is attached. With no handler,
-			// execution falls through and the unboxing casts below run on whatever the dictionary
-			// holds.
-			if (e.Error != null && ReadError != null)
+			// An error is reported when a ReadError handler is attached; in either case the
+			// unboxing casts below do not run on what a failed read left in the dictionary.
+			if (e.Error != null)
 			{
-				ReadError(e.Error);
+				if (ReadError != null)
+					ReadError(e.Error);
 				return;
 			}
 

@@ -805,10 +805,10 @@ namespace Module_PM1621 {
         }
 
         private void reader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-            // When there is an error but no ReadError subscriber, the else branch runs and tries
-            // to show values from a read that failed.
-            if ((e.Error != null) && (this.ReadError != null)) {
-                this.ReadError(e.Error);
+            // After an error the values of the failed read are not shown.
+            if (e.Error != null) {
+                if (this.ReadError != null)
+                    this.ReadError(e.Error);
             }
             else {
                 try {

@@ -460,12 +460,12 @@ namespace RadiationDoseTracker.Forms
 				if (dr == DialogResult.OK)
 				{
 					var bnr = new ExpImp();
-					var newValueForLabelInMainForm = bnr.ShowDialog();
+					var result = bnr.ShowDialog();
 					// The timer is stopped after the dialog closes whatever the result, and
 					// restarted only on Cancel; any other result leaves the periodic detector
 					// checks off.
 					RFTimer.Stop();
-					if (newValueForLabelInMainForm == DialogResult.Cancel)
+					if (result == DialogResult.Cancel)
 					{
 						RFTimer.Start();
 					}

@@ -411,30 +411,30 @@ namespace PM1904wrap
 
             if (_USB != null && _USB.SubKeyCount > 0)
             {
-                string[] _vp = _USB.GetSubKeyNames();
-                foreach (string item in _vp)
+                string[] keys = _USB.GetSubKeyNames();
+                foreach (string item in keys)
                 {
                     // Matches key names such as "VID_10C4&PID_8737" case-insensitively, so any key
                     // name containing both IDs is accepted.
                     if (item.IndexOf("Vid_" + _DEV_VID, StringComparison.OrdinalIgnoreCase) >= 0 &&
                         item.IndexOf("Pid_" + _DEV_PID, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
-                        var _vp0 = _USB.OpenSubKey(item);
+                        var deviceKey = _USB.OpenSubKey(item);
                         // break, not continue: a matching key that cannot be opened stops the scan
                         // of all remaining USB keys.
-                        if (_vp0 == null) break;
-                        foreach (string itm in _vp0.GetSubKeyNames())
+                        if (deviceKey == null) break;
+                        foreach (string itm in deviceKey.GetSubKeyNames())
                         {
                             // Each subkey is one device instance. Its name is stored as the
                             // COMPort serial.
-                            var _vp1 = _vp0.OpenSubKey(itm).OpenSubKey(@"Device Parameters");
-                            if (_vp1 != null && _vp1.ValueCount > 0)
+                            var parametersKey = deviceKey.OpenSubKey(itm).OpenSubKey(@"Device Parameters");
+                            if (parametersKey != null && parametersKey.ValueCount > 0)
                             {
-                                string pname = (string)_vp1.GetValue("PortName");
+                                string pname = (string)parametersKey.GetValue("PortName");
                                 if (pname != null)
                                 {
-                                    COMPort vpr = new COMPort(pname, _DEV_PID, _DEV_VID, itm);
-                                    _ALL_USB.Add(vpr);
+                                    COMPort port = new COMPort(pname, _DEV_PID, _DEV_VID, itm);
+                                    _ALL_USB.Add(port);
                                 }
                             }
                         }

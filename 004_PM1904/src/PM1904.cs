@@ -31,37 +31,37 @@ namespace PM1904
             // type names come out in the thread's current culture.
             Resources.Culture = Thread.CurrentThread.CurrentCulture;
             // Each record type byte must appear only once in this list.
-            HistoryRecordTypes.Add((Byte)5, Resources.SetVibroAlarm);
-            HistoryRecordTypes.Add((Byte)6, Resources.Background);
-            HistoryRecordTypes.Add((Byte)7, Resources.ChargeStart);
-            HistoryRecordTypes.Add((Byte)8, Resources.ChargeStop);
-            HistoryRecordTypes.Add((Byte)10, Resources.DetectorMalfunction);
-            HistoryRecordTypes.Add((Byte)9, Resources.DeviceReset);
-            HistoryRecordTypes.Add((Byte)11, Resources.DoseAlarm1_Excess);
-            HistoryRecordTypes.Add((Byte)12, Resources.DoseAlarm2_Excess);
-            HistoryRecordTypes.Add((Byte)13, Resources.HighTemperature);
-            HistoryRecordTypes.Add((Byte)14, Resources.SetSoundAlarm);
-            HistoryRecordTypes.Add((Byte)15, Resources.HVMalfunction);
-            HistoryRecordTypes.Add((Byte)16, Resources.LowTemperature);
-            HistoryRecordTypes.Add((Byte)17, Resources.LowVoltage);
-            HistoryRecordTypes.Add((Byte)18, Resources.ManualStatisticsReset);
-            HistoryRecordTypes.Add((Byte)20, Resources.OverloadDose);
-            HistoryRecordTypes.Add((Byte)19, Resources.OverloadRate);
-            HistoryRecordTypes.Add((Byte)22, Resources.RateAlarm1_Descent);
-            HistoryRecordTypes.Add((Byte)21, Resources.RateAlarm1_Excess);
-            HistoryRecordTypes.Add((Byte)24, Resources.RateAlarm2_Descent);
-            HistoryRecordTypes.Add((Byte)23, Resources.RateAlarm2_Excess);
-            HistoryRecordTypes.Add((Byte)25, Resources.ResetDose);
-            HistoryRecordTypes.Add((Byte)26, Resources.ResetTotalDose);
-            HistoryRecordTypes.Add((Byte)31, Resources.SetDoseAlarm1);
-            HistoryRecordTypes.Add((Byte)32, Resources.SetDoseAlarm2);
-            HistoryRecordTypes.Add((Byte)28, Resources.SetHistoryMode);
-            HistoryRecordTypes.Add((Byte)29, Resources.SetRateAlarm1);
-            HistoryRecordTypes.Add((Byte)30, Resources.SetRateAlarm2);
-            HistoryRecordTypes.Add((Byte)27, Resources.SetTime);
-            HistoryRecordTypes.Add((Byte)33, Resources.USBStart);
-            HistoryRecordTypes.Add((Byte)34, Resources.USBStop);
-            HistoryRecordTypes.Add((Byte)35, Resources.UserRequest);
+            HistoryRecordTypes.Add(5, Resources.SetVibroAlarm);
+            HistoryRecordTypes.Add(6, Resources.Background);
+            HistoryRecordTypes.Add(7, Resources.ChargeStart);
+            HistoryRecordTypes.Add(8, Resources.ChargeStop);
+            HistoryRecordTypes.Add(10, Resources.DetectorMalfunction);
+            HistoryRecordTypes.Add(9, Resources.DeviceReset);
+            HistoryRecordTypes.Add(11, Resources.DoseAlarm1_Excess);
+            HistoryRecordTypes.Add(12, Resources.DoseAlarm2_Excess);
+            HistoryRecordTypes.Add(13, Resources.HighTemperature);
+            HistoryRecordTypes.Add(14, Resources.SetSoundAlarm);
+            HistoryRecordTypes.Add(15, Resources.HVMalfunction);
+            HistoryRecordTypes.Add(16, Resources.LowTemperature);
+            HistoryRecordTypes.Add(17, Resources.LowVoltage);
+            HistoryRecordTypes.Add(18, Resources.ManualStatisticsReset);
+            HistoryRecordTypes.Add(20, Resources.OverloadDose);
+            HistoryRecordTypes.Add(19, Resources.OverloadRate);
+            HistoryRecordTypes.Add(22, Resources.RateAlarm1_Descent);
+            HistoryRecordTypes.Add(21, Resources.RateAlarm1_Excess);
+            HistoryRecordTypes.Add(24, Resources.RateAlarm2_Descent);
+            HistoryRecordTypes.Add(23, Resources.RateAlarm2_Excess);
+            HistoryRecordTypes.Add(25, Resources.ResetDose);
+            HistoryRecordTypes.Add(26, Resources.ResetTotalDose);
+            HistoryRecordTypes.Add(31, Resources.SetDoseAlarm1);
+            HistoryRecordTypes.Add(32, Resources.SetDoseAlarm2);
+            HistoryRecordTypes.Add(28, Resources.SetHistoryMode);
+            HistoryRecordTypes.Add(29, Resources.SetRateAlarm1);
+            HistoryRecordTypes.Add(30, Resources.SetRateAlarm2);
+            HistoryRecordTypes.Add(27, Resources.SetTime);
+            HistoryRecordTypes.Add(33, Resources.USBStart);
+            HistoryRecordTypes.Add(34, Resources.USBStop);
+            HistoryRecordTypes.Add(35, Resources.UserRequest);
         }
 
         private const string _NAME = "PM1904";
@@ -299,13 +299,13 @@ namespace PM1904
                 switch (record.Code)
                 {
                     case PM1904Library.HistoryEventCode.Off:
-                        recordType = (Byte)102;
+                        recordType = HistoryRecordType_Base.DEVICE_OFF;
                         // The switch-off marker is placed one second before the event, so it sorts
                         // ahead of the dose records written at the event time.
                         recordTime = record.Time.Add(new TimeSpan(0, 0, 0, -1));
                         break;
                     case PM1904Library.HistoryEventCode.On:
-                        recordType = (Byte)103;
+                        recordType = HistoryRecordType_Base.DEVICE_ON;
                         recordTime = record.Time;
                         // This writes the shifted time back into the record itself. The dose
                         // records below, and previousItemDate, then use a time one second after
@@ -319,16 +319,16 @@ namespace PM1904
 
                 if (recordType != 0xFF)
                 {
-                    var dsa = new HistoryRecord
+                    var switchRecord = new HistoryRecord
                     {
                         Channel = 0,
                         DateTime = recordTime,
                         Type = recordType,
-                        ValueUnits = (byte)0,
+                        ValueUnits = 0,
                         DeviceDose = Galraro.DimUnits.Converter.CONVERT(new UnitValue(record.Dose, UnitCode.C_bq_h), UnitCode.C_uSv_h).Value,
                         Value = Galraro.DimUnits.Converter.CONVERT(new UnitValue(record.DoseRate, UnitCode.C_bq_m2__s), UnitCode.C_imp_cm2__s).Value,
                     };
-                    hlist.Add(dsa);
+                    hlist.Add(switchRecord);
                 }
 
                 // A switch-off event carries no dose sample of its own. Only the other events
@@ -524,12 +524,12 @@ namespace PM1904
                         event_.Type = 25;
                         break;
                     case PM1904Library.HistoryEventCode.Off:
-                        event_.Type = 0x66;
+                        event_.Type = HistoryRecordType_Base.DEVICE_OFF;
                         // Switch-off is placed 1 ms before the event, and switch-on 1 ms after it.
                         event_.DateTime = event_.DateTime.Subtract(delayToSwitchOn);
                         break;
                     case PM1904Library.HistoryEventCode.On:
-                        event_.Type = 0x67;
+                        event_.Type = HistoryRecordType_Base.DEVICE_ON;
                         event_.DateTime = event_.DateTime.Add(delayToSwitchOn);
                         break;
                 }

@@ -33,21 +33,20 @@ namespace Module_PM1703MO1
             // stored as a string, so switching culture afterwards will not re-translate them.
             Resources.Culture = Thread.CurrentThread.CurrentCulture;
 
-            // The codes are cast to byte, so each history code must fit in 0..255.
-            HistoryRecordTypes.Add((byte)HistoryRecordType.DEVICE_RESET, Resources.DeviceReset);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.DOSEALARM1_EXCESS, Resources.DoseAlarm1_Excess);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.DOSEALARM2_EXCESS, Resources.DoseAlarm2_Excess);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.LOW_VOLTAGE, Resources.LowVoltage);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.OVERLOAD_RATE, Resources.OverloadRate);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.END_OVERLOAD_RATE, Resources.OverloadRateEnd);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM1_EXCESS, Resources.RateAlarm1_Excess);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM1_DESCENT, Resources.RateAlarm1_Descent);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM2_EXCESS, Resources.RateAlarm2_Excess);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEALARM2_DESCENT, Resources.RateAlarm2_Descent);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.RESET_DOSE, Resources.ResetDose);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.RATEVALUE, Resources.DoseRateValue);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.DOSEVALUE, Resources.DoseValue);
-            HistoryRecordTypes.Add((byte)HistoryRecordType.ERROR, Resources.Error);
+            HistoryRecordTypes.Add(HistoryRecordType.DEVICE_RESET, Resources.DeviceReset);
+            HistoryRecordTypes.Add(HistoryRecordType.DOSEALARM1_EXCESS, Resources.DoseAlarm1_Excess);
+            HistoryRecordTypes.Add(HistoryRecordType.DOSEALARM2_EXCESS, Resources.DoseAlarm2_Excess);
+            HistoryRecordTypes.Add(HistoryRecordType.LOW_VOLTAGE, Resources.LowVoltage);
+            HistoryRecordTypes.Add(HistoryRecordType.OVERLOAD_RATE, Resources.OverloadRate);
+            HistoryRecordTypes.Add(HistoryRecordType.END_OVERLOAD_RATE, Resources.OverloadRateEnd);
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM1_EXCESS, Resources.RateAlarm1_Excess);
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM1_DESCENT, Resources.RateAlarm1_Descent);
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM2_EXCESS, Resources.RateAlarm2_Excess);
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM2_DESCENT, Resources.RateAlarm2_Descent);
+            HistoryRecordTypes.Add(HistoryRecordType.RESET_DOSE, Resources.ResetDose);
+            HistoryRecordTypes.Add(HistoryRecordType.RATEVALUE, Resources.DoseRateValue);
+            HistoryRecordTypes.Add(HistoryRecordType.DOSEVALUE, Resources.DoseValue);
+            HistoryRecordTypes.Add(HistoryRecordType.ERROR, Resources.Error);
         }
 
         #region ADeviceClass implementation

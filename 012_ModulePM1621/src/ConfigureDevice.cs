@@ -826,7 +826,7 @@ namespace Module_PM1621 {
                     // HistoryStep is held in seconds and the control shows whole minutes; 150
                     // seconds becomes 2.5, truncated to 2, and anything under 60 seconds becomes 0
                     // and is raised to 1 so it stays inside the control's range.
-                    decimal rez = Math.Truncate((decimal)(Convert.ToDecimal(this.ConfigParameters[(byte)ConfigureParams.HistoryStep]) / 60M));
+                    decimal rez = Math.Truncate(Convert.ToDecimal(this.ConfigParameters[(byte)ConfigureParams.HistoryStep]) / 60M);
                     this.historyStep.Value = rez < 1M ? 1M : rez;
                     this.historyStep.Text = this.historyStep.Value.ToString();
                     this.DER_Indication.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.IndicationDER]);

@@ -44,8 +44,8 @@ namespace RadiationDoseTracker.Tests
             Assert.Equal(new[] { HistoryRecordType_Base.DEVICE_ON, HistoryRecordType_Base.DEVICE_OFF },
                          history.Where(r => r.Channel == 0).Select(r => r.Type));
             // Dose gained between the device's readings (μSv), and the dose rate (μSv/h).
-            Assert.Equal(new[] { 10, 0, 2.5 }, history.Where(r => r.Type == 3).Select(r => Math.Round(r.Value, 6)));
-            Assert.Equal(0.5, history.Last(r => r.Type == 4).Value, 4);
+            Assert.Equal(new[] { 10, 0, 2.5 }, history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).Select(r => Math.Round(r.Value, 6)));
+            Assert.Equal(0.5, history.Last(r => r.Type == HistoryRecordType_Base.DOSE_RATE).Value, 4);
         }
 
         [Fact]

@@ -213,7 +213,7 @@ namespace PM1605
 
                 if (record.Code != HistoryEventCode.Off)
                 {
-                    var history = new HistoryRecord {Channel = 2, DateTime = record.Time, Type = 3, ValueUnits = 2, DeviceDose = record.Dose, Value = delta};
+                    var history = new HistoryRecord {Channel = 2, DateTime = record.Time, Type = HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA, ValueUnits = 2, DeviceDose = record.Dose, Value = delta};
                     if (startCollecting)
                     {
                         // The first delta is spread over the time since the previous record and
@@ -224,7 +224,7 @@ namespace PM1605
                         startCollecting = false;
                     }
                     hlist.Add(history);
-                    hlist.Add(new HistoryRecord {Channel = 2, DateTime = record.Time, Type = 4, ValueUnits = 8, DeviceDose = record.Dose, Value = record.DoseRate});
+                    hlist.Add(new HistoryRecord {Channel = 2, DateTime = record.Time, Type = HistoryRecordType_Base.DOSE_RATE, ValueUnits = 8, DeviceDose = record.Dose, Value = record.DoseRate});
                 }
                 previousItemDate = record.Time;
             }
@@ -247,8 +247,8 @@ namespace PM1605
                 double delta = _GET_DELTA(ref isFirst, ref accumulated, record);
                 if (record.Code != HistoryEventCode.Off)
                 {
-                    hlist.Add(new HistoryRecord {Channel = 2, DateTime = record.Time, Type = 3, ValueUnits = 2, Value = delta, DeviceDose = record.Dose});
-                    hlist.Add(new HistoryRecord {Channel = 2, DateTime = record.Time, Type = 4, ValueUnits = 8, Value = record.DoseRate, DeviceDose = record.Dose});
+                    hlist.Add(new HistoryRecord {Channel = 2, DateTime = record.Time, Type = HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA, ValueUnits = 2, Value = delta, DeviceDose = record.Dose});
+                    hlist.Add(new HistoryRecord {Channel = 2, DateTime = record.Time, Type = HistoryRecordType_Base.DOSE_RATE, ValueUnits = 8, Value = record.DoseRate, DeviceDose = record.Dose});
                 }
 
                 var event_ = new HistoryRecord {Channel = 0, DateTime = record.Time, DeviceDose = record.Dose};

@@ -331,58 +331,58 @@ namespace PM1211
                 switch (record.ev_Code)
                 {
                     case PM1610wrap.DeviceDrv.EVENTTYPE.Background:
-                        item.Type = 6;
+                        item.Type = HistoryRecordType.BACKGROUND;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.DeviceReset:
-                        item.Type = 9;
+                        item.Type = HistoryRecordType.DEVICE_RESET;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.DoseAlarm1_Excess:
-                        item.Type = 11;
+                        item.Type = HistoryRecordType.DOSEALARM1_EXCESS;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.DoseAlarm2_Excess:
-                        item.Type = 12;
+                        item.Type = HistoryRecordType.DOSEALARM2_EXCESS;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.HistoryWipe:
-                        item.Type = 14;
+                        item.Type = HistoryRecordType.HISTORY_WIPE;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.LowVoltage:
-                        item.Type = 17;
+                        item.Type = HistoryRecordType.LOW_VOLTAGE;
                         item.DateTime += timeOneMsec;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.OverloadRate:
-                        item.Type = 19;
+                        item.Type = HistoryRecordType.OVERLOAD_RATE;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm1_Descent:
-                        item.Type = 22;
+                        item.Type = HistoryRecordType.RATEALARM1_DESCENT;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm1_Excess:
-                        item.Type = 21;
+                        item.Type = HistoryRecordType.RATEALARM1_EXCESS;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm2_Descent:
-                        item.Type = 24;
+                        item.Type = HistoryRecordType.RATEALARM2_DESCENT;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.RateAlarm2_Excess:
-                        item.Type = 23;
+                        item.Type = HistoryRecordType.RATEALARM2_EXCESS;
                         item.Channel = 2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.ResetDose:
-                        item.Type = 25;
+                        item.Type = HistoryRecordType.RESET_DOSE;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.SetDoseAlarm1:
-                        item.Type = 31;
+                        item.Type = HistoryRecordType.SET_DOSE_ALARM1;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.SetDoseAlarm2:
-                        item.Type = 32;
+                        item.Type = HistoryRecordType.SET_DOSE_ALARM2;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.SetTime:
-                        item.Type = 27;
+                        item.Type = HistoryRecordType.SET_TIME;
                         break;
                     case PM1610wrap.DeviceDrv.EVENTTYPE.USBStop:
                         item.Type = 100;

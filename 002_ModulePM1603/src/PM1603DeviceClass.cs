@@ -23,22 +23,22 @@ namespace Module_PM1603
             Properties.Resources.Culture = Thread.CurrentThread.CurrentCulture;
             // Keys are event codes from the device log; Dictionary-style Add throws on a repeated
             // key, so each code may appear only once.
-            HistoryRecordTypes.Add(9, Properties.Resources.ResourceManager.GetString("DeviceReset", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(11, Properties.Resources.ResourceManager.GetString("DoseAlarm1_Excess", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(12, Properties.Resources.ResourceManager.GetString("DoseAlarm2_Excess", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(17, Properties.Resources.ResourceManager.GetString("LowVoltage", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(19, Properties.Resources.ResourceManager.GetString("OverloadRate", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.DEVICE_RESET, Properties.Resources.ResourceManager.GetString("DeviceReset", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.DOSEALARM1_EXCESS, Properties.Resources.ResourceManager.GetString("DoseAlarm1_Excess", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.DOSEALARM2_EXCESS, Properties.Resources.ResourceManager.GetString("DoseAlarm2_Excess", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.LOW_VOLTAGE, Properties.Resources.ResourceManager.GetString("LowVoltage", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.OVERLOAD_RATE, Properties.Resources.ResourceManager.GetString("OverloadRate", Thread.CurrentThread.CurrentCulture));
             // Code 38 is the end of the overload reported by 19, so the two are kept side by side
             // although the codes are not adjacent.
-            HistoryRecordTypes.Add(38, Properties.Resources.ResourceManager.GetString("OverloadRateEnd", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(21, Properties.Resources.ResourceManager.GetString("RateAlarm1_Excess", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(22, Properties.Resources.ResourceManager.GetString("RateAlarm1_Descent", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(23, Properties.Resources.ResourceManager.GetString("RateAlarm2_Excess", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(24, Properties.Resources.ResourceManager.GetString("RateAlarm2_Descent", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(25, Properties.Resources.ResourceManager.GetString("ResetDose", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(36, Properties.Resources.ResourceManager.GetString("DoseRateValue", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(37, Properties.Resources.ResourceManager.GetString("DoseValue", Thread.CurrentThread.CurrentCulture));
-            HistoryRecordTypes.Add(39, Properties.Resources.ResourceManager.GetString("Error", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.END_OVERLOAD_RATE, Properties.Resources.ResourceManager.GetString("OverloadRateEnd", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM1_EXCESS, Properties.Resources.ResourceManager.GetString("RateAlarm1_Excess", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM1_DESCENT, Properties.Resources.ResourceManager.GetString("RateAlarm1_Descent", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM2_EXCESS, Properties.Resources.ResourceManager.GetString("RateAlarm2_Excess", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.RATEALARM2_DESCENT, Properties.Resources.ResourceManager.GetString("RateAlarm2_Descent", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.RESET_DOSE, Properties.Resources.ResourceManager.GetString("ResetDose", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.RATEVALUE, Properties.Resources.ResourceManager.GetString("DoseRateValue", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.DOSEVALUE, Properties.Resources.ResourceManager.GetString("DoseValue", Thread.CurrentThread.CurrentCulture));
+            HistoryRecordTypes.Add(HistoryRecordType.ERROR, Properties.Resources.ResourceManager.GetString("Error", Thread.CurrentThread.CurrentCulture));
             // The record types of GetHistory that have no event code above.
             HistoryRecordTypes.Add((byte)DeviceRecords.DoseRateMaximum, Properties.Resources.ResourceManager.GetString("DoseRateMaximum", Thread.CurrentThread.CurrentCulture));
             HistoryRecordTypes.Add((byte)DeviceRecords.DoseRateNormalOperaionCondition, Properties.Resources.ResourceManager.GetString("DoseRateNormalOperaionCondition", Thread.CurrentThread.CurrentCulture));

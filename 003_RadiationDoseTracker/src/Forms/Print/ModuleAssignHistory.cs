@@ -50,7 +50,7 @@ namespace RadiationDoseTracker.Forms.Print
                 string note = row.IsnoteNull() ? string.Empty : row.note;
                 // Type 1 is shown with the link icon and every other type with the broken-link
                 // icon; the report expects image bytes, not an Image object.
-                byte[] linkBytes = row.type == 1
+                byte[] linkBytes = row.type == HistoryRecordType_Base.USER_ASSIGN_DEVICE
                                        ? Image.IMAGE_TO_BYTE_ARRAY(Resources.link, ImageFormat.Png)
                                        : Image.IMAGE_TO_BYTE_ARRAY(Resources.link_break, ImageFormat.Png);
 

@@ -81,19 +81,19 @@ namespace RDTShared.Utils
 
                 switch (hr.type)
                 {
-                    case 1:
+                    case HistoryRecordType_Base.USER_ASSIGN_DEVICE:
                         break;
-                    case 101:
+                    case HistoryRecordType_Base.DETECTION_START:
                         break;
-                    case 103:
+                    case HistoryRecordType_Base.DEVICE_ON:
                         break;
 
                     // These types split the curves: the open segments are stored, and an
                     // unassigned span starts from the last cumulative value and time.
-                    case 2:
-                    case 100:
-                    case 102:
-                    case 104:
+                    case HistoryRecordType_Base.USER_DETACH_DEVICE:
+                    case HistoryRecordType_Base.DETECTION_STOP:
+                    case HistoryRecordType_Base.DEVICE_OFF:
+                    case HistoryRecordType_Base.SET_TIME:
 
                         if (currentCumulativeGamma.Count > 0)
                         {
@@ -111,7 +111,7 @@ namespace RDTShared.Utils
                         overload = true;
                         break;
 
-                    case 3:
+                    case HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA:
                         // The running total keeps adding across segments, so a restart does not
                         // reset the cumulative dose to zero.
                         _cumulativeDoseDay += hr.value;
@@ -143,7 +143,7 @@ namespace RDTShared.Utils
                             break;
                         }
 
-                    case 4:
+                    case HistoryRecordType_Base.DOSE_RATE:
                         {
                             UnitValue v = Converter.CONVERT(new UnitValue(hr.value, (UnitCode)hr.valueUnits), doseRateDayUnits);
                             PointPair pCGamma = new PointPair(new XDate(hr.dateTime), v.Value);

@@ -275,8 +275,7 @@ namespace Module_PM1603
             {
                 // The cast assumes GetDeviceParam returns a DateTime for ConfigureParams.DateTime.
                 // Any other type throws InvalidCastException, which is reported as a reading error.
-                var DeviceTime = (DateTime)GetDeviceParameter((byte)ConfigureParams.DateTime);
-                return DeviceTime;
+                return (DateTime)GetDeviceParameter((byte)ConfigureParams.DateTime);
             }
             catch (Exception ex)
             {

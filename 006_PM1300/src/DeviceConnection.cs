@@ -221,7 +221,6 @@ namespace PM1300
 
                     hlist.Add(new HistoryRecord { Channel = 2, DateTime = record.Time, Type = 4, Value = Converter.CONVERT(new UnitValue(record.DoseRate, UnitCode.i_SvPerSecond), UnitCode.u_SvPerSecond).Value, ValueUnits = 8, DeviceDose = Converter.CONVERT(new UnitValue(record.Dose, UnitCode.i_Sv), UnitCode.u_Sv).Value });
                 }
-
             }
 
             // Updated for every event, so the first in-range record measures its span

@@ -219,7 +219,7 @@ namespace PM1605
                         // The first delta is spread over the time since the previous record and
                         // only its part after startDate counts.
                         history.Value = previousItemDate != null && record.Time != previousItemDate
-                                            ? delta / record.Time.Subtract((DateTime)previousItemDate).TotalSeconds * Math.Min(record.Time.Subtract(startDate).TotalSeconds, record.Time.Subtract((DateTime)previousItemDate).TotalSeconds)
+                                            ? delta * Math.Min(1, record.Time.Subtract(startDate).TotalSeconds / record.Time.Subtract((DateTime)previousItemDate).TotalSeconds)
                                             : 0.0D;
                         startCollecting = false;
                     }

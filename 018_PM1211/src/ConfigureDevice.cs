@@ -260,6 +260,10 @@ namespace PM1211
                     = 0.00001m;
             }
         }
+        /// <summary>
+        /// Lets the threshold controls take the values of either unit, so that converted values
+        /// are not refused before _SetRanges narrows the limits to the chosen unit.
+        /// </summary>
         private void _WidenRanges()
         {
             doseRTh1.Maximum = Math.Max(doseRTh1.Maximum, 2000000m);

@@ -84,6 +84,9 @@ namespace RadiationDoseTracker.Utils
             return true;
         }
 
+        /// <summary>
+        /// A copy of the entry whose Type can be set apart from this one.
+        /// </summary>
         public HistoryRec Copy()
         {
             return (HistoryRec)MemberwiseClone();

@@ -86,7 +86,7 @@ namespace RadiationDoseTracker.Forms.Thresholds
                 }
                 catch (Exception )
                 {
-                    // A detached row keeps its values in the proposed version, so only table rows are reverted.
+                    // A row of the table gets its values back; a new row is filled again on the next OK.
                     if (_boundItem.RowState != DataRowState.Detached) _boundItem.CancelEdit();
                     MessageBox.Show(Properties.Resources.PleaseMakeShureThat + ":"  + Environment.NewLine +
                         "1) " + nameLabel.Text.Replace(':', ' ') + " " + Properties.Resources.FieldHasUniqueValue + Environment.NewLine +

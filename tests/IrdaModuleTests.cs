@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using RadiationDoseTracker.Forms.Device;
 using RDTShared;
 using RDTShared.Utils;
 using Xunit;
@@ -82,27 +84,48 @@ namespace RadiationDoseTracker.Tests
 
         [Theory]
         [InlineData("PM1603", (byte)Module_PM1603.ConfigureParams.DoseRateTh1, (byte)Module_PM1603.ConfigureParams.HistoryStep,
-            (byte)Module_PM1603.ConfigureParams.SoundDoseAlarm, (byte)Module_PM1603.ConfigureParams.IndicationDE)]
+            (byte)Module_PM1603.ConfigureParams.SoundDoseAlarm, (byte)Module_PM1603.ConfigureParams.IndicationDE, 600)]
+        // The PM1621's step word holds up to 65535 s; its screen offers 1092 minutes.
         [InlineData("PM1621", (byte)Module_PM1621.ConfigureParams.DoseRateTh1, (byte)Module_PM1621.ConfigureParams.HistoryStep,
-            (byte)Module_PM1621.ConfigureParams.SoundDoseAlarm, (byte)Module_PM1621.ConfigureParams.IndicationDE)]
-        public void WritesParametersAndTheClockAndReadsThemBack(string model, byte threshold, byte step, byte statusBit, byte displayBit)
+            (byte)Module_PM1621.ConfigureParams.SoundDoseAlarm, (byte)Module_PM1621.ConfigureParams.IndicationDE, 60000)]
+        public void WritesParametersAndTheClockAndReadsThemBack(string model, byte threshold, byte step, byte statusBit, byte displayBit, int seconds)
         {
             DeviceInfo info;
             var connection = Find(model, "device " + model + " 123456\nparam Status 1\n", out info);
-            connection.SetDeviceParameters(info, new Dictionary<byte, object> { { threshold, 30.0 }, { step, 600 }, { statusBit, true }, { displayBit, true } });
+            connection.SetDeviceParameters(info, new Dictionary<byte, object> { { threshold, 30.0 }, { step, seconds }, { statusBit, true }, { displayBit, true } });
             var time = DateTime.Now.AddHours(1);
             connection.SetDateTime(info, time);
 
             var read = new Dictionary<byte, object> { { threshold, null }, { step, null }, { statusBit, null }, { displayBit, null } };
             connection.GetDeviceParameters(info, ref read);
             Assert.Equal(30.0, (double)read[threshold], 4);
-            Assert.Equal(600, read[step]);
+            Assert.Equal(seconds, read[step]);
             Assert.Equal(true, read[statusBit]);
             Assert.Equal(true, read[displayBit]);
             Assert.InRange((connection.GetDateTime(info).Value - time).TotalSeconds, -5, 5);
             // Written back to the state: the status word keeps the bit it had.
             Assert.Contains("param DoseRateTh1 30\n", File.ReadAllText(DEVICES));
             Assert.Contains("param Status 3\n", File.ReadAllText(DEVICES));
+        }
+
+        [Theory]
+        [InlineData("PM1603")]
+        [InlineData("PM1621")]
+        public void ConfigureWritesTheThresholdsUnchangedAfterASwitchOfUnitAndATypedOneInTheUnitShown(string model)
+        {
+            DeviceInfo info;
+            Find(model, "device " + model + " 123456\nparam DoseRateTh1 30\nparam DoseRateTh2 150\nparam DoseTh1 8\nparam DoseTh2 12\n", out info);
+            using (var dialog = new Configure(ModuleLoader.MODULES.First(m => m.DeviceClassName == model), info))
+            {
+                PM1610Tests.RUN(dialog, dialog.Show);
+                var screen = (Control)PM1610Tests.All(dialog).OfType<IConfigureDevice>().Single();
+                // Read in sievert (status bit 7 clear): DoseTh2 0.12 mSv typed as 0.2, then roentgen chosen and written.
+                PM1610Tests.All(screen).OfType<NumericUpDown>().Single(n => Math.Round(n.Value, 5) == 0.12m).Value = 0.2m;
+                PM1610Tests.All(screen).OfType<RadioButton>().Single(b => b.Text == "R").Checked = true;
+                PM1610Tests.RUN(dialog, PM1610Tests.All(dialog).OfType<Button>().First(b => b.Text == "Write").PerformClick);
+            }
+            var devices = File.ReadAllText(DEVICES);
+            Assert.All(new[] { "DoseRateTh1 30\n", "DoseRateTh2 150\n", "DoseTh1 8\n", "DoseTh2 20\n" }, line => Assert.Contains("param " + line, devices));
         }
 
         [Theory]

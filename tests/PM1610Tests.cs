@@ -87,7 +87,7 @@ namespace RadiationDoseTracker.Tests
         }
 
         /// <summary>Starts a read or write of the dialog and waits until it has ended.</summary>
-        private static void RUN(Form dialog, Action start)
+        internal static void RUN(Form dialog, Action start)
         {
             Button read = All(dialog).OfType<Button>().First(b => b.Text == "Read");
             start();
@@ -95,7 +95,7 @@ namespace RadiationDoseTracker.Tests
                 Application.DoEvents();
         }
 
-        private static IEnumerable<Control> All(Control parent)
+        internal static IEnumerable<Control> All(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }

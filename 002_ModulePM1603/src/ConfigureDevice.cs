@@ -85,6 +85,12 @@ namespace Module_PM1603 {
             this.Controls.Add(columns);
             this.Size = new Size(970, 400);
             this.Synchronize.CheckedChanged += (sender, e) => this._synchronizeDateTime = this.Synchronize.Checked;
+            // A unit switch shows the stored thresholds in the new unit; each edit is stored as it is made.
+            this.mu_Sv.CheckedChanged += (sender, e) => this._ConvertValues();
+            this.doseRTh1.ValueChanged += (sender, e) => this.ConfigParameters[(byte)ConfigureParams.DoseRateTh1] = this.Stored(this.doseRTh1);
+            this.doseRTh2.ValueChanged += (sender, e) => this.ConfigParameters[(byte)ConfigureParams.DoseRateTh2] = this.Stored(this.doseRTh2);
+            this.doseTh1.ValueChanged += (sender, e) => this.ConfigParameters[(byte)ConfigureParams.DoseTh1] = this.Stored(this.doseTh1);
+            this.doseTh2.ValueChanged += (sender, e) => this.ConfigParameters[(byte)ConfigureParams.DoseTh2] = this.Stored(this.doseTh2);
             this.reader.DoWork += this.reader_DoWork;
             this.reader.RunWorkerCompleted += this.reader_RunWorkerCompleted;
             this.writer.DoWork += this.writer_DoWork;
@@ -136,11 +142,9 @@ namespace Module_PM1603 {
         }
 
         /// <summary>
-        /// Shows the stored thresholds (milliroentgen per hour) in the unit the device is set to.
+        /// Shows the stored thresholds (milliroentgen per hour) in the unit shown.
         /// </summary>
         private void _ConvertValues() {
-            this.mu_Rh.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.Units]);
-            this.mu_Sv.Checked = !this.mu_Rh.Checked;
             var thresholds = new Dictionary<NumericUpDown, ConfigureParams> {
                 { this.doseRTh1, ConfigureParams.DoseRateTh1 }, { this.doseRTh2, ConfigureParams.DoseRateTh2 },
                 { this.doseTh1, ConfigureParams.DoseTh1 }, { this.doseTh2, ConfigureParams.DoseTh2 } };
@@ -175,6 +179,8 @@ namespace Module_PM1603 {
                 return;
             }
             try {
+                this.mu_Rh.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.Units]);
+                this.mu_Sv.Checked = !this.mu_Rh.Checked;
                 this._ConvertValues();
                 this.historyTypePeriodic.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.HistoryType]);
                 this.historyTypeChanges.Checked = !this.historyTypePeriodic.Checked;

@@ -37,6 +37,12 @@ namespace Module_PM1621 {
                 byte pIndex = (byte)Enum.Parse(typeof(ConfigureParams), strParamName);
                 this.ConfigParameters.Add(pIndex, null);
             }
+            // Each threshold is stored as it is edited, so a unit switch shows what was typed.
+            this.mu_Sv.CheckedChanged += this.mu_Sv_CheckedChanged;
+            this.doseRTh1.ValueChanged += (sender, e) => this._Convertvalue(this.doseRTh1, ConfigureParams.DoseRateTh1);
+            this.doseRTh2.ValueChanged += (sender, e) => this._Convertvalue(this.doseRTh2, ConfigureParams.DoseRateTh2);
+            this.doseTh1.ValueChanged += (sender, e) => this._Convertvalue(this.doseTh1, ConfigureParams.DoseTh1);
+            this.doseTh2.ValueChanged += (sender, e) => this._Convertvalue(this.doseTh2, ConfigureParams.DoseTh2);
         }
 
         /// <summary>
@@ -48,12 +54,8 @@ namespace Module_PM1621 {
         }
 
         private void _ConvertValues() {
-            // The order matters: the unit radio buttons are set from the device flag first,
-            // because the conversion target just below is read from mu_Rh.
-            this.mu_Rh.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.Units]);
-            this.mu_Sv.Checked = !this.mu_Rh.Checked;
             // The limits of an earlier read in the other unit may not hold these values, so the
-            // designer's limits are restored; the read handler narrows them afterwards.
+            // designer's limits are restored; _SetRanges narrows them afterwards.
             this.doseRTh1.Minimum = this.doseRTh2.Minimum = this.doseTh1.Minimum = this.doseTh2.Minimum = 0M;
             this.doseRTh1.Maximum = this.doseRTh2.Maximum = this.doseTh1.Maximum = this.doseTh2.Maximum = 99999999999999999M;
             UnitCode code = this.mu_Rh.Checked ? UnitCode.MROENTGEN_PER_HOUR : UnitCode.MSIEVERT_PER_HOUR;
@@ -411,7 +413,7 @@ namespace Module_PM1621 {
             // 
             resources.ApplyResources(this.historyStep, "historyStep");
             this.historyStep.Maximum = new decimal(new int[] {
-            1440,
+            1092,
             0,
             0,
             0});
@@ -812,10 +814,10 @@ namespace Module_PM1621 {
             }
             else {
                 try {
-                    // Forcing the roentgen radio button here means _ConvertValues starts from a
-                    // known state before it overwrites the choice with the device's own
-                    // Units flag.
-                    this.mu_Rh.Checked = true;
+                    // The unit radio buttons are set from the device flag first, because the
+                    // conversion target of _ConvertValues is read from mu_Rh.
+                    this.mu_Rh.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.Units]);
+                    this.mu_Sv.Checked = !this.mu_Rh.Checked;
                     this._ConvertValues();
                     this.historyTypeCyclic.Checked = Convert.ToBoolean(this.ConfigParameters[(byte)ConfigureParams.HistoryType]);
                     this.historyTypeLinear.Checked = !this.historyTypeCyclic.Checked;
@@ -958,7 +960,12 @@ namespace Module_PM1621 {
             }
         }
 
+        /// <summary>
+        /// A unit switch shows the stored thresholds in the other unit; it changes nothing that Write stores.
+        /// </summary>
         private void mu_Sv_CheckedChanged(object sender, EventArgs e) {
+            this._ConvertValues();
+            this._SetRanges();
         }
 
         private CheckBox alarmSoundDose;

@@ -838,9 +838,8 @@ namespace Module_PM1621
                     case ConfigureParams.SoundDoseAlarm:
                         WriteStatusBit((bool)value, 1); break;
                     case ConfigureParams.HistoryStep:
-                        // Convert.ToInt16 throws on values outside -32768..32767. That covers only
-                        // part of the 16-bit word, so larger step values cannot be written.
-                        WriteWord(0x98, Convert.ToInt16(value)); break;
+                        // The step is an unsigned 16-bit word of seconds, 0..65535.
+                        WriteWord(0x98, Convert.ToUInt16(value)); break;
                     case ConfigureParams.IndicationDE:
                         WriteBit(0x97, 1,(bool)value); break;
                     case ConfigureParams.IndicationDER:

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using MySql.Data.MySqlClient;
 using RadiationDoseTracker.Database;
 using RadiationDoseTracker.Forms;
@@ -55,6 +56,37 @@ namespace RadiationDoseTracker.Tests
                 _db.Data.rDTDataSet.Users.RemoveUsersRow(user);
                 Program.USER = signedIn;
             }
+        }
+
+        [Fact]
+        public void CancellingTheRestartAfterNewDatabaseSettingsKeepsTheDataSourceThatTheWindowShows()
+        {
+            SharedDataSource shown = Program.DATA_SOURCE;
+            var main = new MainForm();
+            try
+            {
+                var item = UsersTests.All(main).OfType<MenuStrip>().First().Items.OfType<ToolStripMenuItem>()
+                    .SelectMany(menu => menu.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == "dataBaseSettingsToolStripMenuItem");
+                var captions = UsersTests.Drive(item.PerformClick, form =>
+                {
+                    // The administrator's login, the wizard's Finish on the same server, then Cancel to the restart.
+                    if (form is AdminLogin)
+                    {
+                        foreach (var box in UsersTests.All(form).OfType<TextBox>())
+                            box.Text = "admin";
+                        ((Button)form.AcceptButton).PerformClick();
+                    }
+                    else
+                        form.DialogResult = form is DataBaseSettings ? DialogResult.OK : DialogResult.Cancel;
+                });
+                Assert.Equal(Properties.Resources.ProgramRestartRequired, captions.Last());
+            }
+            finally
+            {
+                main.Dispose();
+                MainForm._mainForm = null;
+            }
+            Assert.Same(shown, Program.DATA_SOURCE);
         }
 
         [Fact]

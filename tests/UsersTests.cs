@@ -73,7 +73,7 @@ namespace RadiationDoseTracker.Tests
         /// Runs the action and hands each modal form to answer whenever it comes on top (again);
         /// returns the captions of the forms in that order.
         /// </summary>
-        private static List<string> Drive(Action action, Action<Form> answer)
+        internal static List<string> Drive(Action action, Action<Form> answer)
         {
             var captions = new List<string>();
             bool done = false;
@@ -367,7 +367,7 @@ namespace RadiationDoseTracker.Tests
             }
         }
 
-        private static IEnumerable<Control> All(Control parent)
+        internal static IEnumerable<Control> All(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }

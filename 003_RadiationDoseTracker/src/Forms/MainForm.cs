@@ -444,10 +444,9 @@ namespace RadiationDoseTracker.Forms
 					var drl = dbs.ShowDialog();
 					if (drl == DialogResult.OK)
 					{
-						// Accepting new database settings replaces the shared data source. The tree
-						// and the cards subscribed to the previous data set at start, so the program
-						// is restarted to show the new one.
-						Program.DATA_SOURCE = new Database.SharedDataSource();
+						// New database settings take effect at the next start. The tree and the cards
+						// show the data set they were given at start, so until a restart the program
+						// goes on with that data source.
 						if (STDMessages.RESTART_PROGRAM() == DialogResult.OK)
 							Application.Restart();
 					}

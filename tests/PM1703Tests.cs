@@ -76,6 +76,19 @@ namespace RadiationDoseTracker.Tests
         }
 
         [Fact]
+        public void KeepsTheDoseRecordOfAResetForTheDetach()
+        {
+            // Assigned at 10 µSv at 08:30: the dose rose to 12, was reset, then rose to 3.
+            DeviceInfo info;
+            var connection = Find("record 2026-12-01T08:00:00 dose 10\nrecord 2026-12-01T09:00:00 dose 12\n", out info);
+            connection.ResetDose(info);
+            File.AppendAllText(IrdaModuleTests.DEVICES, "record 2030-01-01T00:00:00 dose 3\n");
+
+            var doses = connection.GetDoseHistory(info, new DateTime(2026, 12, 1, 8, 30, 0), null).Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA);
+            Assert.Equal(new[] { 12.0, 0, 3 }, doses.Select(r => Math.Round(r.DeviceDose, 4)));
+        }
+
+        [Fact]
         public void ResetsTheDoseAndClearsTheHistory()
         {
             DeviceInfo info;

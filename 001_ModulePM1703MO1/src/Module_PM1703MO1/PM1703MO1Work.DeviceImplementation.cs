@@ -366,10 +366,11 @@ namespace Module_PM1703MO1
 							break;
 					}
 					double x = (hr.DE.Value * _C_VALUE_SCALE);
+					bool fall = x < last_total_dose;
 					rt = GenDoseDelta (x, ref last_total_dose, dt);
-					// Zero increments are dropped, so a dose record appears only when the
-					// accumulated dose rises.
-					if (rt.Value != 0) {
+					// Zero increments are dropped, except where the dose falls (a reset): the
+					// detach needs that record to restart its count from the device dose.
+					if (rt.Value != 0 || fall) {
 						recs.Add (rt);
 					}
 				}

@@ -58,12 +58,25 @@ namespace RadiationDoseTracker.Tests
             Assert.Equal(8, rates.Count);
             Assert.Equal(0.8, rates[7].Value, 4);
             Assert.Equal(8, rates[7].ValueUnits);
-            // The first dose only starts the count: the second gives the dose accumulated since.
-            var dose = history.Single(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA);
+            // The first dose only starts the count, with a delta of 0: the second gives the dose accumulated since.
+            var dose = history.Last(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA);
             Assert.Equal(0.5, dose.Value, 4);
             Assert.Equal(2, dose.DeviceDose, 4);
             Assert.Equal(new DateTime(2026, 12, 1, 7, 0, 0, DateTimeKind.Utc).ToLocalTime(), dose.DateTime);
-            Assert.Equal(9, connection.GetDoseHistory(info, new DateTime(2026, 11, 30), null).Count);
+            Assert.Equal(10, connection.GetDoseHistory(info, new DateTime(2026, 11, 30), null).Count);
+        }
+
+        [Theory]
+        [InlineData("PM1603")]
+        [InlineData("PM1621")]
+        public void KeepsTheOnlyDoseRecordOfAWearWithItsZeroDelta(string model)
+        {
+            // Assigned at 10 µSv after the previous detach cleared the history; one record of 12 µSv since.
+            DeviceInfo info;
+            var connection = Find(model, "device " + model + " 123456\ndose 12\nrecord 2026-12-01T09:00:00 dose 12\n", out info);
+            var dose = connection.GetDoseHistory(info, new DateTime(2026, 12, 1, 8, 0, 0), null).Single(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA);
+            Assert.Equal(0, dose.Value);
+            Assert.Equal(12, dose.DeviceDose, 4);
         }
 
         [Theory]

@@ -1118,9 +1118,6 @@ namespace Module_PM1603
 							case 2:
 								double delta_dose = ByteToDouble(reply, i + 4) * 100000;
 								record = GenDoseDelta(delta_dose, ref prev_dose, record.DateTime);
-								// Zero-delta dose records, including the first dose read, are
-								// dropped.
-								if (record.Value == 0) continue;
 								break;
 							case 4:
 								record.Value = ByteToDouble(reply, i + 4) * 100000;

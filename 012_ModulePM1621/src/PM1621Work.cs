@@ -987,11 +987,6 @@ namespace Module_PM1621
                                 case 0x02:
                                     double dose = ByteToDouble(histbuf, i + 4) * 100000;
                                     record = GenDoseDelta(dose, ref prevousDose, dt);
-                                    // A zero delta makes continue move to the next 8-byte record,
-                                    // so the record is never added. This drops the first dose and
-                                    // any unchanged doses.
-                                    if (record.Value == 0)
-                                        continue;
                                     break;
                                 case 0x04:
                                     record.Value = ByteToDouble(histbuf, i + 4) * 100000;

@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Module_PM1703MO1;
+using RadiationDoseTracker.Forms.Device;
 using RDTShared;
+using RDTShared.Utils;
 using Xunit;
 
 namespace RadiationDoseTracker.Tests
@@ -86,6 +89,19 @@ namespace RadiationDoseTracker.Tests
 
             var doses = connection.GetDoseHistory(info, new DateTime(2026, 12, 1, 8, 30, 0), null).Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA);
             Assert.Equal(new[] { 12.0, 0, 3 }, doses.Select(r => Math.Round(r.DeviceDose, 4)));
+        }
+
+        [Fact]
+        public void ConfigureInSievertWritesBackTheThresholdsItRead()
+        {
+            DeviceInfo info;
+            Find("param DoseRateTh1 25\nparam DoseRateTh2 100\nparam DoseTh1 1000\n", out info);
+            using (var dialog = new Configure(ModuleLoader.MODULES.First(m => m.DeviceClassName == "PM1703MO1"), info))
+            {
+                PM1610Tests.RUN(dialog, dialog.Show);
+                PM1610Tests.RUN(dialog, PM1610Tests.All(dialog).OfType<Button>().First(b => b.Text == "Write").PerformClick);
+            }
+            Assert.Contains("param DoseRateTh1 25\n", File.ReadAllText(IrdaModuleTests.DEVICES));
         }
 
         [Fact]

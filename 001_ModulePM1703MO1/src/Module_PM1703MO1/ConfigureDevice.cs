@@ -139,19 +139,19 @@ namespace Module_PM1703MO1
             UnitCode currrentUnit = mu_Rh.Checked ? UnitCode.mRh : UnitCode.mSv;
 
             decimal value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(ConfigParameters[(byte)ConfigureParams.DoseRateTh1]), UnitCode.Sv), currrentUnit).Value);
-            // Values are rounded to 4 decimals before display; the stored Sv value stays
-            // unrounded.
-            doseRTh1.Value = Math.Round(value,4);
+            // Values are rounded to the 5 decimals the boxes show, so a value read is written
+            // back unchanged.
+            doseRTh1.Value = Math.Round(value,5);
             // Text is set as well as Value so the box shows the rounded number right away.
-            doseRTh1.Text = Math.Round(value, 4).ToString();
+            doseRTh1.Text = Math.Round(value, 5).ToString();
 
             value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(ConfigParameters[(byte)ConfigureParams.DoseRateTh2]), UnitCode.Sv), currrentUnit).Value);
-            doseRTh2.Value = Math.Round(value, 4);
-            doseRTh2.Text = Math.Round(value, 4).ToString();
+            doseRTh2.Value = Math.Round(value, 5);
+            doseRTh2.Text = Math.Round(value, 5).ToString();
 
             value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(ConfigParameters[(byte)ConfigureParams.DoseTh1]), UnitCode.Sv), currrentUnit).Value);
-            doseTh1.Value = Math.Round(value, 4);
-            doseTh1.Text = Math.Round(value, 4).ToString();
+            doseTh1.Value = Math.Round(value, 5);
+            doseTh1.Text = Math.Round(value, 5).ToString();
 
             // Unit labels are read in the connection's culture, so DeviceClass must be set before
             // this runs.

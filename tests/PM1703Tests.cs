@@ -38,11 +38,11 @@ namespace RadiationDoseTracker.Tests
             var rates = history.Where(r => r.Type == HistoryRecordType_Base.DOSE_RATE).ToList();
             Assert.Equal(new[] { 0.12, 0.12, 0.12, 0.5 }, rates.Select(r => Math.Round(r.Value, 4)));
             Assert.All(rates, r => Assert.Equal(8, r.ValueUnits));
-            // The first record only starts the count.
+            // The first record starts the count with a delta of 0.
             var doses = history.Where(r => r.Type == HistoryRecordType_Base.ACCUMULATED_DOSE_DELTA).ToList();
-            Assert.Equal(new[] { 1.5, 0.5 }, doses.Select(r => Math.Round(r.Value, 4)));
-            Assert.Equal(2, doses[1].DeviceDose, 4);
-            Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), doses[1].DateTime);
+            Assert.Equal(new[] { 0, 1.5, 0.5 }, doses.Select(r => Math.Round(r.Value, 4)));
+            Assert.Equal(2, doses[2].DeviceDose, 4);
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), doses[2].DateTime);
             Assert.Equal(5, connection.GetDoseHistory(info, new DateTime(2026, 12, 1, 9, 0, 0), null).Count);
         }
 

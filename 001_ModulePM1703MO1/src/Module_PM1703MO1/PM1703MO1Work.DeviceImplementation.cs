@@ -366,11 +366,11 @@ namespace Module_PM1703MO1
 							break;
 					}
 					double x = (hr.DE.Value * _C_VALUE_SCALE);
-					bool fall = x < last_total_dose;
+					bool kept = last_total_dose < 0 || x < last_total_dose;
 					rt = GenDoseDelta (x, ref last_total_dose, dt);
-					// Zero increments are dropped, except where the dose falls (a reset): the
-					// detach needs that record to restart its count from the device dose.
-					if (rt.Value != 0 || fall) {
+					// Zero increments are dropped, except the first record, which starts the count,
+					// and where the dose falls (a reset): the detach counts from their device doses.
+					if (rt.Value != 0 || kept) {
 						recs.Add (rt);
 					}
 				}

@@ -125,5 +125,17 @@ namespace RadiationDoseTracker.Tests
             Assert.Contains(week, exceeded);
             Assert.Equal(190, Shown(new ThresholdIndicator(week)));
         }
+
+        [Fact]
+        public void AThresholdOverMoreThanAYearSumsEveryYearOfItsPeriod()
+        {
+            RDTDataSet.UsersRow user = UserInNewGroup("Long", 500.0, 800, 300.0, 500, 10.0, 0);
+            Enter(new ThresholdUser(Data.rDTDataSet.ThresholdUsers.NewThresholdUsersRow()), "Years of a user", 1m, 803);
+            Data.ThresholdUsersCommit(new List<Guid>());
+
+            var view = new ThresholdsView();
+            view.Reset();
+            Assert.Equal(81, Shown(new ThresholdIndicator(view.ThresholdUserList.Single(u => u.User == user && u.Threshold.name == "Years of a user"))));
+        }
     }
 }

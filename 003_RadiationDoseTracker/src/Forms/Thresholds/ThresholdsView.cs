@@ -309,32 +309,20 @@ namespace RadiationDoseTracker.Forms.Thresholds
         private void GetGroupCurrentValue(ThresholdGroupView thresholdGroupView)
         {
             // Sums the group's dose on the threshold channel over the last period days up to
-            // today. Dose is queried by year and day of year, so a window that crosses New Year is
-            // split into two queries.
+            // today. Dose is queried by year and day of year, so the window is split into one
+            // query per year it touches.
             thresholdGroupView.CurrentValue = 0.0f;
             DateTime currentDate = System.DateTime.Now;
             DateTime requieredDate = currentDate.AddDays(-thresholdGroupView.Threshold.period);
-            // Example: on 10 Feb with a period of 30, the window starts on 11 Jan of the same
-            // year, so one query is enough.
-            if (currentDate.Year == requieredDate.Year)
+            // Example: on 10 Jan with a period of 400, the start is 6 Dec two years before. The
+            // queries cover days 340 to 366 of that year, 1 to 366 of the former year and 1 to 10
+            // of this year.
+            for (int year = requieredDate.Year; year <= currentDate.Year; year++)
             {
-                object obj = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetGroupThresholdValue(thresholdGroupView.Group.name, thresholdGroupView.Threshold.channel, (short)requieredDate.DayOfYear, (short)currentDate.DayOfYear, (short)currentDate.Year);
-                // If the query returns null, the value stays zero.
-                if (obj != null)
-                    thresholdGroupView.CurrentValue = (double)obj;
-            }
-            else
-            {
-                // Example: on 10 Jan with a period of 30, the start is 11 Dec. One query covers
-                // days 345 to 365 of the former year and another covers days 1 to 10 of this year.
-                var firstDayOfTheCurrentYear = new DateTime(currentDate.Year, 1, 1);
-                DateTime lastDayOfTheFormerYear = firstDayOfTheCurrentYear.AddDays(-1);
-                object obj = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetGroupThresholdValue(thresholdGroupView.Group.name, thresholdGroupView.Threshold.channel, (short)requieredDate.DayOfYear, (short)lastDayOfTheFormerYear.DayOfYear, (short)lastDayOfTheFormerYear.Year);
+                object obj = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetGroupThresholdValue(thresholdGroupView.Group.name, thresholdGroupView.Threshold.channel, (short)(year == requieredDate.Year ? requieredDate.DayOfYear : 1), (short)(year == currentDate.Year ? currentDate.DayOfYear : 366), (short)year);
+                // If the query returns null, the year adds nothing.
                 if (obj != null)
                     thresholdGroupView.CurrentValue += (double)obj;
-                object o = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetGroupThresholdValue(thresholdGroupView.Group.name, thresholdGroupView.Threshold.channel, (short)firstDayOfTheCurrentYear.DayOfYear, (short)currentDate.DayOfYear, (short)firstDayOfTheCurrentYear.Year);
-                if (o != null)
-                    thresholdGroupView.CurrentValue += (double)o;
             }
 
             // The days hold the stored dose unit (μSv); ThresholdGroup keeps the limit in Sv.
@@ -364,22 +352,11 @@ namespace RadiationDoseTracker.Forms.Thresholds
             thresholdUserView.CurrentValue = 0.0f;
             DateTime currentDate = System.DateTime.Now;
             DateTime requieredDate = currentDate.AddDays(-thresholdUserView.Threshold.period);
-            if (currentDate.Year == requieredDate.Year)
+            for (int year = requieredDate.Year; year <= currentDate.Year; year++)
             {
-                object obj = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetUserThresholdValue(thresholdUserView.User.id, (short)currentDate.Year, (short)requieredDate.DayOfYear, (short)currentDate.DayOfYear, thresholdUserView.Threshold.channel);
+                object obj = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetUserThresholdValue(thresholdUserView.User.id, (short)year, (short)(year == requieredDate.Year ? requieredDate.DayOfYear : 1), (short)(year == currentDate.Year ? currentDate.DayOfYear : 366), thresholdUserView.Threshold.channel);
                 if (obj != null)
-                    thresholdUserView.CurrentValue = (double)obj;
-            }
-            else
-            {
-                var firstDayOfTheCurrentYear = new DateTime(currentDate.Year, 1, 1);
-                DateTime lastDayOfTheFormerYear = firstDayOfTheCurrentYear.AddDays(-1);
-                object obj = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetUserThresholdValue(thresholdUserView.User.id, (short)lastDayOfTheFormerYear.Year, (short)requieredDate.DayOfYear, (short)lastDayOfTheFormerYear.DayOfYear, thresholdUserView.Threshold.channel);
-                if (obj != null) 
                     thresholdUserView.CurrentValue += (double)obj;
-                object o = Program.DATA_SOURCE.cumulativeDoseDaysViewAdapter.GetUserThresholdValue(thresholdUserView.User.id, (short)firstDayOfTheCurrentYear.Year, (short)firstDayOfTheCurrentYear.DayOfYear, (short)currentDate.DayOfYear, thresholdUserView.Threshold.channel);
-                if (o != null) 
-                    thresholdUserView.CurrentValue += (double)o;
             }
             // ThresholdUser keeps the limit in RAD.
             thresholdUserView.CurrentValue = Converter.CONVERT(new UnitValue(thresholdUserView.CurrentValue, UnitCode.SIEVERT), UnitCode.RAD).Value;

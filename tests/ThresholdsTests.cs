@@ -137,5 +137,25 @@ namespace RadiationDoseTracker.Tests
             view.Reset();
             Assert.Equal(81, Shown(new ThresholdIndicator(view.ThresholdUserList.Single(u => u.User == user && u.Threshold.name == "Years of a user"))));
         }
+
+        [Fact]
+        public void AGroupIsSummedAgainOnceAJoiningOrLeavingMemberIsStored()
+        {
+            RDTDataSet.UsersRow member = UserInNewGroup("Member", 40.0, 0), newcomer = UserInNewGroup("Newcomer", 80.0, 0);
+            RDTDataSet.UserGroupsRow team = member.GetUsers2GroupsRows()[0].UserGroupsRow;
+            Enter(new ThresholdGroup(Data.rDTDataSet.ThresholdGroups.NewThresholdGroupsRow()), "Week of a team", 0.1m, 7, member);
+            Data.ThresholdGroupsCommit();
+            var view = new ThresholdsView();
+            view.Reset();
+            Func<int> shown = () => Shown(new ThresholdIndicator(view.ThresholdGroupList.Single(g => g.Group == team)));
+
+            // Stored as SharedDataSource.EditUser stores what the user dialog changed.
+            Data.rDTDataSet.Users2Groups.AddUsers2GroupsRow(team, newcomer);
+            Data.users2GroupsTableAdapter.Update(Data.rDTDataSet.Users2Groups);
+            Assert.Equal(120, shown());
+            Data.rDTDataSet.Users2Groups.FindBygroup_iduser_id(team.name, newcomer.id).Delete();
+            Data.users2GroupsTableAdapter.Update(Data.rDTDataSet.Users2Groups);
+            Assert.Equal(40, shown());
+        }
     }
 }

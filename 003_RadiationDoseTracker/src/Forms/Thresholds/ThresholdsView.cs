@@ -212,6 +212,17 @@ namespace RadiationDoseTracker.Forms.Thresholds
         /// <param name="e">Аргументы события</param>
         private void Users2Groups_Users2GroupsRowChanged(object sender, RDTDataSet.Users2GroupsRowChangeEvent e)
         {
+            // The sums are queried from the stored memberships, so once a membership is stored
+            // (its row committed) its group is summed again. A stored removal leaves the row
+            // detached and without its group, so then every group is, except one being deleted.
+            if (e.Action == DataRowAction.Commit)
+            {
+                foreach (ThresholdGroupView view in ThresholdGroupList)
+                    if (view.Group.RowState != DataRowState.Deleted && (e.Row.RowState == DataRowState.Detached || view.Group.name == e.Row.group_id))
+                        GetGroupCurrentValue(view);
+                if (ThresholdGroupsChanged != null)
+                    ThresholdGroupsChanged(this, null);
+            }
             if (e.Action != DataRowAction.Add)
                 return;
             // A new membership adds the group's thresholds unless a view with the same group name

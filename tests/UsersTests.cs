@@ -299,6 +299,27 @@ namespace RadiationDoseTracker.Tests
             }
         }
 
+        [Fact]
+        public void TheDayChartOfOneReadingTimeSpansThatDay()
+        {
+            RDTDataSet.UsersRow user = User(Guid.NewGuid().ToString("N").Substring(0, 12), Group(Guid.NewGuid().ToString(), false));
+            DateTime day = new DateTime(2023, 6, 12);
+            Data.AddHistory(new List<RDTDataSet.HistoryRow> {
+                Row(user, day.AddHours(8), (byte)HistoryRecordTypesEnum.CumulativeDoseDelta, 20, 20),
+                Row(user, day.AddHours(8), (byte)HistoryRecordTypesEnum.DoseRate, 50, 20) });
+            using (var host = new Form())
+            {
+                var graph = new DoseGraph2 { Dock = DockStyle.Fill };
+                host.Controls.Add(graph);
+                host.Show();
+                Find<DateTimePicker>(graph, "dayPicker").Value = day;
+                Read(graph, 3, () => graph.Row = user);
+                Scale x = Find<ZedGraphControl>(graph, "graphDoseDay").GraphPane.XAxis.Scale;
+                Assert.Equal(new[] { new XDate(day).XLDate, new XDate(day.AddDays(1)).XLDate }, new[] { x.Min, x.Max });
+                graph.Row = null;
+            }
+        }
+
         /// <summary>
         /// A click on Export of the toolbar as the toolbar reports it (Mono's PerformClick raises no
         /// ItemClicked); the save dialog gets the file name and Save, the message is closed.

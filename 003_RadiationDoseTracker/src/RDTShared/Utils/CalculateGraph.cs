@@ -181,13 +181,13 @@ namespace RDTShared.Utils
 
             DateTime xEmptyDay = DateTime.Now;
             xEmptyDay = xEmptyDay - xEmptyDay.TimeOfDay;
-            // With a single date the axis would have no width, so both ends fall back to today and
-            // tomorrow.
+            // With a single date the axis would have no width, so it spans the whole day of that
+            // date, or today when there is no point.
             if (xMin == xMax)
             {
+                xEmptyDay = (xMin ?? xEmptyDay).Date;
                 xMin = null;
                 xMax = null;
-                xMin = xMax;
             }
             graphDoseDay.GraphPane.XAxis.Scale.Min = new XDate(xMin ?? xEmptyDay);
             graphDoseDay.GraphPane.XAxis.Scale.Max = new XDate(xMax ?? (xEmptyDay + TimeSpan.FromDays(1)));

@@ -16,8 +16,8 @@ using Settings = RadiationDoseTracker.Properties.Settings;
 namespace RadiationDoseTracker.Tests
 {
     /// <summary>
-    /// Detaching a PM1904 through the program's DetachDevice dialog, on the database of DataFixture and
-    /// the simulated device of stubs/ExchangeLibrary.
+    /// Detaching a PM1904 through the program's DetachDevice dialog and reading its history in
+    /// HistoryViewer, on the database of DataFixture and the simulated device of stubs/ExchangeLibrary.
     /// </summary>
     [Collection("RDT_DEVICES")]
     public class DeviceJobsTests : IClassFixture<DataFixture>
@@ -89,6 +89,25 @@ namespace RadiationDoseTracker.Tests
                 command.Parameters.AddWithValue("@user", _user.id.ToString());
                 return command.ExecuteScalar();
             }
+        }
+
+        [Fact]
+        public void DosimeterHistoryListsARecordOfMidnightOfItsFirstDay()
+        {
+            DateTime first = DateTime.Today.AddDays((double)-Settings.Default.AssigmentHistoryPeriodDefaultInterval);
+            File.WriteAllLines(_devices, new[] { "device PM1904 190401", "dose 20", "clock 0", "record " + first.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss") + " dose 20" });
+            IDeviceClass module = ModuleLoader.MODULES.First(m => m.DeviceClassName == "PM1904");
+            var viewer = new HistoryViewer(module, module.DeviceConnection.FindDevice());
+            var grid = (DataGridView)viewer.Controls.Find("dataGridView", true).Single();
+            viewer.Shown += (sender, e) =>
+                                {
+                                    for (var watch = Stopwatch.StartNew(); grid.UseWaitCursor && watch.Elapsed.TotalSeconds < 30; System.Threading.Thread.Sleep(20))
+                                        Application.DoEvents();
+                                    viewer.Close();
+                                };
+            viewer.ShowDialog();
+            // The device's one record gives a dose and a rate row, both at 00:00 of the first day.
+            Assert.Equal(new[] { first, first }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((RDTDataSet.HistoryRow)((System.Data.DataRowView)r.DataBoundItem).Row).dateTime));
         }
 
         [Fact]

@@ -206,12 +206,11 @@ namespace RadiationDoseTracker.Forms.Device
                                             dateTimePicker1.Value.Day);
             DateTime dtEnd = new DateTime(dateTimePicker2.Value.Year, dateTimePicker2.Value.Month, dateTimePicker2.Value.Day).AddDays(1);
 
-            // Rows strictly after midnight of the start date and strictly before midnight after
-            // the end date, ordered by nId. Example: 1 May to 3 May selects 1 May 00:00 < t < 4
-            // May 00:00, so a record stamped exactly 1 May 00:00 is left out. The dates are pasted
-            // into the filter as text, so DateTime.ToString and the DataTable's parsing must agree
-            // on the format.
-            DataRow[] drs = _fullHistoryDataTable.Select(rDTDataSet.History.dateTimeColumn.ColumnName + " > '" + dtStart + "' AND " +
+            // Rows from midnight of the start date and strictly before midnight after the end
+            // date, ordered by nId. Example: 1 May to 3 May selects 1 May 00:00 <= t < 4 May
+            // 00:00, so the start day is included whole. The dates are pasted into the filter as
+            // text, so DateTime.ToString and the DataTable's parsing must agree on the format.
+            DataRow[] drs = _fullHistoryDataTable.Select(rDTDataSet.History.dateTimeColumn.ColumnName + " >= '" + dtStart + "' AND " +
                                                   rDTDataSet.History.dateTimeColumn.ColumnName + " < '" + dtEnd + "'", "nId");
 
             _listHistoryDataTable = new RDTDataSet.HistoryDataTable();

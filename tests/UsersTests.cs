@@ -137,7 +137,7 @@ namespace RadiationDoseTracker.Tests
             var main = new MainForm();
             var root = new TreeNode();
             main.treeView.Nodes.Add(root);
-            root.Nodes.Add(new TreeNode());
+            root.Nodes.Add(new TreeNode { Tag = gone });
             main.treeView.SelectedNode = root.Nodes[0];
             try
             {
@@ -152,6 +152,29 @@ namespace RadiationDoseTracker.Tests
             RDTDataSet stored = Reloaded();
             Assert.DoesNotContain(stored.UserGroups.Cast<RDTDataSet.UserGroupsRow>(), g => g.name == "Night shift");
             Assert.Equal(new[] { "Day shift" }, stored.Users.FindByid(id).GetUsers2GroupsRows().Select(l => l.group_id));
+        }
+
+        [Fact]
+        public void DeletingAGroupFromItsMenuWhileTheGroupsRootIsSelectedDeletesIt()
+        {
+            RDTDataSet.UserGroupsRow gone = Group("Spare shift", false);
+            // The right-click menu deletes the clicked group, not the selected node's.
+            var main = new MainForm();
+            var root = new TreeNode();
+            main.treeView.Nodes.Add(root);
+            root.Nodes.Add(new TreeNode { Tag = gone });
+            main.treeView.SelectedNode = root;
+            try
+            {
+                Assert.Single(Dialogs.Answer(DialogResult.Yes, () => Data.DeleteUserGroup(gone)));
+                Assert.Same(root, main.treeView.SelectedNode);
+            }
+            finally
+            {
+                main.Dispose();
+                MainForm._mainForm = null;
+            }
+            Assert.DoesNotContain(Reloaded().UserGroups.Cast<RDTDataSet.UserGroupsRow>(), g => g.name == "Spare shift");
         }
 
         [Fact]

@@ -365,9 +365,12 @@ namespace RadiationDoseTracker.Database
             // Попросили удалить текущую группу - переходим к предыдущей или на уровень выше
             TreeNode tn = MainForm._mainForm.treeView.SelectedNode;
 
-            // Selection moves to the previous sibling, or to the parent for the first child,
-            // before the row is deleted, so the tree never keeps a deleted group selected.
-            MainForm._mainForm.treeView.SelectedNode = tn.Index == 0 ?
+            // When the deleted group's node is selected, the selection moves to the previous
+            // sibling, or to the parent for the first child, before the row is deleted, so the
+            // tree never keeps a deleted group selected. The right-click menu deletes a group
+            // without selecting it; then the selected node stays.
+            if (tn.Tag == row)
+                MainForm._mainForm.treeView.SelectedNode = tn.Index == 0 ?
                                 tn.Parent :
                                 tn.Parent.Nodes[tn.Index - 1];
 

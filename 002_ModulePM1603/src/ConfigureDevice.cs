@@ -204,13 +204,9 @@ namespace Module_PM1603 {
             if (this.StartWriting != null) {
                 this.StartWriting(this, null);
             }
-            // Each lower threshold stays at or below its upper one.
+            // Each lower threshold stays at or below its upper one; the thresholds are stored as they change.
             this.doseRTh1.Value = Math.Min(this.doseRTh1.Value, this.doseRTh2.Value);
             this.doseTh1.Value = Math.Min(this.doseTh1.Value, this.doseTh2.Value);
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateTh1] = this.Stored(this.doseRTh1);
-            this.ConfigParameters[(byte)ConfigureParams.DoseRateTh2] = this.Stored(this.doseRTh2);
-            this.ConfigParameters[(byte)ConfigureParams.DoseTh1] = this.Stored(this.doseTh1);
-            this.ConfigParameters[(byte)ConfigureParams.DoseTh2] = this.Stored(this.doseTh2);
             this.ConfigParameters[(byte)ConfigureParams.Units] = this.mu_Rh.Checked;
             this.ConfigParameters[(byte)ConfigureParams.HistoryType] = this.historyTypePeriodic.Checked;
             this.ConfigParameters[(byte)ConfigureParams.HistoryStep] = this.historyStep.Value * 60M;

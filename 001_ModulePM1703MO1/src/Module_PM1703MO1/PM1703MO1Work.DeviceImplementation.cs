@@ -366,11 +366,11 @@ namespace Module_PM1703MO1
 							break;
 					}
 					double x = (hr.DE.Value * _C_VALUE_SCALE);
-					bool kept = last_total_dose < 0 || x < last_total_dose;
+					bool firstOrFall = last_total_dose < 0 || x < last_total_dose;
 					rt = GenDoseDelta (x, ref last_total_dose, dt);
 					// Zero increments are dropped, except the first record, which starts the count,
 					// and where the dose falls (a reset): the detach counts from their device doses.
-					if (rt.Value != 0 || kept) {
+					if (rt.Value != 0 || firstOrFall) {
 						recs.Add (rt);
 					}
 				}

@@ -1063,9 +1063,11 @@ namespace RadiationDoseTracker.Database
                         script.Execute();
                         con.Close();
 
-                        // AcceptChanges runs only after the script has executed, so the rows still
-                        // count as pending changes if the batch throws.
-                        this.rDTDataSet.History.AcceptChanges();
+                        // Only the rows written so far are accepted, after the script has executed,
+                        // so the rows of this and any later batch still count as pending changes
+                        // if a batch throws.
+                        for (int k = 0; k < (hasMore ? startIndex : changes.Count); k++)
+                            this.rDTDataSet.History.FindBynId(changes[k].nId).AcceptChanges();
                         if (File.Exists(scriptPath))
                             File.Delete(scriptPath);
 

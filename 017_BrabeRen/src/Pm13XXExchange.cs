@@ -913,11 +913,10 @@ namespace BrabeRen
                     // Concat followed by ToDictionary throws ArgumentException if a later pack
                     // returns a key that an earlier pack already returned.
                     dict = dict.Concat(newprms).ToDictionary(x => x.Key, x => x.Value);
-                    // The final pack reports only its own values (newprms), while earlier packs
-                    // report the dictionary built up so far. A handler that wants the full set has
-                    // to keep the earlier reports.
+                    // Every pack, the final one too, reports the dictionary built up so far, so the
+                    // final result holds the values of all packs.
                     result = flag ?
-                        new ProgressDataResultArg<Dictionary<ParameterId, object>>(true, ErrorId.None, serial, null, (int)percent, false, newprms) :
+                        new ProgressDataResultArg<Dictionary<ParameterId, object>>(true, ErrorId.None, serial, null, (int)percent, false, dict) :
                         new ProgressDataResultArg<Dictionary<ParameterId, object>>(true, ErrorId.None, serial, null, (int)percent, true, dict);
 
                     // Each pack is reported here. The handler below is then called again after the

@@ -324,9 +324,12 @@ namespace PM1211
                     doseTh1.Value = doseTh2.Value;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                if (readingException != null)
+                {
+                    readingException(ex);
+                }
             }
         }
 

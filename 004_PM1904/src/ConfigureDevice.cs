@@ -197,8 +197,8 @@ namespace PM1904
 
                 // The value stored in R/h is converted to mSv/h for display. If the converted
                 // value falls outside the control's Minimum and Maximum, setting it throws, and
-                // the catch below ends the method early. The later controls and the unit labels
-                // are then not updated.
+                // the catch below ends the method early and reports the failure through
+                // ReadError. The later controls and the unit labels are then not updated.
                 doseRTh1.Value = Convert.ToDecimal(Converter.CONVERT(new UnitValue(Convert.ToDouble(_configParameters[(byte)ConfigureParams.DoseRateThr1]), UnitCode.R_per_h), units).Value);
                 doseRTh1.Text = doseRTh1.Value.ToString();
 
@@ -231,8 +231,8 @@ namespace PM1904
                 if (doseRTh1.Value > doseRTh2.Value) doseRTh1.Value = doseRTh2.Value;
                 if (doseTh1.Value > doseTh2.Value) doseTh1.Value = doseTh2.Value;
             }
-            catch (Exception)
-            { return; }            
+            catch (Exception ex)
+            { if (ReadError != null) ReadError(ex); }            
         }
 
         private void writer_DoWork(object sender, DoWorkEventArgs e)

@@ -263,7 +263,8 @@ namespace PM1300
             }
             catch (Exception ex)
             {
-
+                if (ReadError != null)
+                    ReadError(ex);
             }
         }
         #endregion

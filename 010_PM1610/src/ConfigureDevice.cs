@@ -895,9 +895,9 @@ namespace PM1610
 		/// </summary>
 		private void _ConvertValues()
 		{
-			// Any failure here is swallowed, including a value outside the unit's range or a null
-			// stored value before the first read. The spinners and labels then keep whatever state
-			// they had reached when it failed.
+			// Any failure here, such as a value outside the unit's range, is reported through
+			// ReadError. The spinners and labels then keep whatever state they had reached when
+			// it failed.
 			try
 			{
 				var uc = mu_Rh.Checked ? UnitCode.MROENTGEN_PER_HOUR : UnitCode.MSIEVERT_PER_HOUR;
@@ -942,8 +942,10 @@ namespace PM1610
                 if (doseTh1.Value > doseTh2.Value)
                     doseTh1.Value = doseTh2.Value;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				if (ReadError != null)
+					ReadError(ex);
 			}
 		}
 

@@ -305,7 +305,7 @@ namespace PM1605
                  {
                      doseTh1.Value = doseTh2.Value;
                  }
-		} catch (Exception) {}
+		} catch (Exception ex) { if (ReadError != null) ReadError(ex); }
         }
 
         /// <summary>
